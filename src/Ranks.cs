@@ -1,0 +1,70 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+public class Ranks : MonoBehaviour
+{
+    public int Hang;
+    public int Lie;
+    public List<string> info = new List<string>();
+    private List<string> _info = new List<string>();
+    public List<string> Info
+    {
+        get
+        {
+            _info.Clear();
+            Dictionary<string, string> dic = new Dictionary<string, string>();
+            for (int i = 0; i < info.Count; i++)
+            {
+                string[] s1 = info[i].Split('|');
+                if (!dic.ContainsKey(s1[1]))
+                {
+                    dic.Add(s1[1], s1[0] + "|" + s1[2] + "|" + s1[3] + "|" + s1[1]);
+                }
+                else
+                {
+                    string[] s2 = dic[s1[1]].Split('|');
+                    int value = int.Parse(s2[2]) + int.Parse(s1[3]);
+                    dic[s1[1]] = s2[0] + "|" + s2[1] + "|" + value + "|" + s1[1];
+                }
+            }
+            foreach (string str in dic.Values)
+            {
+                string[] s3 = str.Split('|');
+                string s4 = s3[0] + "|" + s3[1].Replace("<value>", s3[2]) + "|" + s3[3];
+                _info.Add(s4);
+            }
+            return _info;
+        }
+    }
+    public float heroAttPercent;//攻击力加成(不含加的阵容的 仅供显示)
+    public float heroHPPercent;//生命加成(不含加的阵容的 仅供显示)
+    public float AttPercent_Shu;
+    public float AttPercent_Wu;
+    public float AttPercent_Wei;
+    public float heroAttPercent_132;
+    public float SQ_heroAttAll;//赛区全英雄加成(战力)
+    public float SQ_AttPercent1;
+    public float SQ_AttPercent2;
+    public float SQ_AttPercent_Shu;//赛区加蜀加成(战力)
+    public float SQ_AttPercent_Wu;
+    public float SQ_AttPercent_Wei;
+    public float SQ_AttPercent_Qun;
+    public float heroHPMul;//生命倍数
+    public float heroProfAtt_B;//兵种经验加成
+    public float heroProfAtt_Q;
+    public float heroProfAtt_G;
+    public float heroEquipAtt;//装备计算加成
+    public float heroEquipHP;
+    public float heroPOPro;//破阵SQ加成
+    public void Close()
+    {
+        info.Clear();
+        AttPercent_Shu = AttPercent_Wu = AttPercent_Wei = heroAttPercent = heroHPPercent = heroAttPercent_132 = 0;
+        SQ_heroAttAll = SQ_AttPercent1 = SQ_AttPercent2 =
+        heroProfAtt_B = heroProfAtt_Q = heroProfAtt_G =
+        SQ_AttPercent_Shu = SQ_AttPercent_Wu = SQ_AttPercent_Wei = SQ_AttPercent_Qun =
+        heroEquipHP = heroEquipAtt = heroPOPro =
+        heroHPMul = 1;
+    }
+}
