@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using Logger;
-using EnumType;
+using static EnumType;
 using System;
 using MelneLix;
 
