@@ -1,7 +1,7 @@
 // The Unity player's part: it will build the main scene, run frames and take typed taps (the start issue).
 using System;
 
-namespace SanGuo.Host
+namespace SanGuoHost
 {
     public static class Program
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using MelneLix;
 using Xunit;
 
-namespace SanGuo.Tests
+namespace SanGuoTests
 {
     // ZXEventManager: the bus Main waits on for SYS_RES_LOAD_FINISH.
     public class EventTests

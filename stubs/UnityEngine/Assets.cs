@@ -27,6 +27,11 @@ namespace UnityEngine
         public void Apply() { }
     }
 
+    public static class ImageConversion
+    {
+        public static byte[] EncodeToJPG(Texture2D tex) { return tex.EncodeToPNG(); }
+    }
+
     public class Sprite : Object
     {
         public Texture2D texture;

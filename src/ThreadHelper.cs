@@ -1,0 +1,4 @@
+//后台线程辅助
+public class ThreadHelper : MonoSingleton<ThreadHelper>
+{
+}
