@@ -1,5 +1,6 @@
-// The Unity player's part: it will build the main scene, run frames and take typed taps (the start issue).
+// Starts the game: SanGuo.Host [--save DIR] [--time-url URL], then reads the player's lines from standard input.
 using System;
+using System.IO;
 
 namespace SanGuoHost
 {
@@ -7,8 +8,26 @@ namespace SanGuoHost
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("SanGuo: the start is not there yet; Main and the scene join with the start issue.");
-            return 1;
+            string save = Path.Combine(Environment.CurrentDirectory, "save");
+            string timeUrl = null;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--save") save = Path.GetFullPath(args[i + 1]);
+                else if (args[i] == "--time-url") timeUrl = args[i + 1];
+            }
+            Directory.CreateDirectory(save);
+            using (var player = new Player(save, timeUrl))
+            {
+                Console.WriteLine(player.Show("Canvas"));
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    string output = player.Command(line);
+                    Console.WriteLine(output);
+                    if (output == "bye") break;
+                }
+            }
+            return 0;
         }
     }
 }

@@ -3,7 +3,7 @@ public class Const
     /// <summary>
     /// 与服务器对标统一时间
     /// </summary>
-    public const string TimeURL = "http://time.studio.example:8888/";
+    public static string TimeURL = "http://time.studio.example:8888/";
 
     /// <summary>
     /// 隐私政策跳转链接

@@ -31,7 +31,7 @@ namespace MelneLix
             DataList.Set_BUFF(GetExcelDataList<BuffExcel>());
 
         }
-        public List<T> GetExcelDataList<T>() where T : MelneLix.ExcelData
+        public List<T> GetExcelDataList<T>() where T : ExcelData
         {
             string name = typeof(T).ToString();
             byte[] itemBytes = Singleton<ZXResourceManager>.Instance.LoadAsset<UnityEngine.TextAsset>(excelABPath, name).bytes;

@@ -96,7 +96,7 @@ public class SanGuoTime : MonoBehaviour
    
     IEnumerator IGetTime()
     {
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         while (!www.isDone)
         {
             yield return www;
@@ -272,7 +272,7 @@ public class SanGuoTime : MonoBehaviour
     IEnumerator GetData()
     {
         data = string.Empty;
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         yield return www;
 
         if (www.error != null)
@@ -287,7 +287,7 @@ public class SanGuoTime : MonoBehaviour
     }
     IEnumerator IHTTime()
     {
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         while (!www.isDone)
         {
             yield return www;
@@ -385,7 +385,7 @@ public class SanGuoTime : MonoBehaviour
     }
     IEnumerator IGetDate()
     {
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         while (!www.isDone)
         {
             yield return www;
@@ -432,7 +432,7 @@ public class SanGuoTime : MonoBehaviour
     }
     IEnumerator ISetSignInDate()
     {
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         while (!www.isDone)
         {
             yield return www;
@@ -462,7 +462,7 @@ public class SanGuoTime : MonoBehaviour
     }
     IEnumerator IGetTodayDate()
     {
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         while (!www.isDone)
         {
             yield return www;
@@ -621,7 +621,7 @@ public class SanGuoTime : MonoBehaviour
     }
     IEnumerator ISetTimeLimitQusetData()
     {
-        WWW www = new WWW("http://time.example:8888/");
+        WWW www = new WWW(Const.TimeURL);
         while (!www.isDone)
         {
             yield return www;

@@ -572,7 +572,7 @@ public class Hero : MonoBehaviour
             #region 数据校准（原武侠计算）
             //数据校准 基础攻击
             var lv = DataList.LvData[h.lv - 1][0];
-            float HeroAtt = h.att * h.gift;
+            float HeroAtt = (float)h.att * h.gift;
             ATT_base = lv;
             //军团各属性加成
             float j1 = 0f;

@@ -248,7 +248,8 @@ namespace UnityEngine
         public void AddForce(Vector2 force) { velocity += force; }
     }
 
-    // 2D triggers: a pair of enabled colliders, one a trigger, that starts to overlap calls OnTriggerEnter2D on both.
+    // 2D triggers: a pair of enabled colliders that starts to overlap calls OnTriggerEnter2D on both (the game
+    // only uses triggers, so every 2D collider counts as one).
     public static class Physics2D
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
@@ -262,7 +263,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !a.Overlaps(b)) continue;
+                    if (a.gameObject == b.gameObject || !a.Overlaps(b)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     foreach (MonoBehaviour m in a.GetComponents<MonoBehaviour>()) if (a.enabled && b.enabled) Engine.Send(m, "OnTriggerEnter2D", b);

@@ -32,7 +32,8 @@ namespace UnityEngine
 {
     public class CanvasGroup : Component
     {
-        public float alpha = 1f;
+        float a = 1f;
+        public float alpha { get { return a; } set { a = Mathf.Clamp01(value); } }
         public bool interactable = true;
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
@@ -85,7 +86,8 @@ namespace UnityEngine.UI
         public Sprite overrideSprite;
         public Type type;
         public FillMethod fillMethod;
-        public float fillAmount = 1f;
+        float fill = 1f;
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
         public bool preserveAspect;
 
         internal override void CopyFrom(Component src, Dictionary<Object, Object> map)

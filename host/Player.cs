@@ -1,0 +1,145 @@
+// The Unity player's part: builds what the game's main scene holds, runs frames on the engine stand-in and
+// turns typed lines into the player's taps; "show" prints the active screen as text.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace SanGuoHost
+{
+    public class Player : IDisposable
+    {
+        // The scene-level objects that the scripts find but never create, in the order they wake.
+        static readonly string[] SceneObjects =
+        {
+            "SanGuoStatistics", "SanGuoTime", "BuffManager", "UIManager", "QusetManager", "MiningCityManager",
+            "SanGuoSDK", "MouseAtt", "HeroContrler", "SkillManager", "SkillManager_Zhen",
+        };
+
+        TimeServer timeServer;
+
+        // Boots the game with its save in saveDir; timeUrl null starts the time server stand-in.
+        public Player(string saveDir, string timeUrl = null)
+        {
+            Engine.Reset();
+            Application.persistentDataPath = saveDir;
+            if (timeUrl == null)
+            {
+                timeServer = new TimeServer();
+                timeUrl = timeServer.Url;
+            }
+            Assembly game = Assembly.Load("SanGuo");
+            FieldInfo url = game.GetType("Const").GetField("TimeURL");
+            if (url != null && !url.IsLiteral) url.SetValue(null, timeUrl);
+
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)) { tag = "Canvas" };
+            new GameObject("UILoadingBG", typeof(RectTransform), typeof(Image)).transform.SetParent(canvas.transform, false);
+            foreach (string name in SceneObjects)
+            {
+                Type t = game.GetType(name);
+                if (t != null) new GameObject(name).AddComponent(t);
+            }
+            Type main = game.GetType("Main");
+            if (main != null) new GameObject("Main").AddComponent(main);
+            Engine.EndFrame();
+            Engine.Run(0.5f);
+        }
+
+        // One typed line; returns what the player sees of it.
+        public string Command(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return "";
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            int errors = Engine.Errors.Count;
+            string result;
+            switch (parts[0])
+            {
+                case "tap":
+                    GameObject g = Find(arg);
+                    if (g == null) return "no active object at " + arg;
+                    result = EventSystem.current.Tap(g) ? "ok" : "nothing to tap at " + arg;
+                    Engine.EndFrame();
+                    Engine.Frame();
+                    break;
+                case "touch":
+                    float[] xy = arg.Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                    Input.Press(new Vector2(xy[0], xy[1]));
+                    Engine.Frame();
+                    Input.Release();
+                    Engine.Frame();
+                    result = "ok";
+                    break;
+                case "wait":
+                    Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                    result = "ok";
+                    break;
+                case "show":
+                    return Show(arg.Length == 0 ? "Canvas" : arg);
+                case "quit":
+                    Engine.Broadcast("OnApplicationPause", true);
+                    Engine.Broadcast("OnApplicationQuit");
+                    return "bye";
+                default:
+                    return "commands: tap PATH | touch X Y | wait SECONDS | show [PATH] | quit";
+            }
+            for (int i = errors; i < Engine.Errors.Count; i++) result += "\nerror: " + Engine.Errors[i].Message;
+            return result;
+        }
+
+        // A path of names from a root; "name[i]" takes the i-th active child of that name.
+        public static GameObject Find(string path)
+        {
+            Transform t = null;
+            foreach (string seg in path.Split('/'))
+            {
+                string name = seg;
+                int index = 0;
+                int b = seg.IndexOf('[');
+                if (b > 0 && seg.EndsWith("]")) { name = seg.Substring(0, b); index = int.Parse(seg.Substring(b + 1, seg.Length - b - 2)); }
+                var candidates = (t == null ? Engine.AllObjects().Where(o => o.transform.parent == null) : t.Cast<Transform>().Select(c => c.gameObject))
+                    .Where(o => o.name == name && o.activeInHierarchy).ToList();
+                if (index >= candidates.Count) return null;
+                t = candidates[index].transform;
+            }
+            return t == null ? null : t.gameObject;
+        }
+
+        public string Show(string path)
+        {
+            GameObject g = Find(path);
+            if (g == null) return "no active object at " + path;
+            var sb = new StringBuilder();
+            Print(g.transform, 0, sb);
+            return sb.ToString().TrimEnd();
+        }
+
+        static void Print(Transform t, int depth, StringBuilder sb)
+        {
+            GameObject g = t.gameObject;
+            if (!g.activeSelf) return;
+            sb.Append(' ', depth * 2).Append(g.name);
+            Text text = g.GetComponent<Text>();
+            if (text != null && text.enabled && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            Button button = g.GetComponent<Button>();
+            if (button != null) sb.Append(button.interactable && button.enabled ? " [button]" : " [button off]");
+            Toggle toggle = g.GetComponent<Toggle>();
+            if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+            Slider slider = g.GetComponent<Slider>();
+            if (slider != null) sb.Append(" [").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('/').Append(slider.maxValue.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+            Image image = g.GetComponent<Image>();
+            if (image != null && image.type == Image.Type.Filled) sb.Append(" [fill ").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+            sb.Append('\n');
+            foreach (Transform c in t) Print(c, depth + 1, sb);
+        }
+
+        public void Dispose()
+        {
+            if (timeServer != null) timeServer.Dispose();
+        }
+    }
+}

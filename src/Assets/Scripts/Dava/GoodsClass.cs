@@ -1,0 +1,6 @@
+/// <summary>
+/// 物品
+/// </summary>
+public class GoodsClass : IDs
+{
+}

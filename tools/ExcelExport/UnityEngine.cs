@@ -1,0 +1,4 @@
+// ExcelData.cs imports UnityEngine and uses nothing from it.
+namespace UnityEngine
+{
+}
