@@ -74,6 +74,28 @@ namespace SanGuoHost
                     Engine.Frame();
                     result = "ok";
                     break;
+                case "drag":
+                    float[] d = arg.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    Input.Press(new Vector2(d[0], d[1]));
+                    Engine.Frame();
+                    for (int i = 1; i <= 10; i++)
+                    {
+                        Input.Move(new Vector2(d[0] + (d[2] - d[0]) * i / 10, d[1] + (d[3] - d[1]) * i / 10));
+                        Engine.Frame();
+                    }
+                    Input.Release();
+                    Engine.Frame();
+                    result = "ok";
+                    break;
+                case "slide":
+                    int sp = arg.LastIndexOf(' ');
+                    GameObject sg = sp > 0 ? Find(arg.Substring(0, sp)) : null;
+                    Slider slider = sg == null ? null : sg.GetComponent<Slider>();
+                    if (slider == null) return "no active slider at " + arg;
+                    slider.value = float.Parse(arg.Substring(sp + 1), CultureInfo.InvariantCulture);
+                    Engine.Frame();
+                    result = "ok";
+                    break;
                 case "wait":
                     Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
                     result = "ok";
@@ -85,7 +107,7 @@ namespace SanGuoHost
                     Engine.Broadcast("OnApplicationQuit");
                     return "bye";
                 default:
-                    return "commands: tap PATH | touch X Y | wait SECONDS | show [PATH] | quit";
+                    return "commands: tap PATH | touch X Y | drag X1 Y1 X2 Y2 | slide PATH VALUE | wait SECONDS | show [PATH] | quit";
             }
             for (int i = errors; i < Engine.Errors.Count; i++) result += "\nerror: " + Engine.Errors[i].Message;
             return result;
@@ -118,23 +140,28 @@ namespace SanGuoHost
             return sb.ToString().TrimEnd();
         }
 
-        static void Print(Transform t, int depth, StringBuilder sb)
+        // Active nodes that show something (a text, button, toggle, slider or fill), with their parents.
+        static bool Print(Transform t, int depth, StringBuilder sb)
         {
             GameObject g = t.gameObject;
-            if (!g.activeSelf) return;
-            sb.Append(' ', depth * 2).Append(g.name);
+            if (!g.activeSelf) return false;
+            var line = new StringBuilder();
+            line.Append(' ', depth * 2).Append(g.name);
             Text text = g.GetComponent<Text>();
-            if (text != null && text.enabled && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            if (text != null && text.enabled && text.text.Length > 0) line.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
             Button button = g.GetComponent<Button>();
-            if (button != null) sb.Append(button.interactable && button.enabled ? " [button]" : " [button off]");
+            if (button != null) line.Append(button.interactable && button.enabled ? " [button]" : " [button off]");
             Toggle toggle = g.GetComponent<Toggle>();
-            if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+            if (toggle != null) line.Append(toggle.isOn ? " [on]" : " [off]");
             Slider slider = g.GetComponent<Slider>();
-            if (slider != null) sb.Append(" [").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('/').Append(slider.maxValue.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+            if (slider != null) line.Append(" [").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('/').Append(slider.maxValue.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
             Image image = g.GetComponent<Image>();
-            if (image != null && image.type == Image.Type.Filled) sb.Append(" [fill ").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
-            sb.Append('\n');
-            foreach (Transform c in t) Print(c, depth + 1, sb);
+            if (image != null && image.type == Image.Type.Filled) line.Append(" [fill ").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+            bool shows = line.Length > depth * 2 + g.name.Length;
+            var children = new StringBuilder();
+            foreach (Transform c in t) shows |= Print(c, depth + 1, children);
+            if (shows || depth == 0) sb.Append(line).Append('\n').Append(children);
+            return shows;
         }
 
         public void Dispose()

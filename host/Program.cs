@@ -18,7 +18,7 @@ namespace SanGuoHost
             Directory.CreateDirectory(save);
             using (var player = new Player(save, timeUrl))
             {
-                Console.WriteLine(player.Show("Canvas"));
+                Console.WriteLine("ready: tap PATH | touch X Y | drag X1 Y1 X2 Y2 | slide PATH VALUE | wait SECONDS | show [PATH] | quit");
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {

@@ -11,12 +11,15 @@ namespace MelneLix
         private string[] poolPaths = { Const.GAMEOBJECT, Const.HEROANIMATION, Const.ENEMYANIMATION, ZXConst.UI_PREFAB_ROOT_PATH };
         private Dictionary<string, AssetBundle> bundles = new Dictionary<string, AssetBundle>();
         private Dictionary<string, Stack<GameObject>> pool = new Dictionary<string, Stack<GameObject>>();
+        //对象来自哪个预制体（对象会被改名）
+        private Dictionary<GameObject, string> spawned = new Dictionary<GameObject, string>();
         private Transform poolRoot;
 
         public void Init()
         {
             bundles.Clear();
             pool.Clear();
+            spawned.Clear();
             GameObject go = new GameObject("ObjPool");
             Object.DontDestroyOnLoad(go);
             poolRoot = go.transform;
@@ -62,6 +65,7 @@ namespace MelneLix
                 {
                     GameObject go = Object.Instantiate(prefab);
                     go.name = name;
+                    spawned.Add(go, name);
                     return go;
                 }
             }
@@ -73,11 +77,13 @@ namespace MelneLix
         public void DespawnObj(GameObject go)
         {
             if (go == null) return;
+            string name;
+            if (!spawned.TryGetValue(go, out name)) name = go.name;
             Stack<GameObject> stack;
-            if (!pool.TryGetValue(go.name, out stack))
+            if (!pool.TryGetValue(name, out stack))
             {
                 stack = new Stack<GameObject>();
-                pool.Add(go.name, stack);
+                pool.Add(name, stack);
             }
             go.SetActive(false);
             go.transform.SetParent(poolRoot, false);

@@ -89,7 +89,7 @@ namespace Spine.Unity
 
     public class SkeletonAnimation : MonoBehaviour
     {
-        public const float BlankLength = 0.5f;
+        public const float BlankLength = 1.2f;
         public Spine.AnimationState state = new Spine.AnimationState();
         public Skeleton skeleton = new Skeleton();
         public bool loop;

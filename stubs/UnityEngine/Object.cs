@@ -152,7 +152,7 @@ namespace UnityEngine
                 isEnabled = value;
                 if (go != null && go.activeInHierarchy && awoken)
                 {
-                    if (value) Engine.Send(this, "OnEnable"); else Engine.Send(this, "OnDisable");
+                    if (value) Enable(); else Disable();
                 }
             }
         }
@@ -161,6 +161,22 @@ namespace UnityEngine
 
         internal bool awoken;
         internal bool started;
+        bool enableSent;
+
+        // OnEnable and OnDisable go out once per change, however the change is reached.
+        internal void Enable()
+        {
+            if (enableSent) return;
+            enableSent = true;
+            Engine.Send(this, "OnEnable");
+        }
+
+        internal void Disable()
+        {
+            if (!enableSent) return;
+            enableSent = false;
+            Engine.Send(this, "OnDisable");
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -290,7 +306,7 @@ namespace UnityEngine
                 if (c is Behaviour b)
                 {
                     if (!b.awoken) { b.awoken = true; Engine.Send(b, "Awake"); }
-                    if (b.enabled && activeInHierarchy && !b.destroyed) Engine.Send(b, "OnEnable");
+                    if (b.enabled && activeInHierarchy && !b.destroyed) b.Enable();
                 }
             }
             foreach (Transform child in tr.children.ToArray())
@@ -306,7 +322,7 @@ namespace UnityEngine
             {
                 b.awoken = true;
                 Engine.Send(b, "Awake");
-                if (b.enabled && activeInHierarchy) Engine.Send(b, "OnEnable");
+                if (b.enabled && activeInHierarchy) b.Enable();
             }
             return c;
         }

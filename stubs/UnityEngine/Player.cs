@@ -239,13 +239,27 @@ namespace UnityEngine
 
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
+    // A body falls under gravity once a force has thrown it (the game's only bodies are thrown confetti).
     public class Rigidbody2D : Component
     {
         public float gravityScale = 1;
         public Vector2 velocity;
         public bool isKinematic;
         public RigidbodyType2D bodyType;
-        public void AddForce(Vector2 force) { velocity += force; }
+        internal bool thrown;
+
+        public void AddForce(Vector2 force)
+        {
+            velocity += force * Time.fixedDeltaTime;
+            thrown = true;
+        }
+
+        internal void Step(float dt)
+        {
+            if (!thrown || isKinematic) return;
+            velocity += new Vector2(0, -9.81f) * gravityScale * dt;
+            transform.position += (Vector3)(velocity * dt);
+        }
     }
 
     // 2D triggers: a pair of enabled colliders that starts to overlap calls OnTriggerEnter2D on both (the game
@@ -256,6 +270,8 @@ namespace UnityEngine
 
         internal static void Step()
         {
+            foreach (GameObject g in Engine.AllObjects().Where(g => g.activeInHierarchy).ToArray())
+                foreach (Rigidbody2D r in g.GetComponents<Rigidbody2D>()) r.Step(Time.deltaTime);
             List<Collider2D> all = Engine.AllObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();

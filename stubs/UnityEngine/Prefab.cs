@@ -2,6 +2,8 @@
 //   Name : Component, Component #Tag @x,y ~w,h "text" -
 // all parts but the name optional: the components (by class name, any loaded assembly), the tag, the local
 // position, the size (RectTransform and collider), the Text's text, and "-" for a node that starts inactive.
+// A Toggle joins the ToggleGroup of its nearest parent that has one, as tabs are set up in the editor, and a
+// group with none on starts with its first toggle on, as Unity's ToggleGroup makes it valid.
 // The loaded prefab is a template outside the scene; Instantiate clones it.
 using System;
 using System.Collections.Generic;
@@ -51,7 +53,16 @@ namespace UnityEngine
                 if (m.Groups["text"].Success && g.GetComponent<UI.Text>() != null) g.GetComponent<UI.Text>().text = m.Groups["text"].Value;
                 if (m.Groups["off"].Success) g.activeSelfFlag = false;
             }
-            if (root != null) root.name = Path.GetFileNameWithoutExtension(file);
+            if (root == null) return null;
+            root.name = Path.GetFileNameWithoutExtension(file);
+            foreach (UI.Toggle t in root.GetComponentsInChildren<UI.Toggle>(true))
+            {
+                Transform p = t.transform.parent;
+                while (p != null && p.GetComponent<UI.ToggleGroup>() == null) p = p.parent;
+                if (p != null && t.group == null) t.group = p.GetComponent<UI.ToggleGroup>();
+            }
+            foreach (var g in root.GetComponentsInChildren<UI.Toggle>(true).Where(t => t.group != null).GroupBy(t => t.group))
+                if (!g.Any(t => t.isOn)) g.First().on = true;
             return root;
         }
 

@@ -82,7 +82,7 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
-        public Sprite sprite;
+        public Sprite sprite = new Sprite { name = "" };
         public Sprite overrideSprite;
         public Type type;
         public FillMethod fillMethod;
@@ -155,7 +155,7 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
         ToggleGroup toggleGroup;
-        bool on;
+        internal bool on;
 
         public ToggleGroup group
         {
