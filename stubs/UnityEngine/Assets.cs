@@ -134,7 +134,7 @@ namespace UnityEngine
         }
     }
 
-    // A real HTTP GET, done when made (the scripts wait on isDone).
+    // A real HTTP GET, made at once and done from the next frame on (the scripts wait on isDone).
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
@@ -142,7 +142,8 @@ namespace UnityEngine
         public string url { get; private set; }
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
+        readonly int frame = Time.frameCount;
+        public bool isDone { get { return Time.frameCount > frame; } }
         public float progress { get { return 1f; } }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
