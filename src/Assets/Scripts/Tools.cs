@@ -47,7 +47,7 @@ public static class Tools
     /// </summary>
     /// <param name="_value"></param>
     /// <returns></returns>
-    public static string DoubleToAa(double _value)//金币游戏内的表示方法
+    public static string DoubleToAa(this double _value)//金币游戏内的表示方法
     {
         //无限大的问题
         if (_value >  double.MaxValue)

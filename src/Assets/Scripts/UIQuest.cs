@@ -320,7 +320,7 @@ public class UIQuest : UIBase {
                     if (UIHome.Ins != null) {
                         UIHome.Ins.Hide();
                     }
-                });
+                }, null);
                 break;
             case "rw_5":
                 Variable.isBox = true; Variable.isSW = false;

@@ -75,7 +75,7 @@ public class Goods
     }
     public static void SubJG(double number)
     {
-        Data.Goods["1"] += number;
+        Data.Goods["1"] -= number;
     }
     public static void ClearJG()
     {
@@ -105,7 +105,7 @@ public class Goods
     }
     public static void SubJB(double number)
     {
-        Data.Goods["2"] += number;
+        Data.Goods["2"] -= number;
     }
     /// <summary>
     /// 当前飞升点数
@@ -132,7 +132,7 @@ public class Goods
     }
     public static void SubSW(double number)
     {
-        Data.Goods["3"] += number;
+        Data.Goods["3"] -= number;
         UIManager.Ins.UpdateSW();
     }
     /// <summary>
@@ -160,14 +160,14 @@ public class Goods
     public static void SubQH(double number)
     {
         Log.L("花费：" + number);
-        Data.Goods["5"] += number;
+        Data.Goods["5"] -= number;
         UIManager.Ins.UpdateQH();
     }
     /// <summary>
     /// 添加武器
     /// </summary>
     /// <param name="equipID"></param>
-    public static int AddEquip(string equipID,int SXLV)
+    public static int AddEquip(string equipID,int SXLV=0)
     {
         if (!Data.Goods.ContainsKey(equipID))
         {

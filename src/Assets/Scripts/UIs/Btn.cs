@@ -1,0 +1,8 @@
+/// <summary>
+/// 按钮图片
+/// </summary>
+public enum Btn
+{
+    on,
+    off
+}
