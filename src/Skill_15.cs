@@ -32,6 +32,9 @@ public class Skill_15 : MonoBehaviour{
 
 	void OnEndAnim(Spine.TrackEntry t){
 		if (t.animation.Name == play) {
+			if (UIGuidance.Ins != null) {
+				UIGuidance.Ins.IsOverL = true;
+			}
 			this.gameObject.SetActive (false);
 		}
 	}

@@ -12,8 +12,8 @@ public class UIGuidance : MonoBehaviour
 {
     public static UIGuidance Ins;
 
-    private SkillGuidance_15 s2;
-    private SkillGuidance_14 bossS;
+    private Skill_15 s2;
+    private Skill_14 bossS;
 
     private Transform enemyT;
 
@@ -120,9 +120,9 @@ public class UIGuidance : MonoBehaviour
         skillName[3].alpha = 0f;
         enemy[enemy.Length - 1].state.End += OnEndAnim;
 
-        s2 = transform.GetChild(1).GetChild(3).GetChild(0).GetComponent<SkillGuidance_15>();
+        s2 = transform.GetChild(1).GetChild(3).GetChild(0).GetComponent<Skill_15>();
         s2.GetComponent<MeshRenderer>().sortingOrder = Tools.LayerNum(s2.transform.position.y);
-        bossS = transform.GetChild(1).GetChild(3).GetChild(1).GetComponent<SkillGuidance_14>();
+        bossS = transform.GetChild(1).GetChild(3).GetChild(1).GetComponent<Skill_14>();
 
         quan = transform.GetChild(3).GetChild(1).GetChild(3);
         shou = transform.GetChild(3).GetChild(1).GetChild(4);
