@@ -157,6 +157,8 @@ namespace SanGuoHost
             if (slider != null) line.Append(" [").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('/').Append(slider.maxValue.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
             Image image = g.GetComponent<Image>();
             if (image != null && image.type == Image.Type.Filled) line.Append(" [fill ").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+            // what a touch can hit: its place on the field
+            if (g.GetComponent<BoxCollider>() != null) line.Append(" @").Append(g.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture)).Append(',').Append(g.transform.position.y.ToString("0.#", CultureInfo.InvariantCulture));
             bool shows = line.Length > depth * 2 + g.name.Length;
             var children = new StringBuilder();
             foreach (Transform c in t) shows |= Print(c, depth + 1, children);

@@ -1,5 +1,6 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): skeletons keep their tracks; an animation, blank as all
-// art here, lasts a fixed time, then Complete fires and, when it does not loop, End. Blank art has no events.
+// art here, lasts a fixed time, then Complete fires and, when it does not loop, End; as in the runtime, an
+// entry that is replaced or cleared ends too. Blank art has no events.
 using UnityEngine;
 
 namespace Spine
@@ -44,12 +45,19 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            current = new TrackEntry { animation = new Animation { name = animationName }, loop = loop };
-            if (Start != null) Start(current);
-            return current;
+            ClearTracks();
+            var entry = new TrackEntry { animation = new Animation { name = animationName }, loop = loop };
+            current = entry;
+            if (Start != null) Start(entry);
+            return entry;
         }
 
-        public void ClearTracks() { current = null; }
+        public void ClearTracks()
+        {
+            TrackEntry old = current;
+            current = null;
+            if (old != null && End != null) End(old);
+        }
 
         public TrackEntry GetCurrent(int trackIndex) { return current; }
 

@@ -112,7 +112,7 @@ namespace UnityEngine
                 : null;
             if (type == typeof(GameObject))
             {
-                if (file == null) { Debug.LogError("prefab not found: " + Path.Combine(folder, name)); return null; }
+                if (file == null) return null;
                 return Prefab.Load(file);
             }
             if (type == typeof(TextAsset))
