@@ -166,8 +166,10 @@ namespace SanGuoHost
             return shows;
         }
 
+        // The player closes: the scene ends.
         public void Dispose()
         {
+            Engine.Reset();
             if (timeServer != null) timeServer.Dispose();
         }
     }
