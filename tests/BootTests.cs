@@ -55,16 +55,11 @@ namespace SanGuoTests
         [Fact]
         public void APastLogoutPaysTheOfflineGold()
         {
-            string dir = TestGame.NewSaveDir();
-            using (Boot(dir)) { }
-            string file = Path.Combine(dir, "SabGuoData.json");
-            JObject save = JObject.Parse(File.ReadAllText(file));
-            save["GuidanceID"] = 7;
-            save["isGuidance"] = new JArray(true, true, true, true, true, true);
-            save["occupyNumber"] = 2;
-            save["LogoutTime"] = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
-            File.WriteAllText(file, save.ToString());
-
+            string dir = TestGame.SaveDir(d =>
+            {
+                d.occupyNumber = 2;
+                d.LogoutTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            });
             using (Player p = Boot(dir))
             {
                 Assert.NotNull(Player.Find("Canvas/POPOffLine"));
@@ -75,6 +70,25 @@ namespace SanGuoTests
                 Assert.Null(Player.Find("Canvas/POPOffLine"));
                 double paid = Data.Goods["2"] - before;
                 Assert.InRange(paid, perSecond * 3590, perSecond * 3620);
+            }
+        }
+
+        [Fact]
+        public void TheHomeMapShowsTheSaveAndSwitchesMapsPastTwentyTwoCities()
+        {
+            using (Player p = Boot(TestGame.SaveDir(d => { d.occupyNumber = 1; d.Goods["2"] = 1500; })))
+            {
+                Assert.Contains("\"1.5k\"", p.Show("Canvas/UIHome/message/JB"));
+                Assert.Null(Player.Find("Canvas/UIHome/message/TabMap/TabMap_N"));
+                Assert.Null(Player.Find("Canvas/UIHome/Buttons/Btns/Btn_RW"));
+            }
+            using (Player p = Boot(TestGame.SaveDir(d => d.occupyNumber = 25)))
+            {
+                Assert.NotNull(Player.Find("Canvas/UIHome/Buttons/Btns/Btn_RW"));
+                Assert.Equal("ok", p.Command("tap Canvas/UIHome/message/TabMap/TabMap_N"));
+                p.Command("wait 1");
+                Assert.Contains("南蛮之地", p.Show("Canvas/UIHome/message/TabMap"));
+                Assert.NotNull(Player.Find("Canvas/UIHome/MapT/Maps/Map_2"));
             }
         }
     }

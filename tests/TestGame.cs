@@ -1,7 +1,10 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
 using MelneLix;
+using Newtonsoft.Json;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,6 +20,22 @@ namespace SanGuoTests
         {
             string dir = Path.Combine(Path.GetTempPath(), "sanguo-test-" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // A save past the tutorial, changed by change, in a new folder.
+        public static string SaveDir(Action<SabGuoData> change)
+        {
+            Engine.Reset();
+            new GameObject("SanGuoStatistics").AddComponent<SanGuoStatistics>();
+            var d = new SabGuoData();
+            d.SetDefault();
+            d.GuidanceID = 7;
+            d.isGuidance = new[] { true, true, true, true, true, true };
+            change(d);
+            Engine.Reset();
+            string dir = NewSaveDir();
+            File.WriteAllText(Path.Combine(dir, "SabGuoData.json"), JsonConvert.SerializeObject(d));
             return dir;
         }
 
