@@ -19,13 +19,14 @@ namespace SanGuoHost
             using (var player = new Player(save, timeUrl))
             {
                 Console.WriteLine("ready: tap PATH | touch X Y | drag X1 Y1 X2 Y2 | slide PATH VALUE | wait SECONDS | show [PATH] | quit");
-                string line;
-                while ((line = Console.ReadLine()) != null)
+                string line, output = "";
+                while (output != "bye" && (line = Console.ReadLine()) != null)
                 {
-                    string output = player.Command(line);
+                    output = player.Command(line);
                     Console.WriteLine(output);
-                    if (output == "bye") break;
                 }
+                // the end of input leaves the game as quit does
+                if (output != "bye") Console.WriteLine(player.Command("quit"));
             }
             return 0;
         }
