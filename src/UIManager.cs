@@ -75,6 +75,7 @@ public class UIManager : MonoBehaviour
         if (UIInfo.Ins != null) UIInfo.Ins.SW_UIInfo_2.text = sw;
         if (UICornucopia.Ins != null) UICornucopia.Ins.SW_UICornucopia.text = sw;
         if (ZUINewEquip.Ins != null) ZUINewEquip.Ins.SW.text = sw;
+        if (POPDestroy.Ins != null) POPDestroy.Ins.UpdateSW(sw);
     }
 
     /// <summary>
