@@ -166,8 +166,10 @@ namespace SanGuoHost
             return shows;
         }
 
+        // The player ends: the scene goes, with its OnDestroy calls, as Unity does at quit.
         public void Dispose()
         {
+            Engine.Reset();
             if (timeServer != null) timeServer.Dispose();
         }
     }
