@@ -158,6 +158,14 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
+
+        // a clone keeps the collider's settings, as Instantiate copies them
+        internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
+        {
+            var s = (Collider)src;
+            enabled = s.enabled; isTrigger = s.isTrigger;
+            if (this is BoxCollider b) { b.size = ((BoxCollider)s).size; b.center = ((BoxCollider)s).center; }
+        }
     }
 
     public class BoxCollider : Collider
@@ -206,6 +214,15 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
+
+        internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
+        {
+            var s = (Collider2D)src;
+            enabled = s.enabled; isTrigger = s.isTrigger; offset = s.offset;
+            if (this is BoxCollider2D b) b.size = ((BoxCollider2D)s).size;
+            if (this is CircleCollider2D c) c.radius = ((CircleCollider2D)s).radius;
+            if (this is CapsuleCollider2D k) k.size = ((CapsuleCollider2D)s).size;
+        }
 
         internal virtual Vector2 Extent { get { return Vector2.one / 2; } }
 
