@@ -42,9 +42,6 @@ namespace SanGuoTests
             // the last game's objects go first: their OnDestroy empties the event bus
             Engine.Reset();
             TestGame.ForgetTables();
-            // and the game's runtime statics start afresh, as in a new process (a bird may have been in flight)
-            typeof(Variable).TypeInitializer.Invoke(null, null);
-            Variable.isOneNiao = false;
             return new Player(dir);
         }
 

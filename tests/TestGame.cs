@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using MelneLix;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -48,17 +50,42 @@ namespace SanGuoTests
             tables = true;
         }
 
-        // Empties DataList and the event bus, so that a boot fills them again.
+        // The game's statics (DataList, Data, Variable) as the process had them before any test ran.
+        static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
+
+        [ModuleInitializer]
+        internal static void Remember()
+        {
+            foreach (Type t in new[] { typeof(DataList), typeof(Data), typeof(Variable) })
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsLiteral && !f.IsInitOnly) initial[f] = Copy(f.GetValue(null));
+        }
+
+        static object Copy(object v)
+        {
+            if (v is Array a) return a.Clone();
+            if (v is IDictionary d)
+            {
+                var n = (IDictionary)Activator.CreateInstance(v.GetType());
+                foreach (DictionaryEntry e in d) n.Add(e.Key, e.Value);
+                return n;
+            }
+            if (v is IList l)
+            {
+                var n = (IList)Activator.CreateInstance(v.GetType());
+                foreach (object o in l) n.Add(o);
+                return n;
+            }
+            return v;
+        }
+
+        // The game's statics as a new process has them, the event bus ready and the random sequence
+        // fixed, so that a boot starts afresh.
         public static void ForgetTables()
         {
-            foreach (FieldInfo f in typeof(DataList).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                object v = f.GetValue(null);
-                if (f.Name == "m_qiHun" || f.Name == "m_qianDao") f.SetValue(null, null);
-                else if (v is IDictionary d) d.Clear();
-                else if (v is IList l) l.Clear();
-            }
+            foreach (KeyValuePair<FieldInfo, object> f in initial) f.Key.SetValue(null, Copy(f.Value));
             Singleton<ZXEventManager>.Instance.Init();
+            UnityEngine.Random.InitState(1);
             tables = false;
         }
     }
