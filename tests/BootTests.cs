@@ -91,5 +91,88 @@ namespace SanGuoTests
                 Assert.NotNull(Player.Find("Canvas/UIHome/MapT/Maps/Map_2"));
             }
         }
+    
+        // The tutorial after the intro, step by step, to its end (GuidanceID 7): fight, level up, skill,
+        // boss box, the first city, construction, the second city with its new hero, strengthen.
+        [Fact]
+        public void TheTutorialLeadsFromTheFirstFightToTheStrengthenStep()
+        {
+            const string G = "Canvas/POPGuidance(Clone)/", Bar = "Canvas/UICombat(Clone)/HeroBar/hideParent/HeroInfo/Bar/";
+            string dir = TestGame.SaveDir(d => { d.GuidanceID = -1; d.isGuidance = new bool[6]; });
+            using (Player p = Boot(dir))
+            {
+                Action<int, string> fight = (seconds, at) =>
+                {
+                    for (int i = 0; i < seconds * 2; i++) { p.Command("touch " + at); p.Command("wait 0.5"); }
+                };
+                p.Command("wait 6");
+                p.Command("tap " + G + "G_1_0/UIAnim/animInfo/closeBtn");
+                p.Command("wait 2");
+                p.Command("tap Canvas/UIHome/Buttons/ZZ_btn");
+                p.Command("wait 10");
+                p.Command("tap " + G + "G_1_2/UIAnim/animInfo/closeBtn");
+                fight(20, "-0.7 -1.1");
+                p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
+                p.Command("wait 3");
+                fight(20, "-0.7 -1.1");
+                p.Command("tap " + G + "G_1_31/UIAnim/animInfo/closeBtn");
+                p.Command("wait 2");
+                p.Command("tap " + Bar + "showHeroInfo_btn");
+                p.Command("wait 2");
+                p.Command("tap Canvas/UICombat(Clone)/HeroBar/showParent/HeroInfo/NewPOPHeroInfo/HeroList/Heroes/Hero_0/0");
+                Assert.Equal(10, Data.HeroLv["0"]);
+                p.Command("tap Canvas/UICombat(Clone)/HeroBar/showParent/HeroInfo/Bar/showHeroInfo_btn");
+                p.Command("wait 2");
+                fight(15, "-0.7 -1.1");
+                p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
+                fight(20, "-0.7 -1.1");
+                p.Command("tap " + G + "G_2_4/UIAnim/animInfo/closeBtn");
+                p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_1");
+                fight(15, "-0.7 -1.1");
+                p.Command("wait 6");
+                p.Command("tap " + G + "G_2_51/UIAnim/animInfo/closeBtn");
+                p.Command("tap Canvas/UICombat(Clone)/Top/BossAwardBox");
+                p.Command("tap Canvas/POPAward/Content/Btn_Close");
+                p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
+                p.Command("wait 3");
+                Assert.Equal(1, Data.occupyNumber);
+                p.Command("tap Canvas/POPStatistics/Info/Return_btn");
+                p.Command("wait 5");
+                p.Command("tap " + G + "G_3_62/UIAnim/animInfo/closeBtn");
+                p.Command("tap Canvas/UIHome/Buttons/Menu/JS_btn");
+                p.Command("wait 2");
+                p.Command("tap Canvas/UIInfo/Panels/Construction/Cities/Viewport/Content/1/Btn_LvUp");
+                Assert.Equal(2, Data.cityLv[1]);
+                p.Command("tap Canvas/UIInfo/Top/return_btn");
+                p.Command("wait 6");
+                p.Command("tap " + G + "G_4_7/UIAnim/animInfo/closeBtn");
+                p.Command("tap Canvas/UIHome/Buttons/ZZ_btn");
+                p.Command("wait 8");
+                p.Command("tap " + G + "G_4_81/UIAnim/animInfo/closeBtn");
+                p.Command("tap " + Bar + "Btns/WJ_btn");
+                p.Command("wait 2");
+                p.Command("tap Canvas/UIHeroInfo/HeroTog/Viewport/Content/1");
+                p.Command("tap Canvas/UIHeroInfo/HeroInfo/Combat_btn");
+                Assert.Equal("1", Data.place_hero[0, 0]);
+                p.Command("tap Canvas/UIHeroInfo/Buttons/Return_btn");
+                for (int i = 0; i < 25 && Data.nowLevel < 2; i++)
+                {
+                    fight(1, "-0.8 0.5");
+                    fight(1, "-0.7 -1.1");
+                    p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
+                }
+                p.Command("tap " + Bar + "Home_btn");
+                p.Command("wait 3");
+                p.Command("tap Canvas/UIHome/Buttons/ZZ_btn");
+                p.Command("wait 10");
+                p.Command("tap " + G + "G_5_91/UIAnim/animInfo/closeBtn");
+                p.Command("tap " + Bar + "Btns/QH_btn");
+                p.Command("wait 2");
+                Assert.Equal(6, Data.GuidanceID);
+                p.Command("tap Canvas/UIEquip/Tog/TogInfo/QH_info/Viewport/Content/101/Equip/QH_btn");
+                Assert.Equal(7, Data.GuidanceID);
+                Assert.Equal(1, Data.dicEquip["101"].QHLv);
+            }
+        }
     }
 }
