@@ -15,30 +15,19 @@ namespace SanGuoTests
     {
         const string Bar = "Canvas/UICombat(Clone)/HeroBar/hideParent/HeroInfo/Bar/";
         const string Drawer = "Canvas/UICombat(Clone)/HeroBar/showParent/HeroInfo/NewPOPHeroInfo/HeroList/";
-        static string template;
 
         // A save past the tutorial with hero 0 at lv in slot [0,1], 1000 merit, at stage level of city occupy+1.
         public static Player Start(int occupy = 1, int level = 1, int lv = 1, Action<JObject> edit = null)
         {
-            if (template == null)
+            string dir = TestGame.SaveJson(j =>
             {
-                string d = TestGame.NewSaveDir();
-                Engine.Reset();
-                TestGame.ForgetTables();
-                using (var first = new Player(d)) first.Command("quit");
-                template = File.ReadAllText(Path.Combine(d, "SabGuoData.json"));
-            }
-            JObject j = JObject.Parse(template);
-            j["GuidanceID"] = 7;
-            j["isGuidance"] = new JArray(true, true, true, true, true, true);
-            j["LogoutTime"] = DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss");
-            j["occupyNumber"] = occupy;
-            j["nowLevel"] = j["nowLevelOnNumber"] = level;
-            j["HeroLv"]["0"] = lv;
-            j["Goods"]["1"] = 1000;
-            if (edit != null) edit(j);
-            string dir = TestGame.NewSaveDir();
-            File.WriteAllText(Path.Combine(dir, "SabGuoData.json"), j.ToString());
+                j["LogoutTime"] = DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                j["occupyNumber"] = occupy;
+                j["nowLevel"] = j["nowLevelOnNumber"] = level;
+                j["HeroLv"]["0"] = lv;
+                j["Goods"]["1"] = 1000;
+                if (edit != null) edit(j);
+            });
             // the last game's objects go first: their OnDestroy empties the event bus
             Engine.Reset();
             TestGame.ForgetTables();

@@ -10,28 +10,24 @@ namespace SanGuoTests
     {
         public static string Make(double merit, double gold, double prestige, double qihun, Action<JObject> edit = null)
         {
-            string dir = TestGame.NewSaveDir();
-            using (Boot(dir)) { }
-            string file = Path.Combine(dir, "SabGuoData.json");
-            JObject j = JObject.Parse(File.ReadAllText(file));
-            j["GuidanceID"] = 7;
-            j["isGuidance"] = new JArray(true, true, true, true, true, true);
-            j["occupyNumber"] = 5;
-            j["maxOccupyNumber"] = 5;
-            j["rebirthNumber"] = 1;
-            j["h"] = new JArray("0", "1", "2", "3");
-            j["HeroLv"] = new JObject { ["0"] = 10, ["1"] = 10, ["2"] = 10, ["3"] = 10 };
-            JObject goods = (JObject)j["Goods"];
-            goods["1"] = merit;
-            goods["2"] = gold;
-            goods["3"] = prestige;
-            goods["5"] = qihun;
-            JObject e = new JObject();
-            foreach (string id in DataList.HeroData["0"].equipID) e[id] = JObject.FromObject(DataList.EquipData[id]);
-            j["e"] = e;
-            if (edit != null) edit(j);
-            File.WriteAllText(file, j.ToString());
-            return dir;
+            return TestGame.SaveJson(j =>
+            {
+                j["occupyNumber"] = 5;
+                j["maxOccupyNumber"] = 5;
+                j["rebirthNumber"] = 1;
+                j["h"] = new JArray("0", "1", "2", "3");
+                j["HeroLv"] = new JObject { ["0"] = 10, ["1"] = 10, ["2"] = 10, ["3"] = 10 };
+                JObject goods = (JObject)j["Goods"];
+                goods["1"] = merit;
+                goods["2"] = gold;
+                goods["3"] = prestige;
+                goods["5"] = qihun;
+                TestGame.Tables();
+                JObject e = new JObject();
+                foreach (string id in DataList.HeroData["0"].equipID) e[id] = JObject.FromObject(DataList.EquipData[id]);
+                j["e"] = e;
+                if (edit != null) edit(j);
+            });
         }
 
         // Starts the game on the save in dir; the last game's objects go first, since their OnDestroy empties the event bus.

@@ -13,31 +13,19 @@ namespace SanGuoTests
     // A save past the tutorial, made from a new game's save file, and the game booted on it to its home map.
     public static class ShopSave
     {
-        static string fresh;
-
         // A save dir: tutorial done, 5 cities, left a minute ago, the given currencies (merit, gold, prestige, qihun), then edit.
         public static string Make(double jg, double jb, double sw, double qh, Action<JObject> edit = null)
         {
-            if (fresh == null)
+            return TestGame.SaveJson(d =>
             {
-                string dir0 = TestGame.NewSaveDir();
-                TestGame.ForgetTables();
-                using (new Player(dir0)) MelneLix.Singleton<MelneLix.ZXSaveManager>.Instance.SaveAll();
-                fresh = File.ReadAllText(Path.Combine(dir0, "SabGuoData.json"));
-            }
-            JObject d = JObject.Parse(fresh);
-            d["GuidanceID"] = 7;
-            d["isGuidance"] = new JArray(true, true, true, true, true, true);
-            d["occupyNumber"] = 5;
-            d["LogoutTime"] = DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss");
-            d["Goods"]["1"] = jg;
-            d["Goods"]["2"] = jb;
-            d["Goods"]["3"] = sw;
-            d["Goods"]["5"] = qh;
-            if (edit != null) edit(d);
-            string dir = TestGame.NewSaveDir();
-            File.WriteAllText(Path.Combine(dir, "SabGuoData.json"), d.ToString());
-            return dir;
+                d["occupyNumber"] = 5;
+                d["LogoutTime"] = DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                d["Goods"]["1"] = jg;
+                d["Goods"]["2"] = jb;
+                d["Goods"]["3"] = sw;
+                d["Goods"]["5"] = qh;
+                if (edit != null) edit(d);
+            });
         }
 
         // Boots on the save and collects the offline reward, which leaves the home map in front.

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using MelneLix;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,10 +35,26 @@ namespace SanGuoTests
             d.SetDefault();
             d.GuidanceID = 7;
             d.isGuidance = new[] { true, true, true, true, true, true };
+            // the quests, as the first start makes them
+            Tables();
+            Data.qusetData = d.qusetDate;
+            new GameObject("QusetManager").AddComponent<QusetManager>().Init();
+            d.HY_Award = Data.HY_Award;
             change(d);
             Engine.Reset();
             string dir = NewSaveDir();
             File.WriteAllText(Path.Combine(dir, "SabGuoData.json"), JsonConvert.SerializeObject(d));
+            return dir;
+        }
+
+        // The same save, edited as its JSON file.
+        public static string SaveJson(Action<JObject> edit)
+        {
+            string dir = SaveDir(d => { });
+            string file = Path.Combine(dir, "SabGuoData.json");
+            JObject j = JObject.Parse(File.ReadAllText(file));
+            edit(j);
+            File.WriteAllText(file, j.ToString());
             return dir;
         }
 
