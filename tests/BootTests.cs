@@ -14,17 +14,11 @@ namespace SanGuoTests
     {
         const string Intro = "Canvas/UIGuidance(Clone)/";
 
-        static Player Boot(string dir)
-        {
-            TestGame.ForgetTables();
-            return new Player(dir);
-        }
-
         [Fact]
         public void ANewSavePlaysTheIntroThenTheHomeMapAndTheNextStartContinues()
         {
             string dir = TestGame.NewSaveDir();
-            using (Player p = Boot(dir))
+            using (Player p = TestGame.Boot(dir))
             {
                 Assert.Equal(-2, Data.GuidanceID);
                 Assert.NotNull(Player.Find(Intro + "skillBtns"));
@@ -44,7 +38,7 @@ namespace SanGuoTests
             JObject save = JObject.Parse(File.ReadAllText(Path.Combine(dir, "SabGuoData.json")));
             Assert.Equal(-1, (int)save["GuidanceID"]);
 
-            using (Player p = Boot(dir))
+            using (Player p = TestGame.Boot(dir))
             {
                 Assert.Null(Player.Find(Intro + "skillBtns"));
                 Assert.NotNull(Player.Find("Canvas/UIHome"));
@@ -60,7 +54,7 @@ namespace SanGuoTests
                 d.occupyNumber = 2;
                 d.LogoutTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
             });
-            using (Player p = Boot(dir))
+            using (Player p = TestGame.Boot(dir))
             {
                 Assert.NotNull(Player.Find("Canvas/POPOffLine"));
                 float perSecond = MiningCityManager.Ins.AllJB;
@@ -76,13 +70,13 @@ namespace SanGuoTests
         [Fact]
         public void TheHomeMapShowsTheSaveAndSwitchesMapsPastTwentyTwoCities()
         {
-            using (Player p = Boot(TestGame.SaveDir(d => { d.occupyNumber = 1; d.Goods["2"] = 1500; })))
+            using (Player p = TestGame.Boot(TestGame.SaveDir(d => { d.occupyNumber = 1; d.Goods["2"] = 1500; })))
             {
                 Assert.Contains("\"1.5k\"", p.Show("Canvas/UIHome/message/JB"));
                 Assert.Null(Player.Find("Canvas/UIHome/message/TabMap/TabMap_N"));
                 Assert.Null(Player.Find("Canvas/UIHome/Buttons/Btns/Btn_RW"));
             }
-            using (Player p = Boot(TestGame.SaveDir(d => d.occupyNumber = 25)))
+            using (Player p = TestGame.Boot(TestGame.SaveDir(d => d.occupyNumber = 25)))
             {
                 Assert.NotNull(Player.Find("Canvas/UIHome/Buttons/Btns/Btn_RW"));
                 Assert.Equal("ok", p.Command("tap Canvas/UIHome/message/TabMap/TabMap_N"));
@@ -99,7 +93,7 @@ namespace SanGuoTests
         {
             const string G = "Canvas/POPGuidance(Clone)/", Bar = "Canvas/UICombat(Clone)/HeroBar/hideParent/HeroInfo/Bar/";
             string dir = TestGame.SaveDir(d => { d.GuidanceID = -1; d.isGuidance = new bool[6]; });
-            using (Player p = Boot(dir))
+            using (Player p = TestGame.Boot(dir))
             {
                 Action<int, string> fight = (seconds, at) =>
                 {

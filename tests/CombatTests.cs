@@ -28,10 +28,7 @@ namespace SanGuoTests
                 j["Goods"]["1"] = 1000;
                 if (edit != null) edit(j);
             });
-            // the last game's objects go first: their OnDestroy empties the event bus
-            Engine.Reset();
-            TestGame.ForgetTables();
-            return new Player(dir);
+            return TestGame.Boot(dir);
         }
 
         // Enters combat and waits out the cloud transition.

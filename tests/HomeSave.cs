@@ -29,13 +29,5 @@ namespace SanGuoTests
                 if (edit != null) edit(j);
             });
         }
-
-        // Starts the game on the save in dir; the last game's objects go first, since their OnDestroy empties the event bus.
-        public static SanGuoHost.Player Boot(string dir)
-        {
-            UnityEngine.Engine.Reset();
-            TestGame.ForgetTables();
-            return new SanGuoHost.Player(dir);
-        }
     }
 }

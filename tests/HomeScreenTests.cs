@@ -18,7 +18,7 @@ namespace SanGuoTests
         // Boots on the home map and takes the offline reward; the tax income is stopped, so that gold moves only by taps.
         static Player Home(string dir)
         {
-            Player p = HomeSave.Boot(dir);
+            Player p = TestGame.Boot(dir);
             MiningCityManager.Ins.StopAllCoroutines();
             p.Command("wait 1");
             p.Command("tap Canvas/POPOffLine/Buttons/Collection_btn");

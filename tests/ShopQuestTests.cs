@@ -31,8 +31,7 @@ namespace SanGuoTests
         // Boots on the save and collects the offline reward, which leaves the home map in front.
         public static Player Home(string dir)
         {
-            TestGame.ForgetTables();
-            var p = new Player(dir);
+            var p = TestGame.Boot(dir);
             p.Command("wait 3");
             p.Command("tap Canvas/POPOffLine/Buttons/Collection_btn");
             p.Command("wait 1");

@@ -58,6 +58,14 @@ namespace SanGuoTests
             return dir;
         }
 
+        // Starts the game on the save in dir, as a new process would.
+        public static SanGuoHost.Player Boot(string dir)
+        {
+            Engine.Reset();
+            ForgetTables();
+            return new SanGuoHost.Player(dir);
+        }
+
         // Loads the tables once, as the game does at its start.
         public static void Tables()
         {
