@@ -17,21 +17,21 @@ namespace MelneLix
         public void Init()
         {
             SGdata = null;
+            bool isNew = !File.Exists(SavePath);
             SabGuoData data;
-            if (File.Exists(SavePath))
-            {
-                data = JsonConvert.DeserializeObject<SabGuoData>(File.ReadAllText(SavePath));
-                data.OnLoad();
-            }
-            else
+            if (isNew)
             {
                 //新游戏
                 data = new SabGuoData();
                 data.SetDefault();
-                SGdata = data;
-                Write();
+            }
+            else
+            {
+                data = JsonConvert.DeserializeObject<SabGuoData>(File.ReadAllText(SavePath));
+                data.OnLoad();
             }
             SGdata = data;
+            if (isNew) Write();
         }
 
         public void SaveAll()

@@ -287,10 +287,10 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (GameObject g in Engine.AllObjects().Where(g => g.activeInHierarchy).ToArray())
+            GameObject[] active = Engine.AllObjects().Where(g => g.activeInHierarchy).ToArray();
+            foreach (GameObject g in active)
                 foreach (Rigidbody2D r in g.GetComponents<Rigidbody2D>()) r.Step(Time.deltaTime);
-            List<Collider2D> all = Engine.AllObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+            List<Collider2D> all = active.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
