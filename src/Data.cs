@@ -212,7 +212,7 @@ public class Data
                 }
             }
         }
-        if (buffCD.Length != 4)
+        if (buffCD.Length != 4 && buffCD.Length != 2)
         {
             float[] t = buffCD;
             buffCD = new float[4];

@@ -57,8 +57,19 @@ public class POPAward : PopUpBase
                             //装备，已有则分解为升阶石
                             IList<string> keys = DataList.EquipData.Keys;
                             string equipID = keys[Random.Range(0, keys.Count)];
-                            Goods.AddEquip(equipID, grade);
-                            list.Add(equipID + "|" + grade + "|1");
+                            var old = new Dictionary<string, double>(Data.Goods);
+                            if (Goods.AddEquip(equipID, grade) != 0)
+                            {
+                                list.Add(equipID + "|" + grade + "|1");
+                                break;
+                            }
+                            foreach (string stoneID in new[] { "1011", "1012", "1013" })
+                            {
+                                if (Data.Goods[stoneID] > old[stoneID])
+                                {
+                                    list.Add(stoneID + "|" + Tools.GetGoodsGrade(stoneID) + "|" + (Data.Goods[stoneID] - old[stoneID]));
+                                }
+                            }
                             break;
                         case "100":
                             //强化石

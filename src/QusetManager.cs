@@ -51,6 +51,15 @@ public class QusetManager : MonoBehaviour
         {
             Data.HY_Award = new bool[2];
         }
+        //成就军功加成：已领取的最高一档
+        Variable.AddJGPro = 1;
+        foreach (Quset q in Data.qusetData)
+        {
+            if (q.state == 2 && q.award[0] == "2")
+            {
+                Variable.AddJGPro = Mathf.Max(Variable.AddJGPro, 1 + int.Parse(q.award[1]) * 0.01f);
+            }
+        }
     }
 
     /// <summary>

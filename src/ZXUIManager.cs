@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace MelneLix
 {
@@ -63,9 +64,16 @@ namespace MelneLix
             }
         }
 
-        //关闭最上层的界面
+        //关闭所点按钮所在的界面，没有则关闭最上层的界面
         public void Close()
         {
+            GameObject tapped = EventSystem.current.currentSelectedGameObject;
+            UIBase own = tapped == null ? null : tapped.GetComponentInParent<UIBase>();
+            if (own != null && own.gameObject.activeSelf)
+            {
+                Hide(own);
+                return;
+            }
             for (int i = opened.Count - 1; i >= 0; i--)
             {
                 if (opened[i] != null && opened[i].gameObject.activeSelf)

@@ -64,6 +64,7 @@ namespace SanGuoTests
                 Assert.Null(Player.Find("Canvas/POPOffLine"));
                 double paid = Data.Goods["2"] - before;
                 Assert.InRange(paid, perSecond * 3590, perSecond * 3620);
+                Assert.True(Data.Goods["1"] > 0);
             }
         }
 

@@ -53,20 +53,31 @@ namespace SanGuoTests
             }
         }
 
+        // 太史慈 shoots on his animation's event, as enemy archers do; the stage's first city brings archers.
         [Fact]
         public void HeroesClearTheWaveAndATapCollectsTheDroppedMerit()
         {
-            using (Player p = Start(lv: 60))
+            using (Player p = Start(lv: 60, edit: j => { j["HeroLv"]["10"] = 60; j["place_hero"][0][1] = "10"; j["qusetDate"].First(q => (string)q["ID"] == "104")["state"] = 2; }))
             {
                 Fight(p);
-                p.Command("wait 40");
+                Hero hero = Variable.rowHero[0, 1];
+                bool arrow = false;
+                for (int i = 0; i < 400; i++)
+                {
+                    p.Command("wait 0.1");
+                    arrow |= Enemies().Any(e => e.ec.prof == EnumType.ProfType.Archer && e.GetComponentsInChildren<Transform>().Any(t => t.name == "Arrow_Enemy"));
+                }
+                Assert.True(arrow);
+                Assert.True(hero.HP < hero.MBHP);
+                Assert.Equal("太史慈", hero.h.Name);
                 Assert.True(Data.nextLvIsOn);
                 Assert.Equal(UICombat.Ins.maxKills, UICombat.Ins.nowKills);
                 Assert.Equal(1000, Data.Goods["1"]);
                 JGAnimtion coin = Variable.JGAnimNum[0];
                 int coins = Variable.JGAnimNum.Count;
                 p.Command("touch " + coin.transform.position.x + " " + coin.transform.position.y);
-                Assert.True(Data.Goods["1"] > 1000);
+                // the stage's enemies drop 80.2 merit, 10% more with the claimed achievement
+                Assert.Equal(1000 + 80.2 * 1.1, Data.Goods["1"], 3);
                 Assert.Equal(coins - 1, Variable.JGAnimNum.Count);
             }
         }
@@ -88,17 +99,32 @@ namespace SanGuoTests
         [Fact]
         public void ASkillCastsCoolsDownAndIsNotRecastWithoutPayment()
         {
-            using (Player p = Start(lv: 10, edit: j => j["isAutomatSkill"] = true))
+            string dir;
+            float cd;
+            using (Player p = Start(lv: 10, edit: j => { j["isAutomatSkill"] = true; j["h"] = new JArray("0", "2"); j["HeroLv"]["2"] = 9; j["place_hero"][0][0] = "2"; }))
             {
+                dir = Application.persistentDataPath;
                 Fight(p);
                 Button skill = GameObject.Find("SkillBtn_0_1").GetComponent<Button>();
                 Assert.True(skill.enabled);
+                Assert.Equal("nothing to tap at " + Bar + "Skills/Hang_0/SkillBtn_0_0", p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_0"));
+                Assert.False(GameObject.Find("SkillBtn_1_1").GetComponent<Button>().enabled);
                 Assert.Equal("ok", p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_1"));
                 Assert.True(GameObject.Find("Skill_0") != null);
                 Assert.False(skill.enabled);
-                float cd = Variable.rowHero[0, 1].SkillCDTime;
+                cd = Variable.rowHero[0, 1].SkillCDTime;
                 Assert.InRange(Data.HeroSkillCD["0"], cd - 0.5f, cd);
-                p.Command("wait " + (cd + 1));
+                p.Command("wait 5");
+                p.Command("quit");
+            }
+            // the cooldown goes on after a restart
+            using (Player p = TestGame.Boot(dir))
+            {
+                Fight(p);
+                Button skill = GameObject.Find("SkillBtn_0_1").GetComponent<Button>();
+                Assert.False(skill.enabled);
+                Assert.InRange(Data.HeroSkillCD["0"], 1, cd - 5);
+                p.Command("wait " + cd);
                 Assert.True(skill.enabled);
                 Assert.True(Data.HeroSkillCD["0"] <= 0);
             }
@@ -107,7 +133,10 @@ namespace SanGuoTests
         [Fact]
         public void TheBossOfTheFifthStageLeavesABoxThatPaysThroughPOPAward()
         {
-            using (Player p = Start(level: 5, lv: 60))
+            // every piece is owned: the box's piece is decomposed into a stone
+            TestGame.Tables();
+            JObject owned = JObject.FromObject(DataList.EquipData);
+            using (Player p = Start(level: 5, lv: 60, edit: j => j["e"] = owned))
             {
                 Fight(p);
                 bool boss = false;
@@ -120,7 +149,7 @@ namespace SanGuoTests
                 Assert.Equal(1, UICombat.Ins.nowBoss);
                 Assert.Equal("ok", p.Command("tap Canvas/UICombat(Clone)/Top/BossAwardBox"));
                 Assert.True(Data.nextLvIsOn);
-                Assert.Contains("Item(Clone)", p.Show("Canvas/POPAward"));
+                Assert.Contains("Name \"蓝色升阶石\"", p.Show("Canvas/POPAward"));
             }
         }
 
@@ -197,8 +226,11 @@ namespace SanGuoTests
         [Fact]
         public void TheBirdDropsABagWhoseFreeBuffLastsItsTime()
         {
+            string dir;
+            int id;
             using (Player p = Start(lv: 30))
             {
+                dir = Application.persistentDataPath;
                 Fight(p);
                 string show = "";
                 for (int i = 0; i < 8 && !show.Contains("翻倍"); i++)
@@ -208,14 +240,27 @@ namespace SanGuoTests
                     show = p.Show("Canvas/POPBuff");
                 }
                 Assert.True(Data.RandomEventNumber > 0);
-                int id = show.Contains("军功翻倍") ? 0 : 1;
+                id = show.Contains("军功翻倍") ? 0 : 1;
                 Assert.Equal("ok", p.Command("tap Canvas/POPBuff/Info/Buttons/Free_Btn"));
                 Assert.Equal(2f, Variable.buffAdd[id]);
                 Assert.InRange(Data.buffCD[id], 299, 300);
                 Assert.True(UICombat.Ins.Buff[id].activeSelf);
+                p.Command("quit");
+            }
+            // the timer is kept across restarts
+            for (int i = 0; i < 2; i++)
+                using (Player p = TestGame.Boot(dir))
+                {
+                    Assert.InRange(Data.buffCD[id], 295, 300);
+                    Assert.Equal(0, Data.buffCD[1 - id]);
+                    p.Command("quit");
+                }
+            using (Player p = TestGame.Boot(dir))
+            {
+                Assert.Equal(2f, Variable.buffAdd[id]);
                 p.Command("wait 301");
                 Assert.Equal(1f, Variable.buffAdd[id]);
-                Assert.False(UICombat.Ins.Buff[id].activeSelf);
+                Assert.False(UIHome.Ins.Buff[id].activeSelf);
             }
         }
 
@@ -233,6 +278,8 @@ namespace SanGuoTests
                 p.Command("tap Canvas/UIHeroInfo/HeroInfo/LvUp_btn");
                 Assert.Equal(2, Data.HeroLv["0"]);
                 Assert.Contains("军功不足", p.Show("Canvas/POPHint"));
+                p.Command("tap Canvas/UIHeroInfo/HeroTog/Viewport/Content/2");
+                Assert.Equal(new[] { "2" }, Player.Find("Canvas/UIHeroInfo/HeroTog/Viewport/Content").GetComponentsInChildren<Toggle>().Where(t => t.isOn).Select(t => t.name));
             }
         }
 
@@ -278,6 +325,9 @@ namespace SanGuoTests
                 Assert.Contains("从第8城开始", shown);
                 double qh = DataList.QiHunData[DataList.City.Take(10).Sum(c => c.levelNum) + 3];
                 Assert.Contains("newInfo \"" + Tools.DoubleToAa(qh) + "\"", shown);
+                p.Command("tap Canvas/POPRebirth/Panel/Buttons/Rebirth_BZ");
+                Assert.StartsWith("转生", p.Show("Canvas/POPInfo/Infos").Split('"')[1]);
+                p.Command("tap Canvas/POPInfo/close_btn");
                 p.Command("tap Canvas/POPRebirth/Panel/Buttons/Rebirth_Btn");
                 p.Command("tap Canvas/POPTrueRoFalse/Buttons/isTrueBtn");
                 p.Command("wait 4");
@@ -372,6 +422,11 @@ namespace SanGuoTests
                 Data.occupyNumber = c[0];
                 Assert.Equal(c[1], (int)Call(pop, "GetRebirthCityNumber"));
             }
+            // all cities taken: the last city's stages count
+            TestGame.Tables();
+            Data.occupyNumber = DataList.City.Count;
+            Data.nowLevelOnNumber = 5 + DataList.City[DataList.City.Count - 1].levelNum;
+            Assert.Equal(24, (int)Call(pop, "GetRebirthLevelNumber"));
             Data.occupyNumber = saved;
         }
     }

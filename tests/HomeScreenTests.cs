@@ -64,6 +64,7 @@ namespace SanGuoTests
                 Tap(p, heroes + "3");
                 Tap(p, "Canvas/UIEmbattle/Buttons/save_btn");
                 Hint(p, "至少要有一个武将参战");
+                Assert.Equal("3", Data.place_hero[1, 1]);
                 Tap(p, heroes + "1");
                 Tap(p, heroes + "2");
                 Tap(p, "Canvas/UIEmbattle/Buttons/save_btn");
@@ -148,6 +149,11 @@ namespace SanGuoTests
                 Tap(p, city + "Btn_LvUp");
                 Hint(p, "金币不足");
                 Assert.Equal(2, Data.cityLv[1]);
+                // the props button shows none of the construction screen
+                Tap(p, "Canvas/UIInfo/Top/return_btn");
+                Tap(p, Menu + "DJ_btn");
+                Assert.NotNull(Player.Find("Canvas/UIInfo"));
+                Assert.Null(Player.Find("Canvas/UIInfo/Panels/Construction"));
             }
         }
 
@@ -164,12 +170,16 @@ namespace SanGuoTests
                 Hint(p, "解锁成功");
                 Assert.Equal(100, Goods.GetSW);
                 Tap(p, offices + "1/addBtn");
+                Assert.Equal("ok", p.Command("tap " + offices + "2/addBtn"));
+                Assert.Contains("声望不足", p.Show("Canvas/POPHint"));
+                Assert.False(Data.PO.ContainsKey("2"));
+                // 返回 closes its screen, not the hint
+                Assert.Equal("ok", p.Command("tap Canvas/POPHeroPO/Buttons/return_btn"));
+                Assert.Null(Player.Find("Canvas/POPHeroPO"));
+                Tap(p, offices + "1/addBtn");
                 Tap(p, "Canvas/POPHeroPO/Heroes/Viewport/Content/2");
                 Tap(p, "Canvas/POPHeroPO/Buttons/CF_btn");
                 Assert.Equal("2", Data.PO["1"]);
-                Tap(p, offices + "2/addBtn");
-                Hint(p, "声望不足");
-                Assert.False(Data.PO.ContainsKey("2"));
             }
         }
 

@@ -1,6 +1,8 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): skeletons keep their tracks; an animation, blank as all
 // art here, lasts a fixed time, then Complete fires and, when it does not loop, End; as in the runtime, an
-// entry that is replaced or cleared ends too. Blank art has no events.
+// entry that is replaced or cleared ends too. The events of a skeleton's animations are its data, given on
+// its line of the prefab file as {animation:event@seconds ...}; each fires as the track passes its time.
+using System.Globalization;
 using UnityEngine;
 
 namespace Spine
@@ -61,11 +63,20 @@ namespace Spine
 
         public TrackEntry GetCurrent(int trackIndex) { return current; }
 
-        internal void Update(float dt)
+        internal void Update(float dt, string events)
         {
             TrackEntry e = current;
             if (e == null) return;
+            float from = e.trackTime;
             e.trackTime += dt;
+            if (!string.IsNullOrEmpty(events))
+                foreach (string ev in events.Split(' '))
+                {
+                    string[] p = ev.Split(':', '@');
+                    float at = float.Parse(p[2], CultureInfo.InvariantCulture);
+                    if (p[0] == e.animation.name && from < at && at <= e.trackTime && Event != null) Event(e, new Event { data = new EventData { name = p[1] } });
+                    if (current != e) return;
+                }
             if (e.trackTime < e.animation.duration) return;
             if (e.loop) e.trackTime -= e.animation.duration;
             else current = null;
@@ -102,6 +113,7 @@ namespace Spine.Unity
         public Skeleton skeleton = new Skeleton();
         public bool loop;
         public float timeScale = 1f;
+        public string events;
 
         public Spine.AnimationState AnimationState { get { return state; } }
         public Skeleton Skeleton { get { return skeleton; } }
@@ -112,7 +124,7 @@ namespace Spine.Unity
             set { Track.Name(state, value, loop); }
         }
 
-        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale); }
+        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale, events); }
     }
 
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
@@ -125,6 +137,6 @@ namespace Spine.Unity
         public Spine.AnimationState AnimationState { get { return state; } }
         public Skeleton Skeleton { get { return skeleton; } }
 
-        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale); }
+        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale, null); }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for Unity's event system (UnityEngine.EventSystems): delivers the player's tap on an object to
 // its Button or Toggle, and pointer enter/exit to its handlers (the pointer leaves at the next tap elsewhere).
+// A handler's exception is reported as the engine reports script exceptions, and the game goes on.
+using System;
 using System.Linq;
 using UnityEngine.UI;
 
@@ -68,6 +70,12 @@ namespace UnityEngine.EventSystems
 
         // The player's tap on g; false when nothing there takes it.
         public bool Tap(GameObject g)
+        {
+            try { return Deliver(g); }
+            catch (Exception ex) { Engine.Report(ex); return true; }
+        }
+
+        bool Deliver(GameObject g)
         {
             if (g == null || !g.activeInHierarchy) return false;
             var data = new PointerEventData { position = g.transform.position, pointerPress = g, pointerEnter = g };

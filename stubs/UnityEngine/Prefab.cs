@@ -1,9 +1,11 @@
 // Stand-in for Unity's prefab assets: a prefab is a text file, one node a line, indented two spaces a level:
-//   Name : Component, Component #Tag @x,y ~w,h "text" -
+//   Name : Component, Component #Tag @x,y ~w,h {animation:event@seconds ...} "text" -
 // all parts but the name optional: the components (by class name, any loaded assembly), the tag, the local
-// position, the size (RectTransform and collider), the Text's text, and "-" for a node that starts inactive.
+// position, the size (RectTransform and collider), the skeleton's animation events, the Text's text, and "-"
+// for a node that starts inactive.
 // A Toggle joins the ToggleGroup of its nearest parent that has one, as tabs are set up in the editor, and a
-// group with none on starts with its first toggle on, as Unity's ToggleGroup makes it valid.
+// group of tabs with none on starts with its first on, as Unity's ToggleGroup makes it valid (a lone toggle
+// is the template of a list's items, which starts off).
 // The loaded prefab is a template outside the scene; Instantiate clones it.
 using System;
 using System.Collections.Generic;
@@ -16,7 +18,7 @@ namespace UnityEngine
 {
     public static class Prefab
     {
-        static readonly Regex Line = new Regex("^(?<ind> *)(?<name>[^:#@~\"]*?)\\s*(?::\\s*(?<comps>[^#@~\"]*?))?\\s*(?:#(?<tag>\\S+))?\\s*(?:@(?<pos>\\S+))?\\s*(?:~(?<size>\\S+))?\\s*(?:\"(?<text>.*)\")?\\s*(?<off>-)?\\s*$");
+        static readonly Regex Line = new Regex("^(?<ind> *)(?<name>[^:#@~{\"]*?)\\s*(?::\\s*(?<comps>[^#@~{\"]*?))?\\s*(?:#(?<tag>\\S+))?\\s*(?:@(?<pos>\\S+))?\\s*(?:~(?<size>\\S+))?\\s*(?:\\{(?<events>[^}]*)\\})?\\s*(?:\"(?<text>.*)\")?\\s*(?<off>-)?\\s*$");
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
         public static GameObject Load(string file)
@@ -50,6 +52,7 @@ namespace UnityEngine
                     foreach (BoxCollider2D b in g.GetComponents<BoxCollider2D>()) b.size = s;
                     foreach (BoxCollider b in g.GetComponents<BoxCollider>()) b.size = s;
                 }
+                if (m.Groups["events"].Success) foreach (Spine.Unity.SkeletonAnimation a in g.GetComponents<Spine.Unity.SkeletonAnimation>()) a.events = m.Groups["events"].Value;
                 if (m.Groups["text"].Success && g.GetComponent<UI.Text>() != null) g.GetComponent<UI.Text>().text = m.Groups["text"].Value;
                 if (m.Groups["off"].Success) g.activeSelfFlag = false;
             }
@@ -62,7 +65,7 @@ namespace UnityEngine
                 if (p != null && t.group == null) t.group = p.GetComponent<UI.ToggleGroup>();
             }
             foreach (var g in root.GetComponentsInChildren<UI.Toggle>(true).Where(t => t.group != null).GroupBy(t => t.group))
-                if (!g.Any(t => t.isOn)) g.First().on = true;
+                if (!g.Any(t => t.isOn) && g.Count() > 1) g.First().on = true;
             return root;
         }
 

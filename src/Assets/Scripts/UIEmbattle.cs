@@ -1176,13 +1176,19 @@ public class UIEmbattle : UIBase {
     private void Save()
     {
         int num = 0;
+        foreach (HeroZhen z in HZ)
+            if (z != null) num++;
+        if(num == 0)
+        {
+            UIManager.Ins.Hint("至少要有一个武将参战");
+            return;
+        }
         for(int i = 0; i < 2;++i)
             for(int j = 0; j < 3;++j)
             {
                 if (HZ[i, j] != null)
                 {
                     Data.place_hero[i, j] = HZ[i, j].h.ID;
-                    num++;
                 }
                 else
                 {
@@ -1191,11 +1197,6 @@ public class UIEmbattle : UIBase {
 
                 Variable.rowHero[i, j] = null;
             }
-        if(num == 0)
-        {
-            UIManager.Ins.Hint("至少要有一个武将参战");
-            return;
-        }
 
         if(UICombat.Ins != null)
         {

@@ -96,6 +96,7 @@ public class CombatManager : MonoBehaviour
             }
         }
         HeroContrler.Ins.UpdateHero();
+        UICombat.Ins.UpdateSkillBtn();
         //自由武将金币计数器清零
         NewEquipManager.JGzone = 0;
     }

@@ -1681,11 +1681,11 @@ public class Enemy : MonoBehaviour
 
                         if (gameObject.activeSelf)
                         {
-                            _jgAnimtion.Show(transform.position, ec.JGnum * (Variable.buffAdd[0] + Variable.AddJGPro));
+                            _jgAnimtion.Show(transform.position, ec.JGnum * (Variable.buffAdd[0] * Variable.AddJGPro));
                         }
                         else
                         {
-                            _jgAnimtion.Show(DiePos, ec.JGnum * (Variable.buffAdd[0] + Variable.AddJGPro));
+                            _jgAnimtion.Show(DiePos, ec.JGnum * (Variable.buffAdd[0] * Variable.AddJGPro));
                         }
                     }
                 }

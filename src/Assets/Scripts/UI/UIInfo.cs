@@ -123,6 +123,9 @@ public class UIInfo : UIBase
                 UpdatePOItem();
                 UpdatePOInfo();
                 break;
+            case EnumType.UIInfoType.UIGameProps:
+                ShowUI(-1);
+                break;
         }
 
     }

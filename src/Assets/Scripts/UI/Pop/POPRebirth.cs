@@ -216,7 +216,7 @@ public class POPRebirth : PopUpBase
     int GetRebirthLevelNumber()
     {
         int num = 1;
-        int rNum = (int)Math.Round((Data.nowLevelOnNumber - 5f) / DataList.City[Data.occupyNumber].levelNum * GetRebirthCityNumber());
+        int rNum = (int)Math.Round((Data.nowLevelOnNumber - 5f) / DataList.City[Mathf.Min(Data.occupyNumber, DataList.City.Count - 1)].levelNum * GetRebirthCityNumber());
         Log.L("转生后的最大关卡：" + num + "|" + rNum);
         num = Mathf.Max(1, rNum);
         return num;
