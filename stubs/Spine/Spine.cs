@@ -3,6 +3,7 @@
 // entry that is replaced or cleared ends too. The events of a skeleton's animations are its data, given on
 // its line of the prefab file as {animation:event@seconds ...}; each fires as the track passes its time.
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 namespace Spine
@@ -24,6 +25,20 @@ namespace Spine
     {
         public EventData data;
         public EventData Data { get { return data; } }
+        internal string animation;
+        internal float time;
+
+        // A skeleton's events, "animation:event@seconds" apart by spaces.
+        internal static Event[] Parse(string events)
+        {
+            if (string.IsNullOrEmpty(events)) return System.Array.Empty<Event>();
+            return events.Split(' ').Select(ev => ev.Split(':', '@')).Select(p => new Event
+            {
+                animation = p[0],
+                data = new EventData { name = p[1] },
+                time = float.Parse(p[2], CultureInfo.InvariantCulture),
+            }).ToArray();
+        }
     }
 
     public class TrackEntry
@@ -63,20 +78,17 @@ namespace Spine
 
         public TrackEntry GetCurrent(int trackIndex) { return current; }
 
-        internal void Update(float dt, string events)
+        internal void Update(float dt, Event[] events)
         {
             TrackEntry e = current;
             if (e == null) return;
             float from = e.trackTime;
             e.trackTime += dt;
-            if (!string.IsNullOrEmpty(events))
-                foreach (string ev in events.Split(' '))
-                {
-                    string[] p = ev.Split(':', '@');
-                    float at = float.Parse(p[2], CultureInfo.InvariantCulture);
-                    if (p[0] == e.animation.name && from < at && at <= e.trackTime && Event != null) Event(e, new Event { data = new EventData { name = p[1] } });
-                    if (current != e) return;
-                }
+            foreach (Event ev in events)
+            {
+                if (ev.animation == e.animation.name && from < ev.time && ev.time <= e.trackTime && Event != null) Event(e, ev);
+                if (current != e) return;
+            }
             if (e.trackTime < e.animation.duration) return;
             if (e.loop) e.trackTime -= e.animation.duration;
             else current = null;
@@ -114,6 +126,7 @@ namespace Spine.Unity
         public bool loop;
         public float timeScale = 1f;
         public string events;
+        Spine.Event[] parsed;
 
         public Spine.AnimationState AnimationState { get { return state; } }
         public Skeleton Skeleton { get { return skeleton; } }
@@ -124,7 +137,11 @@ namespace Spine.Unity
             set { Track.Name(state, value, loop); }
         }
 
-        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale, events); }
+        void Update()
+        {
+            if (parsed == null) parsed = Spine.Event.Parse(events);
+            state.Update(UnityEngine.Time.deltaTime * timeScale, parsed);
+        }
     }
 
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
@@ -137,6 +154,6 @@ namespace Spine.Unity
         public Spine.AnimationState AnimationState { get { return state; } }
         public Skeleton Skeleton { get { return skeleton; } }
 
-        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale, null); }
+        void Update() { state.Update(UnityEngine.Time.deltaTime * timeScale, System.Array.Empty<Spine.Event>()); }
     }
 }
