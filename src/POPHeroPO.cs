@@ -30,13 +30,13 @@ public class POPHeroPO : PopUpBase
             toggle.isOn = false;
             toggle.onValueChanged.AddListener((a) => 
             {
-                if (heroID != Item.name)
+                if (a || heroID == Item.name)
                 {
-                    heroID = Item.name;
+                    heroID = a ? Item.name : null;
                 }
            });
         }
-        heroID = "0";
+        heroID = null;
     }
 
     private void BtnImit()
@@ -78,7 +78,7 @@ public class POPHeroPO : PopUpBase
     }
     private void CF()
     {
-        if (heroID != null || heroID != string.Empty)
+        if (heroID != null && heroID != string.Empty)
         {
             string curPOID = string.Empty;
             //看将官是否在其他官职

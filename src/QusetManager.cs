@@ -157,6 +157,10 @@ public class QusetManager : MonoBehaviour
                 {
                     hy += int.Parse(q.award[1]) * q.accomplishNum;
                 }
+                else
+                {
+                    hy += q.hy;
+                }
             }
             else if (q.state == 2)
             {

@@ -182,6 +182,28 @@ namespace SanGuoTests
             }
         }
 
+        // A repeatable quest waiting for its last claim counts the activity of its earlier claims.
+        [Fact]
+        public void ARepeatableQuestsEarlierClaimsCountTowardTheActivityChest()
+        {
+            string dir = ShopSave.Make(0, 0, 0, 0, d =>
+            {
+                foreach (JObject q in d["qusetDate"])
+                {
+                    string id = (string)q["newID"];
+                    if (id == "0_0" || id == "0_1" || id == "0_3" || id == "0_4") q["state"] = 2;
+                    // 合成宝石: two of three compounds claimed (2 x 5), the third waiting
+                    if (id == "0_2") { q["state"] = 1; q["accomplishNum"] = 3; q["awardNum"] = 1; q["hy"] = 10; }
+                }
+            });
+            using (Player p = ShopSave.Home(dir))
+            {
+                p.Command("tap Canvas/UIHome/Buttons/Btns/Btn_RW");
+                p.Command(Quest + "HY/Box80/SW30");
+                Assert.True(Data.HY_Award[0]);
+            }
+        }
+
         [Fact]
         public void AFinishedTimeLimitedQuestIsClaimedOnce()
         {

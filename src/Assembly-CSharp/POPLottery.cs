@@ -95,6 +95,7 @@ public class POPLottery : UIBase
     private void Start()
     {
         Ins = this;
+        isShouShow = PlayerPrefs.GetInt("isShouShow");
         if (Data.lotteryAddNumber == 1)
         {
             UpdateTextTime("可抽奖");
@@ -104,7 +105,6 @@ public class POPLottery : UIBase
             UpdateTextTime();
         }
 
-        isShouShow = PlayerPrefs.GetInt("isShouShow");
         if (isShouShow == 1)
         {
             Destroy(go_shou);

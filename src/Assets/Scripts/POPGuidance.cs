@@ -687,6 +687,7 @@ public class POPGuidance : MonoBehaviour
                     if (Variable.rowHero[i, q] != null)
                     {
                         skillPos.position = UICombat.Ins.skillT[i, q].transform.position;
+                        i = 2;
                         break;
                     }
                 }

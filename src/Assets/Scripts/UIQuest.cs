@@ -110,6 +110,8 @@ public class UIQuest : UIBase {
                         UpdateSlider(float.Parse(Data.qusetData[i].award[1]) * Data.qusetData[i].numOrID);
                     } else if (Data.qusetData[i].state == 0) {
                         UpdateSlider(float.Parse(Data.qusetData[i].award[1]) * Data.qusetData[i].accomplishNum);
+                    } else {
+                        UpdateSlider(Data.qusetData[i].hy);
                     }
                 } else {
                     HY_Slider.maxValue += float.Parse(Data.qusetData[i].award[1]);
@@ -411,6 +413,8 @@ public class UIQuest : UIBase {
                         UpdateSlider(float.Parse(Data.qusetData[i].award[1]) * Data.qusetData[i].numOrID);
                     } else if (Data.qusetData[i].state == 0) {
                         UpdateSlider(float.Parse(Data.qusetData[i].award[1]) * Data.qusetData[i].accomplishNum);
+                    } else {
+                        UpdateSlider(Data.qusetData[i].hy);
                     }
                 } else {
                     if (Data.qusetData[i].state == 2) {

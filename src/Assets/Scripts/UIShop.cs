@@ -55,7 +55,7 @@ public class UIShop : UIBase
         {
             MelneLix.Singleton<ZXUIManager>.Instance.ClosePanel<UIShop>();
 
-            if (!UIHome.Ins.gameObject.activeSelf || UIHome.Ins.transform.position != Vector3.zero && UICombat.Ins)
+            if ((!UIHome.Ins.gameObject.activeSelf || UIHome.Ins.transform.position != Vector3.zero) && UICombat.Ins)
             {
                 if (UICombat.Ins.mask.activeSelf)
                 {

@@ -467,6 +467,7 @@ public class UIInfo : UIBase
             else
             {
                 //如果是已解锁的官职，添加一个点击事件:跳转弹窗界面
+                addBtn.onClick.RemoveAllListeners();
                 addBtn.onClick.AddListener(() =>
                 {
                     if (POID != PO.name)

@@ -185,6 +185,7 @@ public class UICornucopia : UIBase
         animG.alpha = 1;
         animG.gameObject.SetActive(false);
         sw.transform.SetParent(animG.transform);//重置声望位置
+        sw.gameObject.SetActive(true);
         UpdateInfo();//更新信息
     }
     /// <summary>

@@ -992,6 +992,7 @@ public class UIHome : UIBase
             {
                 city_2_button[Data.occupyNumber - 22].targetGraphic = cityAnim_2[Data.occupyNumber - 22];
                 city_2_button[Data.occupyNumber - 22].enabled = true;
+                city_2_button[Data.occupyNumber - 22].onClick.RemoveAllListeners();
                 city_2_button[Data.occupyNumber - 22].onClick.AddListener(() =>
                 {
                     if (!UIYun.Ins.IsPlay)
@@ -1008,6 +1009,7 @@ public class UIHome : UIBase
             {
                 city_3_button[Data.occupyNumber - 41].targetGraphic = cityAnim_3[Data.occupyNumber - 41];
                 city_3_button[Data.occupyNumber - 41].enabled = true;
+                city_3_button[Data.occupyNumber - 41].onClick.RemoveAllListeners();
                 city_3_button[Data.occupyNumber - 41].onClick.AddListener(() =>
                 {
                     if (!UIYun.Ins.IsPlay)
