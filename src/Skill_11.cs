@@ -24,6 +24,7 @@ public class Skill_11 : MonoBehaviour{
 	void Start(){
 		this.gameObject.SetActive (false);
 		anim.loop = false;
+		anim.state.Complete += OnEndAnim;
 		box.enabled = false;
     }
 

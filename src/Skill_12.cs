@@ -61,7 +61,7 @@ public class Skill_12 : MonoBehaviour{
 			for (int b = 0; b < 3; b++) {
 				if ((Variable.rowHero[a, b]) != null) {
 					if (Variable.rowHero [a, b].wdIsOpen)
-						break;
+						continue;
 					
 					StartCoroutine (IUpdate (Variable.rowHero [a, b], index));
 					anim[index].transform.parent = Variable.rowHero [a, b].HeroPos.GetChild (0);
@@ -72,7 +72,7 @@ public class Skill_12 : MonoBehaviour{
 			}
 		}
 
-		for (int i = 0; i < index; i++) {
+		for (int i = 0; i <= index; i++) {
 			anim [i].transform.parent = transform;
 			anim [i].gameObject.SetActive (false);
 		}

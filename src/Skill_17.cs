@@ -20,7 +20,7 @@ public class Skill_17 : MonoBehaviour{
 
 	void Start(){
 		anim.AnimationName = null;
-		anim.state.End += OnEndAnim;
+		anim.state.Complete += OnEndAnim;
 		anim.state.Event += HandleEvent;
 		anim.loop = false;
 		this.gameObject.SetActive (false);

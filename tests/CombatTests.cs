@@ -130,6 +130,46 @@ namespace SanGuoTests
             }
         }
 
+        // 张辽's strike hits once on its event; 王朗's hides when its animation ends.
+        [Fact]
+        public void StrikeSkillsHitOnceAndHideWhenTheirAnimationEnds()
+        {
+            using (Player p = Start(lv: 10, edit: j => { j["h"] = new JArray("0", "8", "11"); j["HeroLv"]["8"] = j["HeroLv"]["11"] = 10; j["place_hero"][0][0] = "8"; j["place_hero"][0][2] = "11"; }))
+            {
+                Fight(p);
+                p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_0");
+                p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_2");
+                p.Command("wait 1");
+                Assert.True(Skill_8.Ins.gameObject.activeSelf);
+                Assert.False(Skill_8.Ins.transform.GetChild(0).GetComponent<BoxCollider2D>().enabled);
+                p.Command("wait 1");
+                Assert.False(Skill_11.Ins.gameObject.activeSelf);
+            }
+        }
+
+        // 诸葛亮's and 汉献帝's formations leave a hero that rests: its effect goes back to the skill, hidden.
+        [Fact]
+        public void AFormationSkillTakesItsEffectBackFromAHeroThatLeaves()
+        {
+            using (Player p = Start(lv: 10, edit: j => { j["h"] = new JArray("0", "12", "13"); j["HeroLv"]["12"] = j["HeroLv"]["13"] = 10; j["place_hero"][0] = new JArray("12", "13", "0"); }))
+            {
+                Fight(p);
+                p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_0");
+                p.Command("tap " + Bar + "Skills/Hang_0/SkillBtn_0_1");
+                p.Command("tap " + Bar + "Btns/WJ_btn");
+                p.Command("tap Canvas/UIHeroInfo/HeroTog/Viewport/Content/0");
+                Assert.Equal("ok", p.Command("tap Canvas/UIHeroInfo/HeroInfo/Combat_btn"));
+                p.Command("wait 0.1");
+                foreach (MonoBehaviour skill in new MonoBehaviour[] { Skill_12.Ins, Skill_13.Ins })
+                {
+                    // two effects stay on the heroes left; the other four are back, hidden
+                    Assert.True(skill.gameObject.activeSelf);
+                    Assert.Equal(4, skill.transform.childCount);
+                    Assert.All(skill.transform.Cast<Transform>(), t => Assert.False(t.gameObject.activeSelf));
+                }
+            }
+        }
+
         [Fact]
         public void TheBossOfTheFifthStageLeavesABoxThatPaysThroughPOPAward()
         {

@@ -776,7 +776,7 @@ public class Hero : MonoBehaviour
                         {
                             if (Variable.rowHero[i, j].wdIsOpen)
                             {
-                                break;
+                                continue;
                             }
                             var allHp = Variable.rowHero[i, j].MBHP * hpPrecent;
                             Log.W_Green(Variable.rowHero[i, j].h.Name + "恢复" + allHp);

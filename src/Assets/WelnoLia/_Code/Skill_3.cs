@@ -31,7 +31,7 @@ public class Skill_3 : MonoBehaviour
 
     public void OnPlay(double hurt)
     {
-        StopCoroutine(IPlay());
+        StopAllCoroutines();
         Hurt = hurt;
         if (!gameObject.activeSelf)
         {
@@ -42,6 +42,7 @@ public class Skill_3 : MonoBehaviour
         b = true;
         anim[0].AnimationName = null;
         anim[0].AnimationName = "animation2";
+        StartCoroutine(IPlay());
     }
 
     IEnumerator IPlay()
@@ -83,7 +84,7 @@ public class Skill_3 : MonoBehaviour
     /// </summary>
     public void GPlay()
     {
-        StopCoroutine(IPlay());
+        StopAllCoroutines();
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
@@ -93,5 +94,6 @@ public class Skill_3 : MonoBehaviour
         b = true;
         anim[0].AnimationName = null;
         anim[0].AnimationName = "animation2";
+        StartCoroutine(IPlay());
     }
 }

@@ -59,7 +59,7 @@ public class Skill_4 : MonoBehaviour
                 {
                     if (Variable.rowHero[i, j].wdIsOpen)
                     {
-                        break;
+                        continue;
                     }
                     StartCoroutine(IUpdate(Variable.rowHero[i, j], index));
                     anim[index].transform.parent = Variable.rowHero[i, j].HeroPos.GetChild(0);
@@ -105,6 +105,7 @@ public class Skill_4 : MonoBehaviour
                         isOpen = false;
                         Log.W_Green("小乔：技能结束");
                         StartCoroutine(IClose());
+                        return;
                     }
 
                     for (int i = 0; i < 2; i++)
@@ -115,7 +116,7 @@ public class Skill_4 : MonoBehaviour
                             {
                                 if (Variable.rowHero[i, j].wdIsOpen)
                                 {
-                                    break;
+                                    continue;
                                 }
                                 double _hp = Variable.rowHero[i, j].MBHP * Num;
                                 UICombat.Ins.TextAnim(Variable.rowHero[i, j].Hp_slider_transfrom.position, Tools.DoubleToAa(_hp), true, EnumType.IColor.g);

@@ -47,7 +47,7 @@ public class Skill_8 : MonoBehaviour
     IEnumerator ITime()
     {
         yield return new WaitForSecondsRealtime(0.01f);
-        box.enabled = true;
+        box.enabled = false;
     }
 
     public void OnPlay(double hurt)
