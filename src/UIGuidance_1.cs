@@ -12,7 +12,7 @@ public class UIGuidance_1 : MonoBehaviour {
         if (name != "Boss")
         {
             dog = GetComponent<SkeletonAnimation>();
-            dog.state.End += OnEndAnim;
+            dog.state.Complete += OnEndAnim;
         }
 
         SJ.AnimationName = null;

@@ -258,7 +258,11 @@ namespace SanGuoTests
             using (Player p = TestGame.Boot(dir))
             {
                 Assert.Equal(2f, Variable.buffAdd[id]);
-                p.Command("wait 301");
+                // the same buff again before any combat adds its time to the one timer
+                BuffManager.Ins.AddBuff(id, 60);
+                p.Command("wait 10");
+                Assert.InRange(Data.buffCD[id], 345, 350);
+                p.Command("wait 351");
                 Assert.Equal(1f, Variable.buffAdd[id]);
                 Assert.False(UIHome.Ins.Buff[id].activeSelf);
             }
@@ -343,6 +347,15 @@ namespace SanGuoTests
 
         static object Get(object o, string field) { return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
 
+        // The hit that a hero books on an enemy of his own class.
+        static double Hit(Hero h, Enemy e)
+        {
+            typeof(Hero).GetProperty("E").SetValue(h, e);
+            e.ec.prof = h.h.prof;
+            Call(h, "HeroAtt");
+            return (double)Get(h, "JSATT");
+        }
+
         [Fact]
         public void ClassCounterAddsOrTakesThirtyPercentOfAHerosHit()
         {
@@ -363,6 +376,50 @@ namespace SanGuoTests
                 Assert.Equal(Math.Ceiling(h.MBATT * (1 + 0.3f)), Hit(EnumType.ProfType.Infantry));
                 Assert.Equal(h.MBATT, Hit(EnumType.ProfType.Cavalryman));
                 Assert.Equal(Math.Ceiling(h.MBATT * (1 - 0.3f)), Hit(EnumType.ProfType.Archer));
+            }
+        }
+
+        // 赵云 at level 100 hits bosses 50% harder (113), however often his stats are worked out again.
+        [Fact]
+        public void ABossTakesAHerosBossBonusOnceAndAScopeHitLeavesTheBookedHit()
+        {
+            using (Player p = Start(lv: 100))
+            {
+                Fight(p);
+                Hero h = Variable.rowHero[0, 1];
+                Enemy e = Enemies()[0];
+                e.ec.enemyType = EnumType.EnemyType.boss;
+                HeroContrler.Ins.UpdateHero();
+                double booked = Hit(h, e);
+                Assert.Equal(Math.Ceiling(h.MBATT * (1 + 0.5f)), booked);
+                // a scope hit worked out while the booked hit is on its way leaves it alone
+                h.GetHurt(e);
+                Assert.Equal(booked, (double)Get(h, "JSATT"));
+            }
+        }
+
+        // 黄忠 from level 25 hits 50% harder while his troops are under a tenth (116), and again in a later stage.
+        [Fact]
+        public void AHeroLowOnTroopsHitsHarderUntilHealed()
+        {
+            using (Player p = Start(edit: j => { j["h"] = new JArray("0", "5"); j["HeroLv"]["5"] = 25; j["place_hero"][0][0] = "5"; }))
+            {
+                Fight(p);
+                Hero h = Variable.rowHero[0, 0];
+                p.Command("wait 1");
+                Assert.Equal(h.MBATT, Hit(h, Enemies()[0]));
+                for (int stage = 0; stage < 2; stage++)
+                {
+                    h.HP = h.MBHP * 0.05;
+                    p.Command("wait 0.1");
+                    Assert.Equal(Math.Ceiling(h.MBATT * (1 + 0.5f)), Hit(h, Enemies()[0]));
+                    h.HP = h.MBHP;
+                    p.Command("wait 0.1");
+                    Assert.Equal(h.MBATT, Hit(h, Enemies()[0]));
+                    Data.nextLvIsOn = true;
+                    p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
+                    p.Command("wait 3");
+                }
             }
         }
 

@@ -331,6 +331,8 @@ public class Hero : MonoBehaviour
         isAtt = false;
         isOne = true;
         isHurt = false;
+        //低血量检查随对象停了，116重新开始
+        hpAtt = 0;
 
         SetHeroAnimation();
         DieAnim.SetActive(false);
@@ -477,6 +479,7 @@ public class Hero : MonoBehaviour
             hpBuff_135 = 0f;
             JSATT_buff = 0f;
             MBHP_buff = 0f;
+            addBossHurt = 0f;
             IgnoreAtt = 0f;
             MBPro = 0;
             JTPro = 0;
@@ -484,6 +487,7 @@ public class Hero : MonoBehaviour
             MBTime = 0;
             JTM = 0;
             XRV = 0;
+            isOneAdd = false;
             isIgnore = false;
             isMB = false;
             wdIsOpen = false;
@@ -672,7 +676,7 @@ public class Hero : MonoBehaviour
     {
         double hp_base = (float)DataList.LvData[lv][1] * h.hp * (1 + hpBuff + hpBuff_135);
         //总=官职（×上一步计算的%之和）+战友情谊（×上一步计算）
-        return Math.Ceiling((hp_base + FJMB
+        return Math.Ceiling((hp_base + hp_base * bonus_DHP
                 + hp_base * bonus_GZHP + hp_base * bonus_FHHP) * bonus_ZZ * (1 + MBHP_buff));
     }
     public void UpdateHPSlider()
@@ -776,7 +780,7 @@ public class Hero : MonoBehaviour
                         {
                             if (Variable.rowHero[i, j].wdIsOpen)
                             {
-                                break;
+                                continue;
                             }
                             var allHp = Variable.rowHero[i, j].MBHP * hpPrecent;
                             Log.W_Green(Variable.rowHero[i, j].h.Name + "恢复" + allHp);
@@ -1167,6 +1171,8 @@ public class Hero : MonoBehaviour
         isDie = false;
         Variable.rowHero[Hang, Lie] = this;
         StopAllCoroutines();
+        //低血量检查停了，116重新开始
+        hpAtt = 0;
         SetAnim("yidong");
         tag = "Hero";
     }
@@ -1544,7 +1550,8 @@ public class Hero : MonoBehaviour
     {
         //影响下武将攻击属性
         double heroAtt = UnityEngine.Random.Range(0.8f, 1.2f) * MBATT * (1 + bonushurt) + ATT_baowu;
-        JSATT = heroAtt * (1 + JSATT_buff);
+        //局部的，不改普攻已记下的伤害
+        double JSATT = heroAtt * (1 + JSATT_buff);
 
         if ((int)_e.ec.enemyType == 0)
         {
@@ -1562,12 +1569,13 @@ public class Hero : MonoBehaviour
     IEnumerator IHPATT(float att)
     {
         yield return null;
-        Log.E("生命值低于10%，增加最终输出");
         if (!isOneAdd)
         {
             if (HP < MBHP * 0.1f && !isOneAdd)
             {
+                Log.E("生命值低于10%，增加最终输出");
                 JSATT_buff += att;
+                isOneAdd = true;
             }
         }
         else
@@ -1575,8 +1583,11 @@ public class Hero : MonoBehaviour
             if (HP >= MBHP * 0.1f && isOneAdd)
             {
                 JSATT_buff -= att;
+                isOneAdd = false;
             }
         }
+        //每帧检查
+        StartCoroutine(IHPATT(att));
     }
     IEnumerator IWD(float time)
     {

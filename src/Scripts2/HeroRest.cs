@@ -25,6 +25,7 @@ public class HeroRest
     private HeroClass h;
     private float bonus_ZZ;
     private float bonus_GZHP;
+    private float bonus_DHP;
     private float FJMB;
 
     public HeroRest(string heroID)
@@ -48,7 +49,7 @@ public class HeroRest
         }
         //装备加成
         float bonus_WA = 1;
-        float bonus_DHP = 0;
+        bonus_DHP = 0;
         float equip_401 = 0;
         for (int i = 0; i < h.equipID.Length; i++)
         {
@@ -112,7 +113,7 @@ public class HeroRest
     public double GetHPAttPro(double hp, int lv)
     {
         double hp_base = hp * HPBuff(lv);
-        return Math.Ceiling((hp_base + FJMB + hp_base * bonus_GZHP) * bonus_ZZ * (1 + Skill("111", lv) * 0.01f));
+        return Math.Ceiling((hp_base + hp_base * bonus_DHP + hp_base * bonus_GZHP) * bonus_ZZ * (1 + Skill("111", lv) * 0.01f));
     }
 
     /// <summary>

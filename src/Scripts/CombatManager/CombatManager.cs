@@ -199,7 +199,7 @@ public class CombatManager : MonoBehaviour
                 }
                 else
                 {
-                    if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+                    if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
                     {
                         HW();
                     }
@@ -312,7 +312,7 @@ public class CombatManager : MonoBehaviour
         {
             if (randomTime <= 0)
             {
-                if (UnityEngine.Random.Range(0, randomPro) < 50)
+                if (UnityEngine.Random.Range(0, 100) < randomPro)
                 {
                     GameObject go = ZXResourceManager.Instance.SpawnObj("RandomEvent");
                     go.transform.SetParent(UICombat.Ins.randomEvent);

@@ -164,6 +164,7 @@ public class Enemy : MonoBehaviour
 
     // 是否被眩晕了
     private bool isMB;
+    private float mbEnd;
 
     // 是否被嘲讽了
     private bool isJT;
@@ -1096,6 +1097,7 @@ public class Enemy : MonoBehaviour
 
                 SetAnim("yidong");
 
+                time = 0;
                 if (h <= 0)
                 {
                     SetAnim("yidong");
@@ -1106,8 +1108,6 @@ public class Enemy : MonoBehaviour
                     isATT = false;
                 }
 
-
-                time = 0;
 
                 isAtt = false;
             }
@@ -2286,7 +2286,7 @@ public class Enemy : MonoBehaviour
 
             tag = "NotEnemy";
 
-            OnAttDie(s.Hurt);
+            OnAttDie(h);
         }
         else
         {
@@ -2469,7 +2469,7 @@ public class Enemy : MonoBehaviour
 
             tag = "NotEnemy";
 
-            OnAttDie(s.Hurt);
+            OnAttDie(h);
         }
         else
         {
@@ -2591,6 +2591,8 @@ public class Enemy : MonoBehaviour
     public void MB(float time)
     {
         isMB = true;
+        // 多次眩晕，以最晚结束的为准
+        mbEnd = Mathf.Max(mbEnd, Time.realtimeSinceStartup + time);
 
         StartCoroutine(IMB(time));
     }
@@ -2600,7 +2602,8 @@ public class Enemy : MonoBehaviour
     {
         yield return new WaitForSecondsRealtime(time);
 
-        isMB = false;
+        if (Time.realtimeSinceStartup >= mbEnd)
+            isMB = false;
     }
 
     // 嘲讽

@@ -1560,7 +1560,7 @@ public class UICombat : MonoBehaviour
             {
                 if (Data.place_hero[i, j] != null)
                 {
-                    int _a = Mathf.Min(DataList.LvData.Count - 1, Data.HeroLv[Data.place_hero[i, j]] + j - 1);
+                    int _a = Mathf.Min(DataList.LvData.Count - 1, Data.HeroLv[Data.place_hero[i, j]]);
                     if (Goods.GetJG >= DataList.LvData[_a][2] * DataList.HeroData[Data.place_hero[i, j]].money && _a != DataList.LvData.Count - 1)
                     {
                         isShow = true;

@@ -71,6 +71,12 @@ public class BuffManager : MonoBehaviour
         {
             Data.buffCD[ID] = times;
         }
+        else if (iBuff[ID] != null)
+        {
+            // 已在计时：加上时间，只留一条计时
+            StopCoroutine(iBuff[ID]);
+            Data.buffCD[ID] += times;
+        }
         if (UICombat.Ins)
             UICombat.Ins.Buff[ID].SetActive(true);
         UIHome.Ins.Buff[ID].SetActive(true);
