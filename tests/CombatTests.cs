@@ -283,6 +283,32 @@ namespace SanGuoTests
             }
         }
 
+        // The top level is the level table's length: +10 two levels below it and MAX three below reach it; the gain
+        // shown is the deployed hero's, with its buffs; the state list has a row an entry.
+        [Fact]
+        public void TheHeroScreenLevelsUpToTheTopLevel()
+        {
+            TestGame.Tables();
+            int top = DataList.LvData.Count;
+            using (Player p = Start(lv: top - 2, edit: j => { j["h"] = new JArray("0", "2"); j["HeroLv"]["2"] = top - 3; j["Goods"]["1"] = 1e52; }))
+            {
+                Fight(p);
+                p.Command("tap " + Bar + "Btns/WJ_btn");
+                p.Command("tap Canvas/UIHeroInfo/Buttons/LvNum_btn");
+                double att = (DataList.LvData[top - 1][0] - DataList.LvData[top - 3][0]) * Variable.rowHero[0, 1].AttAllBuff;
+                Assert.Contains("AttAdd_text \"(+" + Tools.DoubleToAa(att) + ")\"", p.Show("Canvas/UIHeroInfo/HeroInfo/Stats"));
+                p.Command("tap Canvas/UIHeroInfo/HeroInfo/LvUp_btn");
+                Assert.Equal(top, Data.HeroLv["0"]);
+                p.Command("tap Canvas/UIHeroInfo/Buttons/State_btn");
+                Assert.Equal(CombatManager.Ins.row_place[0, 1].Info.Count, Player.Find("Canvas/UIHeroInfo/HeroOtherInfo/State/Viewport/Content").transform.childCount);
+                p.Command("tap Canvas/UIHeroInfo/Buttons/State_btn");
+                p.Command("tap Canvas/UIHeroInfo/HeroTog/Viewport/Content/2");
+                p.Command("tap Canvas/UIHeroInfo/Buttons/LvNum_btn");
+                p.Command("tap Canvas/UIHeroInfo/HeroInfo/LvUp_btn");
+                Assert.Equal(top, Data.HeroLv["2"]);
+            }
+        }
+
         [Fact]
         public void TheDrawerLevelsUpWithMeritAndRefusesWhenShort()
         {
@@ -298,6 +324,26 @@ namespace SanGuoTests
                 p.Command("tap " + Drawer + "Heroes/Hero_0/0[0]");
                 Assert.Equal(2, Data.HeroLv["0"]);
                 Assert.Contains("军功不足", p.Show("Canvas/POPHint"));
+            }
+        }
+
+        // +10 three levels below the top stops at it; the state list has a row an entry.
+        [Fact]
+        public void TheDrawerStopsAtTheTopLevel()
+        {
+            TestGame.Tables();
+            int top = DataList.LvData.Count;
+            using (Player p = Start(lv: top - 3, edit: j => j["Goods"]["1"] = 1e52))
+            {
+                Fight(p);
+                p.Command("tap " + Bar + "showHeroInfo_btn");
+                p.Command("wait 1");
+                p.Command("tap " + Drawer + "Top/LvNumber/Lv10");
+                Assert.Equal("ok", p.Command("tap " + Drawer + "Heroes/Hero_0/0[0]"));
+                Assert.Equal(top, Data.HeroLv["0"]);
+                p.Command("tap " + Drawer + "Heroes/Hero_0/0[1]");
+                Transform rows = Player.Find("Canvas/UICombat(Clone)/HeroBar/showParent/HeroInfo/NewPOPHeroInfo/HeroOtherInfo/Lists/State/Viewport/Content").transform;
+                Assert.Equal(CombatManager.Ins.row_place[0, 1].Info.Count, rows.childCount);
             }
         }
 

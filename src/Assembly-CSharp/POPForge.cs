@@ -112,11 +112,11 @@ public class POPForge : PopUpBase
         {
             if (Const.PaySQ_qh[Data.payNewEquipNumber] <= Goods.GetQH)
             {
-                Goods.SubQH(Const.PaySQ_qh[Data.payNewEquipNumber]);
-                Data.payNewEquipNumber++;
                 NewEquip newEquip = Goods.ForgeDesNewEquip(_newEquipId);
                 if (Goods.AddNewEquip(_newEquipId, newEquip))
                 {
+                    Goods.SubQH(Const.PaySQ_qh[Data.payNewEquipNumber]);
+                    Data.payNewEquipNumber++;
                     dicDesNewEquipItems[_newEquipId].SetActive(false);
                     UIManager.Ins.Hint("神器重铸成功");
                 }

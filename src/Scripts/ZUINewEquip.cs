@@ -227,7 +227,7 @@ public class ZUINewEquip : MonoBehaviour
             Data.payNewEquipNumber++;
             int num = Data.dicDesNewEquips.Count + Data.dicNewEquips.Count;
             Log.L("当前抽取次数" + num);
-            if (Data.dicNewEquips.Count + Data.dicDesNewEquips.Count != DataList.NewEquipData.Count)
+            if (num + 1 != DataList.NewEquipData.Count)
                 payQHNum.text = Tools.DoubleToAa(Const.PaySQ_qh[Data.payNewEquipNumber]);
             else
                 payQHNum.gameObject.SetActive(false);

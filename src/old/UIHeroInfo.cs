@@ -345,7 +345,7 @@ public class UIHeroInfo : UIBase
             jg = 0;
             if (Data.HeroLv.ContainsKey(nowHeroID))
             {
-                for (int i = 1; i < DataList.LvData.Count - Data.HeroLv[nowHeroID] - 1; i++)
+                for (int i = 1; i < DataList.LvData.Count - Data.HeroLv[nowHeroID] + 1; i++)
                 {
                     jg += DataList.LvData[Data.HeroLv[nowHeroID] + i - 1][2] * DataList.HeroData[nowHeroID].money;
                     AddLv = i;
@@ -401,7 +401,7 @@ public class UIHeroInfo : UIBase
                             heroHpAdd.text = heroAttAdd.text = string.Empty;
                         }
                     }
-                    else
+                    else if (!isFighting.activeSelf)
                     {
                         HeroRest heroRest = HeroContrler.Ins.GetHero(nowHeroID);
                         int num = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
@@ -447,7 +447,7 @@ public class UIHeroInfo : UIBase
             UIManager.Ins.Hint("军功不足");
             return;
         }
-        if (Data.HeroLv[nowHeroID] >= DataList.LvData.Count - 1)
+        if (Data.HeroLv[nowHeroID] >= DataList.LvData.Count)
         {
             UIManager.Ins.Hint("武将已经升至最高等级");
             return;
@@ -463,7 +463,7 @@ public class UIHeroInfo : UIBase
                 {
                     isOn = true;
                     int num = Data.HeroLv[nowHeroID] + AddLv;
-                    Data.HeroLv[nowHeroID] = Mathf.Min(num, DataList.LvData.Count - 1);
+                    Data.HeroLv[nowHeroID] = Mathf.Min(num, DataList.LvData.Count);
                     if (Variable.rowHero[i, j] != null)
                     {
                         try
@@ -487,7 +487,7 @@ public class UIHeroInfo : UIBase
         else
         {
             int num = Data.HeroLv[nowHeroID] + AddLv;
-            Data.HeroLv[nowHeroID] = Mathf.Min(num, DataList.LvData.Count - 1);
+            Data.HeroLv[nowHeroID] = Mathf.Min(num, DataList.LvData.Count);
         }
 
         UpdateHeroInfo();
@@ -1233,7 +1233,7 @@ public class UIHeroInfo : UIBase
                                     continue;
                                 }
                             }
-                            if (CombatManager.Ins.row_place[i, j].Info.Count < StateItem.Count)
+                            if (k < StateItem.Count)
                             {
                                 StateItem[k].SetActive(true);
                                 string[] des = CombatManager.Ins.row_place[i, j].Info[k].Split('|');

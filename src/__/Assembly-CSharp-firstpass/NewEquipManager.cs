@@ -230,11 +230,12 @@ public class NewEquipManager
 				Log.W (DataList.HeroData [AppearHero [i]].Name);
 				//-消耗军功
 				double jgCost = 0;
-				for (int j = 1; j < DataList.LvData.Count - Data.HeroLv [AppearHero [i]] - 1; j++) {
+				//-区段内各级都付得起时，在区段末尾结算
+				for (int j = 1; j <= DataList.LvData.Count - Data.HeroLv [AppearHero [i]] - 1; j++) {
 					double upgrade = DataList.LvData [Data.HeroLv [AppearHero [i]] + j - 2] [2] * DataList.HeroData [AppearHero [i]].money;
 					Log.W ("升级消耗:" + upgrade);
 					jgCost = jgCost + upgrade;
-					if (Goods.GetJG < jgCost || JGzone < upgrade) {
+					if (Goods.GetJG < jgCost || JGzone < upgrade || j == DataList.LvData.Count - Data.HeroLv [AppearHero [i]] - 1) {
 						jgCost -= upgrade;
 						if (Goods.GetJG >= jgCost) {
 							Goods.SubJG (jgCost);

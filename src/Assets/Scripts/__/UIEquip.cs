@@ -479,7 +479,7 @@ public class UIEquip : UIBase
             {
                 SJ_G.alpha = 0;
             }
-            else if (HC_G.alpha != 1)
+            else if (HC_G.alpha != 0)
             {
                 HC_G.alpha = 0;
             }
@@ -787,7 +787,7 @@ public class UIEquip : UIBase
         {
             for (int i = 0; i < info[1].transform.GetChild(0).GetChild(0).childCount; i++)
             {
-                info[1].transform.GetChild(i).gameObject.SetActive(false);
+                info[1].transform.GetChild(0).GetChild(0).GetChild(i).gameObject.SetActive(false);
             }
             return;
         }
@@ -1116,7 +1116,7 @@ public class UIEquip : UIBase
     /// </summary>
     private void Compound()
     {
-        if (Data.Goods[BSID] >= 5 && Goods.GetJB > (jb * sliderNum.value))
+        if (Data.Goods[BSID] >= 5 && Goods.GetJB >= (jb * sliderNum.value))
         {
             if (SanGuoStatistics.Ins != null)
             {
@@ -1183,7 +1183,7 @@ public class UIEquip : UIBase
             cg.alpha = Mathf.Min((cg.alpha -= 0.1f), 1);
         }
         yield return new WaitForSecondsRealtime(time * 0.1f);
-        if (cg.alpha != 1 && gameObject.activeSelf)
+        if (cg.alpha != (b ? 1 : 0) && gameObject.activeSelf)
         {
             StartCoroutine(IFade(cg, time, b));
         }

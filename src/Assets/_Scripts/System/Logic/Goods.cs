@@ -178,7 +178,7 @@ public class Goods
             Data.Goods[equipID]++;
         }
 
-        EquipClass equipClass=new EquipClass();
+        EquipClass equipClass=null;
         if (DataList.EquipData.ContainsKey(equipID))
         {
             equipClass = DataList.EquipData[equipID];

@@ -334,7 +334,7 @@ public class NewPOPHeroInfo : MonoBehaviour
         }
         else if (lvNumber[1].isOn)
         {
-            lv = 10;
+            lv = Math.Min(10, DataList.LvData.Count - Data.HeroLv[ID]);
         }
         else if (lvNumber[2].isOn)
         {
@@ -409,7 +409,7 @@ public class NewPOPHeroInfo : MonoBehaviour
                             if (item.Key != 10)
                             {
                                 string info = string.Empty;
-                                if (Data.HeroLv[nowHeroID] > 1 && DataList.SkillData[nowHeroID].info.Count > 1)
+                                if (Data.HeroLv[nowHeroID] > 1 && DataList.SkillData[DataList.HeroData[nowHeroID].skill[item.Key][0]].info.Count > 1)
                                 {
                                     info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[item.Key][0]].info[1].Replace("<value>",DataList.HeroData[nowHeroID].skill[item.Key][1].ToString());
                                 }
@@ -430,7 +430,7 @@ public class NewPOPHeroInfo : MonoBehaviour
                             if (item.Key != 10)
                             {
                                 string _info = string.Empty;
-                                if (Data.HeroLv[nowHeroID] > 1 && DataList.SkillData[nowHeroID].info.Count > 1)
+                                if (Data.HeroLv[nowHeroID] > 1 && DataList.SkillData[DataList.HeroData[nowHeroID].skill[item.Key][0]].info.Count > 1)
                                 {
                                     _info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[item.Key][0]].info[1].Replace("<value>", DataList.HeroData[nowHeroID].skill[item.Key][1].ToString());
                                 }
@@ -579,7 +579,7 @@ public class NewPOPHeroInfo : MonoBehaviour
                             }
                         }
 
-                        if (CombatManager.Ins.row_place[i, k].Info.Count < StateItem.Count)
+                        if (j < StateItem.Count)
                         {
                             StateItem[j].SetActive(true);
                             string[] infos = CombatManager.Ins.row_place[i, k].Info[j].Split('|');
