@@ -67,7 +67,8 @@ namespace SanGuoHost
                     Engine.Frame();
                     break;
                 case "touch":
-                    float[] xy = arg.Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                    float[] xy = Numbers(arg, 2);
+                    if (xy == null) return "usage: touch X Y";
                     Input.Press(new Vector2(xy[0], xy[1]));
                     Engine.Frame();
                     Input.Release();
@@ -75,7 +76,8 @@ namespace SanGuoHost
                     result = "ok";
                     break;
                 case "drag":
-                    float[] d = arg.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    float[] d = Numbers(arg, 4);
+                    if (d == null) return "usage: drag X1 Y1 X2 Y2";
                     Input.Press(new Vector2(d[0], d[1]));
                     Engine.Frame();
                     for (int i = 1; i <= 10; i++)
@@ -92,12 +94,16 @@ namespace SanGuoHost
                     GameObject sg = sp > 0 ? Find(arg.Substring(0, sp)) : null;
                     Slider slider = sg == null ? null : sg.GetComponent<Slider>();
                     if (slider == null) return "no active slider at " + arg;
-                    slider.value = float.Parse(arg.Substring(sp + 1), CultureInfo.InvariantCulture);
+                    float[] value = Numbers(arg.Substring(sp + 1), 1);
+                    if (value == null) return "usage: slide PATH VALUE";
+                    slider.value = value[0];
                     Engine.Frame();
                     result = "ok";
                     break;
                 case "wait":
-                    Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                    float[] seconds = Numbers(arg, 1);
+                    if (seconds == null) return "usage: wait SECONDS";
+                    Engine.Run(seconds[0]);
                     result = "ok";
                     break;
                 case "show":
@@ -113,6 +119,18 @@ namespace SanGuoHost
             return result;
         }
 
+        // The first count numbers of a line, or null if it holds fewer or a word in their place.
+        static float[] Numbers(string arg, int count)
+        {
+            string[] words = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            float[] n = new float[count];
+            for (int i = 0; i < count; i++)
+            {
+                if (i >= words.Length || !float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i])) return null;
+            }
+            return n;
+        }
+
         // A path of names from a root; "name[i]" takes the i-th active child of that name.
         public static GameObject Find(string path)
         {
@@ -122,7 +140,7 @@ namespace SanGuoHost
                 string name = seg;
                 int index = 0;
                 int b = seg.IndexOf('[');
-                if (b > 0 && seg.EndsWith("]")) { name = seg.Substring(0, b); index = int.Parse(seg.Substring(b + 1, seg.Length - b - 2)); }
+                if (b > 0 && seg.EndsWith("]")) { name = seg.Substring(0, b); if (!int.TryParse(seg.Substring(b + 1, seg.Length - b - 2), NumberStyles.None, CultureInfo.InvariantCulture, out index)) return null; }
                 var candidates = (t == null ? Engine.AllObjects().Where(o => o.transform.parent == null) : t.Cast<Transform>().Select(c => c.gameObject))
                     .Where(o => o.name == name && o.activeInHierarchy).ToList();
                 if (index >= candidates.Count) return null;

@@ -221,11 +221,11 @@ public class Data
                 buffCD[i] = t[i];
             }
         }
-        if (isOne.Length != 26 || isOne == null)
+        if (isOne == null || isOne.Length != 26)
         {
             bool[] t = isOne;
             isOne = new bool[26];
-            for (int i = 0; i < t.Length; i++)
+            for (int i = 0; t != null && i < t.Length && i < isOne.Length; i++)
             {
                 isOne[i] = t[i];
             }

@@ -227,7 +227,7 @@ public class QusetManager : MonoBehaviour
         {
             return;
         }
-        float allTime = float.Parse(Const.TimeLimitQusetInfo[Const.TimeLimitQusetInfo.Length - 1].Split('|')[0]) * 3600;
+        float allTime = float.Parse(Const.TimeLimitQusetInfo[Const.TimeLimitQusetInfo.Length - 1].Split('|')[0], System.Globalization.CultureInfo.InvariantCulture) * 3600;
         //已经过的秒数
         float time = allTime - Variable.timeLimitQusetNumberS;
         //转生前攻占过的也算
@@ -240,7 +240,7 @@ public class QusetManager : MonoBehaviour
                 continue;
             }
             string[] info = Const.TimeLimitQusetInfo[i].Split('|');
-            if (time > float.Parse(info[0]) * 3600)
+            if (time > float.Parse(info[0], System.Globalization.CultureInfo.InvariantCulture) * 3600)
             {
                 Data.arrTimeLimitQusetState[i] = -1;
                 isChange = true;

@@ -21,7 +21,7 @@ namespace MelneLix
         {
             if (_EventDict.ContainsKey(eId))
             {
-                List<ZXEventHandler> list = _EventDict[eId];
+                List<ZXEventHandler> list = new List<ZXEventHandler>(_EventDict[eId]);
                 for (int i = 0; i < list.Count; i++)
                 {
                     if (list[i] != null)
@@ -37,7 +37,10 @@ namespace MelneLix
             if (handler == null)
             {
                 List<ZXEventHandler> list = new List<ZXEventHandler>();
-                _EventDict.Add(eId, list);
+                if (!_EventDict.ContainsKey(eId))
+                {
+                    _EventDict.Add(eId, list);
+                }
                 return;
             }
             if (!_EventDict.ContainsKey(eId))

@@ -17,7 +17,8 @@ namespace MelneLix
         public void Init()
         {
             SGdata = null;
-            bool isNew = !File.Exists(SavePath);
+            //空存档（写入被打断）按新游戏开始
+            bool isNew = !File.Exists(SavePath) || string.IsNullOrWhiteSpace(File.ReadAllText(SavePath));
             SabGuoData data;
             if (isNew)
             {
@@ -41,9 +42,13 @@ namespace MelneLix
             Write();
         }
 
+        //先写临时文件再替换，写入被打断时旧存档仍在
         private void Write()
         {
-            File.WriteAllText(SavePath, JsonConvert.SerializeObject(SGdata));
+            string temp = SavePath + ".tmp";
+            File.WriteAllText(temp, JsonConvert.SerializeObject(SGdata));
+            if (File.Exists(SavePath)) File.Replace(temp, SavePath, null);
+            else File.Move(temp, SavePath);
         }
     }
 }

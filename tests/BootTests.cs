@@ -47,6 +47,23 @@ namespace SanGuoTests
         }
 
         [Fact]
+        public void TheIntroRunsUnderTheDoubleSpeedBuffAndAMistypedLineIsAnswered()
+        {
+            using (Player p = TestGame.Boot(TestGame.NewSaveDir()))
+            {
+                // no home screen during the intro
+                UIHome.Ins = null;
+                NewEquipManager.isAddTime = true;
+                Data.AddTime_x2_time = 60;
+                Assert.Equal("ok", p.Command("wait 1"));
+                Assert.Equal("usage: touch X Y", p.Command("touch 1"));
+                Assert.Equal("usage: drag X1 Y1 X2 Y2", p.Command("drag 1 2 3"));
+                Assert.Equal("usage: wait SECONDS", p.Command("wait soon"));
+                Assert.Equal("ok", p.Command("touch 0 0"));
+            }
+        }
+
+        [Fact]
         public void APastLogoutPaysTheOfflineGold()
         {
             string dir = TestGame.SaveDir(d =>

@@ -92,6 +92,15 @@ namespace SanGuoTests
             });
             Assert.Equal(2, achievement.state);
             Assert.Equal(new[] { false, false }, Data.HY_Award);
+
+            // the next day's reset with the lottery countdown running and no home screen, on a 28 February
+            UIHome.Ins = null;
+            Variable.lotteryTime = 60;
+            Data.LogoutTime = "2025-02-27 10:00:00";
+            Variable.RolloutTime = "2025-02-28 12:00:00";
+            time.WeeHours();
+            Assert.Equal(60, Variable.lotteryTime);
+            Assert.Equal(12 * 3600, time.TimeS);
         }
 
         [Fact]

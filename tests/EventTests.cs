@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using MelneLix;
 using Xunit;
@@ -32,12 +31,16 @@ namespace SanGuoTests
         }
 
         [Fact]
-        public void RegisteringWithoutAHandlerTwiceThrows()
+        public void RegisteringWithoutAHandlerAgainKeepsTheEvent()
         {
-            // RegisterEvent(id, null) creates the list, so a second bare registration finds the key taken.
             var bus = new ZXEventManager();
+            var calls = new List<string>();
+            bus.RegisterEvent("E", (id, a) => calls.Add("first"));
+            bus.UnRegisterEvent("E");
             bus.RegisterEvent("E");
-            Assert.Throws<ArgumentException>(() => bus.RegisterEvent("E"));
+            bus.RegisterEvent("E", (id, a) => calls.Add("second"));
+            bus.RunEvent("E");
+            Assert.Equal(new[] { "second" }, calls);
         }
     }
 }

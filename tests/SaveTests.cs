@@ -1,4 +1,8 @@
+using System.IO;
+using System.Linq;
 using MelneLix;
+using Newtonsoft.Json.Linq;
+using SanGuoHost;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +16,8 @@ namespace SanGuoTests
         {
             Engine.Reset();
             Application.persistentDataPath = TestGame.NewSaveDir();
+            // a save left empty by an interrupted write starts a new game
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "SabGuoData.json"), "\n");
             new GameObject("SanGuoStatistics").AddComponent<SanGuoStatistics>();
             ZXSaveManager save = Singleton<ZXSaveManager>.Instance;
             save.Init();
@@ -37,6 +43,19 @@ namespace SanGuoTests
             Assert.Equal(4, Data.cityLv[5]);
             Assert.Equal(1.5f, Data.HeroSkillCD["3"]);
             Assert.Equal(3, Data.GuidanceID);
+        }
+
+        [Fact]
+        public void ASaveWhosePopupFlagsAreMissingOrTooManyStarts()
+        {
+            foreach (JToken isOne in new JToken[] { JValue.CreateNull(), new JArray(Enumerable.Repeat(true, 27)) })
+            {
+                using (Player p = TestGame.Boot(TestGame.SaveJson(j => j["isOne"] = isOne)))
+                {
+                    Assert.Equal(26, Data.isOne.Length);
+                    Assert.NotNull(Player.Find("Canvas/UIHome"));
+                }
+            }
         }
     }
 }

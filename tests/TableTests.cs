@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using MelneLix;
 using Xunit;
 
 namespace SanGuoTests
@@ -43,6 +45,24 @@ namespace SanGuoTests
             }
             // every skill unlock level is a level the table reaches
             Assert.True(DataList.HeroData.Values.SelectMany(h => h.skill.Keys).Max() <= DataList.LvData.Count);
+        }
+
+        [Fact]
+        public void TheTablesReadPointDecimalsOnADeviceThatWritesCommas()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            TestGame.ForgetTables();
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Singleton<ZXDataManager>.Instance.Init();
+                Assert.Equal(new[] { 0f, 0.1f, 0.2f }, DataList.EquipData["101"].QHPro.Take(3));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                TestGame.ForgetTables();
+            }
         }
     }
 }

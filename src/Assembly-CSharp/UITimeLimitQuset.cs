@@ -45,7 +45,7 @@ public class UITimeLimitQuset : UIBase
     private void SetQusetItems(GameObject go, int index)
     {
         string[] _cityTimeInfoArr = Const.TimeLimitQusetInfo[index].Split('|');
-        float _time = float.Parse(_cityTimeInfoArr[0]);
+        float _time = float.Parse(_cityTimeInfoArr[0], System.Globalization.CultureInfo.InvariantCulture);
         int _cityIndex = int.Parse(_cityTimeInfoArr[1]);
 
         //设置信息

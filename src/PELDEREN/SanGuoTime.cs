@@ -81,7 +81,7 @@ public class SanGuoTime : MonoBehaviour
         //聚宝盆倒计时
         if (Variable.JBPTime > 0)
         {
-            Variable.JBPTime -= Time.deltaTime;
+            Variable.JBPTime -= Time.unscaledDeltaTime;
         }
         else if (Variable.JBPTime == 0 && Variable.dayDiff >= 0 &&Variable.dayDiff<6)//享收一周聚宝盆
         {
@@ -144,7 +144,7 @@ public class SanGuoTime : MonoBehaviour
             Data.AddTime_x2_time -= deltaTime;
 
             //设置限时任务
-            if (Data.timeLimitQusetData != null || Data.timeLimitQusetData != string.Empty)
+            if (Data.timeLimitQusetData != null && Data.timeLimitQusetData != string.Empty)
             {
                 SetTimeLimitQuseTime();
             }
@@ -181,12 +181,12 @@ public class SanGuoTime : MonoBehaviour
                     int year = int.Parse(rolloutDay[0]);
                     int month = int.Parse(rolloutDay[1]);
                     int day = int.Parse(rolloutDay[2]) + 1;
-                    if (rolloutDay[1] == "1" || rolloutDay[1] == "3" || rolloutDay[1] == "5" || rolloutDay[1] == "7" || rolloutDay[1] == "8" || rolloutDay[1] == "10" || rolloutDay[1] == "12")
+                    if (month == 1 || month == 3 || month == 5 || month == 7 || month == 8 || month == 10 || month == 12)
                     {
                         if (day == 32)
                         {
                             day = 1;
-                            if(rolloutDay[1]!= "12")
+                            if(month != 12)
                             {
                                 month = int.Parse(rolloutDay[1]) + 1;
                             }
@@ -197,7 +197,7 @@ public class SanGuoTime : MonoBehaviour
                             }
                         }
                     }
-                    else if (month == 2 && day == 30)
+                    else if (month == 2 && day == (DateTime.IsLeapYear(year) ? 30 : 29))
                     {
                         day = 1;
                         month = int.Parse(rolloutDay[1]) + 1;
@@ -537,7 +537,7 @@ public class SanGuoTime : MonoBehaviour
     void SetBuffImage()
     {
         //主界面
-        if (UIHome.Ins.Buff != null)
+        if (UIHome.Ins != null && UIHome.Ins.Buff != null)
         {
             if (Data.AddTime_x2_time > 0)
             {
@@ -589,7 +589,7 @@ public class SanGuoTime : MonoBehaviour
                 timeLimit = new int[Const.TimeLimitQusetInfo.Length];
                 for (int i = 0; i < timeLimit.Length; i++)
                 {
-                    timeLimit[i] = (int)(float.Parse(Const.TimeLimitQusetInfo[i].Split('|')[0])*3600);
+                    timeLimit[i] = (int)(float.Parse(Const.TimeLimitQusetInfo[i].Split('|')[0], System.Globalization.CultureInfo.InvariantCulture)*3600);
                 }             
             }
             return timeLimit;
@@ -755,7 +755,7 @@ public class SanGuoTime : MonoBehaviour
         {
             Variable.lotteryTime = Const.LotteryTimeInfo[Data.lotteryNumber] * 60;//秒              
         }
-        else
+        else if (UIHome.Ins != null)
         {
             UIHome.Ins.UpdateBtn();
 

@@ -28,7 +28,11 @@ public static class ExcelExport
                 object item = Activator.CreateInstance(type);
                 for (int c = 0; c < fields.Length; c++)
                 {
-                    fields[c].SetValue(item, Convert.ChangeType(rows[r][c], fields[c].FieldType, CultureInfo.InvariantCulture));
+                    //空的数字格取默认值
+                    if (rows[r][c].Length > 0 || fields[c].FieldType == typeof(string))
+                    {
+                        fields[c].SetValue(item, Convert.ChangeType(rows[r][c], fields[c].FieldType, CultureInfo.InvariantCulture));
+                    }
                 }
                 list.Add(item);
             }

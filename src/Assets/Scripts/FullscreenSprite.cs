@@ -10,7 +10,7 @@ public class FullscreenSprite : MonoBehaviour
         Vector2 worldScreenWidth = new Vector2(Camera.main.aspect * worldScreenHeight, worldScreenHeight);
         Vector2 itemSclae = sr.sprite.bounds.size;
         Vector2 newSize = transform.localScale;
-        newSize *= worldScreenWidth.y / itemSclae.y;
+        newSize *= Mathf.Max(worldScreenWidth.x / itemSclae.x, worldScreenWidth.y / itemSclae.y);
         this.transform.position = Vector2.zero;
         this.transform.localScale = newSize;
     }

@@ -21,7 +21,10 @@ public class UIDepth : MonoBehaviour
             if(isBtn)
             {
                 GraphicRaycaster graphicRaycaster = this.GetComponent<GraphicRaycaster>();
-                graphicRaycaster = this.gameObject.AddComponent<GraphicRaycaster>();
+                if(graphicRaycaster == null)
+                {
+                    graphicRaycaster = this.gameObject.AddComponent<GraphicRaycaster>();
+                }
             }
         }
         else

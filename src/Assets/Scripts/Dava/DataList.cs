@@ -198,7 +198,7 @@ public class DataList
             string[] cutStr5 = _data[i].straddpro.Split(';');
             for (int j = 0; j < cutStr5.Length; j++)
             {
-                pro.QHPro.Add(float.Parse(cutStr5[j]));
+                pro.QHPro.Add(float.Parse(cutStr5[j], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             //格消耗
