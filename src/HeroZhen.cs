@@ -162,7 +162,7 @@ public class HeroZhen : MonoBehaviour
 
     private void Buff(string skillID, string _num)
     {
-        float num = float.Parse(_num);
+        float num = float.Parse(_num, System.Globalization.CultureInfo.InvariantCulture);
         switch (skillID)
         {
             case "104":

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -484,28 +485,38 @@ namespace SanGuoTests
             }
         }
 
-        // 黄忠 from level 25 hits 50% harder while his troops are under a tenth (116), and again in a later stage.
+        // 黄忠 from level 25 hits 50% harder while his troops are under a tenth (116: 0.5), and again in a later stage,
+        // on a device that writes decimal commas.
         [Fact]
         public void AHeroLowOnTroopsHitsHarderUntilHealed()
         {
-            using (Player p = Start(edit: j => { j["h"] = new JArray("0", "5"); j["HeroLv"]["5"] = 25; j["place_hero"][0][0] = "5"; }))
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
             {
-                Fight(p);
-                Hero h = Variable.rowHero[0, 0];
-                p.Command("wait 1");
-                Assert.Equal(h.MBATT, Hit(h, Enemies()[0]));
-                for (int stage = 0; stage < 2; stage++)
+                using (Player p = Start(edit: j => { j["h"] = new JArray("0", "5"); j["HeroLv"]["5"] = 25; j["place_hero"][0][0] = "5"; }))
                 {
-                    h.HP = h.MBHP * 0.05;
-                    p.Command("wait 0.1");
-                    Assert.Equal(Math.Ceiling(h.MBATT * (1 + 0.5f)), Hit(h, Enemies()[0]));
-                    h.HP = h.MBHP;
-                    p.Command("wait 0.1");
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    Fight(p);
+                    Hero h = Variable.rowHero[0, 0];
+                    p.Command("wait 1");
                     Assert.Equal(h.MBATT, Hit(h, Enemies()[0]));
-                    Data.nextLvIsOn = true;
-                    p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
-                    p.Command("wait 3");
+                    for (int stage = 0; stage < 2; stage++)
+                    {
+                        h.HP = h.MBHP * 0.05;
+                        p.Command("wait 0.1");
+                        Assert.Equal(Math.Ceiling(h.MBATT * (1 + 0.5f)), Hit(h, Enemies()[0]));
+                        h.HP = h.MBHP;
+                        p.Command("wait 0.1");
+                        Assert.Equal(h.MBATT, Hit(h, Enemies()[0]));
+                        Data.nextLvIsOn = true;
+                        p.Command("tap Canvas/UICombat(Clone)/Buttons/nextLv_btn");
+                        p.Command("wait 3");
+                    }
                 }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using Spine.Unity;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Spine.Unity.Examples;
 
 public class Hero : MonoBehaviour
@@ -1267,26 +1268,26 @@ public class Hero : MonoBehaviour
                 {
                     isScope = true;
                     box.name = "120";
-                    ScopeM = float.Parse(num);
+                    ScopeM = float.Parse(num, CultureInfo.InvariantCulture);
                     break;
                 }
             //鼠标拖动攻击
             case "126":
                 {
-                    MouseAtt.Ins.mouseAttSkill = float.Parse(num);
+                    MouseAtt.Ins.mouseAttSkill = float.Parse(num, CultureInfo.InvariantCulture);
                     break;
                 }
             //全体武将加基础攻击
             case "127":
                 {
-                    SkillManager.Ins.SetAttAll(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetAttAll(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             //进入战斗所有【魏将】加个基础攻击
             case "128":
                 {
                     attBuff_128 = 0.5f;
-                    SkillManager.Ins.Set_FS_Att(h.Name, skillID, float.Parse(num), h.FS);
+                    SkillManager.Ins.Set_FS_Att(h.Name, skillID, float.Parse(num, CultureInfo.InvariantCulture), h.FS);
                     break;
                 }
             //晕眩
@@ -1295,19 +1296,19 @@ public class Hero : MonoBehaviour
                     isMB = true;
                     MBPro = 50;
                     MBTime = 1;
-                    SkillManager.Ins.SetPlaceAtt_XL_SZ(h.Name, skillID, float.Parse(num), Hang, Lie);
+                    SkillManager.Ins.SetPlaceAtt_XL_SZ(h.Name, skillID, float.Parse(num, CultureInfo.InvariantCulture), Hang, Lie);
                     break;
                 }
             //进入战斗，随机两列，本队全部武将增加50%兵力值。
             case "130":
                 {
-                    SkillManager.Ins.SetPlaceHP_LC(float.Parse(num), Hang, Lie, skillID, h.Name);
+                    SkillManager.Ins.SetPlaceHP_LC(float.Parse(num, CultureInfo.InvariantCulture), Hang, Lie, skillID, h.Name);
                     break;
                 }
             //进入战斗，随机一排，本排所有武将基础攻击增加40%。
             case "131":
                 {
-                    SkillManager.Ins.SetPlaceAtt_BP(float.Parse(num), Hang, skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_BP(float.Parse(num, CultureInfo.InvariantCulture), Hang, skillID, h.Name);
                     break;
                 }
             //本列所有武将基础攻击增加30%。
@@ -1324,7 +1325,7 @@ public class Hero : MonoBehaviour
                             CombatManager.Ins.row_place[i, Lie].info.Add(info);
                         }
                     }
-                    SkillManager.Ins.Set_FS_Att(h.Name, skillID, float.Parse(num), h.FS);
+                    SkillManager.Ins.Set_FS_Att(h.Name, skillID, float.Parse(num, CultureInfo.InvariantCulture), h.FS);
                     break;
                 }
             //张飞
@@ -1333,20 +1334,20 @@ public class Hero : MonoBehaviour
                     isJT = true;
                     JTPro = 50;
                     JTM = 2;
-                    SkillManager.Ins.SetPlaceAtt_XL_SZ(h.Name, skillID, float.Parse(num), Hang, Lie);
+                    SkillManager.Ins.SetPlaceAtt_XL_SZ(h.Name, skillID, float.Parse(num, CultureInfo.InvariantCulture), Hang, Lie);
                     break;
                 }
             //进入战斗，随机两路，本队全部武将速度提升10%。
             case "134":
                 {
-                    SkillManager.Ins.SetPlaceAtt_SX(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_SX(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             //所有【魏将】生命额外增加50%。
             case "135":
                 {
                     hpBuff_135 = 0.5f;
-                    SkillManager.Ins.Set_FS_Att(h.Name, skillID, float.Parse(num), h.FS);
+                    SkillManager.Ins.Set_FS_Att(h.Name, skillID, float.Parse(num, CultureInfo.InvariantCulture), h.FS);
                     break;
                 }
             //虚弱
@@ -1355,13 +1356,13 @@ public class Hero : MonoBehaviour
                     isXR = true;
                     XRPro = 50;
                     XRV = 0.3f;
-                    SkillManager.Ins.SetPlaceAtt_XL_SZ(h.Name, skillID, float.Parse(num), Hang, Lie);
+                    SkillManager.Ins.SetPlaceAtt_XL_SZ(h.Name, skillID, float.Parse(num, CultureInfo.InvariantCulture), Hang, Lie);
                     break;
                 }
             //进入战斗，随机一排，本排所有武将增加30%兵力值。
             case "137":
                 {
-                    SkillManager.Ins.SetPlaceHP_BP(float.Parse(num), Hang, skillID, h.Name);
+                    SkillManager.Ins.SetPlaceHP_BP(float.Parse(num, CultureInfo.InvariantCulture), Hang, skillID, h.Name);
                     break;
                 }
             #endregion
@@ -1370,64 +1371,64 @@ public class Hero : MonoBehaviour
             //后续加成
             case "101":
                 {
-                    attBuff += SkillManager.Ins.AddPro(float.Parse(num));
+                    attBuff += SkillManager.Ins.AddPro(float.Parse(num, CultureInfo.InvariantCulture));
                     Log.L("基础攻击");
                     break;
                 }
             //后续加成
             case "102":
                 {
-                    hpBuff += SkillManager.Ins.AddPro(float.Parse(num));
+                    hpBuff += SkillManager.Ins.AddPro(float.Parse(num, CultureInfo.InvariantCulture));
                     Log.L("基础生命");
                     break;
                 }
             //武将攻击力提升x%。
             case "103":
                 {
-                    SkillManager.Ins.SetPlaceAtt_ALL(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_ALL(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     Log.L("全体基础攻击");
                     break;
                 }
             //武将所在列攻击提升x%。
             case "104":
                 {
-                    SkillManager.Ins.SetPlaceAtt_LC(float.Parse(num), Hang, Lie, skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_LC(float.Parse(num, CultureInfo.InvariantCulture), Hang, Lie, skillID, h.Name);
                     break;
                 }
             //音色（原））
             case "105":
                 {
-                    SkillManager.Ins.SetPlaceAtt_QP(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_QP(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             //明媚(原))
             case "106":
                 {
-                    SkillManager.Ins.SetPlaceAtt_HP(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_HP(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             //武将所在列生命提升x%
             case "107":
                 {
-                    SkillManager.Ins.SetPlaceAtt_SL(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_SL(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             //武将所在行生命提升x%。
             case "108":
                 {
-                    SkillManager.Ins.SetPlaceAtt_ZL(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_ZL(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             //伏寿（增加）
             case "109":
                 {
 
-                    SkillManager.Ins.SetPlaceAtt_XL(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_XL(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             case "123":
                 {
-                    SkillManager.Ins.SetPlaceAtt_XL(float.Parse(num), skillID, h.Name);
+                    SkillManager.Ins.SetPlaceAtt_XL(float.Parse(num, CultureInfo.InvariantCulture), skillID, h.Name);
                     break;
                 }
             case "124":
@@ -1437,50 +1438,50 @@ public class Hero : MonoBehaviour
             //刘备
             case "110":
                 {
-                    JSATT_buff += SkillManager.Ins.AddPro(float.Parse(num));
+                    JSATT_buff += SkillManager.Ins.AddPro(float.Parse(num, CultureInfo.InvariantCulture));
                     break;
                 }
             //太史慈(原（不增加护盾）)
             case "111":
                 {
-                    MBHP_buff += SkillManager.Ins.AddPro(float.Parse(num));
+                    MBHP_buff += SkillManager.Ins.AddPro(float.Parse(num, CultureInfo.InvariantCulture));
                     break;
                 }
             //忽视对方兵种克制
             case "112":
                 {
-                    IgnoreAtt = SkillManager.Ins.AddPro(float.Parse(num));
+                    IgnoreAtt = SkillManager.Ins.AddPro(float.Parse(num, CultureInfo.InvariantCulture));
                     isIgnore = true;
                     break;
                 }
             //针对BOSS的伤害提升x%
             case "113":
                 {
-                    addBossHurt += SkillManager.Ins.AddPro(float.Parse(num));
+                    addBossHurt += SkillManager.Ins.AddPro(float.Parse(num, CultureInfo.InvariantCulture));
                     break;
                 }
             //眩晕概率
             case "114":
                 {
                     isMB = true;
-                    MBTime = float.Parse(num);
+                    MBTime = float.Parse(num, CultureInfo.InvariantCulture);
                     break;
                 }
             //刘备击退
             case "115":
                 {
                     isJT = true;
-                    JTM = float.Parse(num);
+                    JTM = float.Parse(num, CultureInfo.InvariantCulture);
                     Log.E("解锁击退效果：" + num);
                     break;
                 }
             //兵力低于10%时触发输出提高
             case "116":
                 {
-                    if (hpAtt != float.Parse(num))
+                    if (hpAtt != float.Parse(num, CultureInfo.InvariantCulture))
                     {
                         StopAllCoroutines();
-                        HPATT(float.Parse(num));
+                        HPATT(float.Parse(num, CultureInfo.InvariantCulture));
                     }
                     break;
                 }
@@ -1489,7 +1490,7 @@ public class Hero : MonoBehaviour
                 {
                     isWD = true;
                     wdIsOpen = false;
-                    if (WDtime != float.Parse(num))
+                    if (WDtime != float.Parse(num, CultureInfo.InvariantCulture))
                     {
                         WDtime = int.Parse(num);
                     }
@@ -1499,16 +1500,16 @@ public class Hero : MonoBehaviour
             case "118":
                 {
                     isCounteract = true;
-                    counteractHurt = float.Parse(num);
+                    counteractHurt = float.Parse(num, CultureInfo.InvariantCulture);
                     break;
                 }
             //每隔x秒场上本列所有武将恢复y%兵力。
             case "119":
                 {
-                    if (hpPrecent != float.Parse(num))
+                    if (hpPrecent != float.Parse(num, CultureInfo.InvariantCulture))
                     {
                         StopAllCoroutines();
-                        HPReply(float.Parse(num));
+                        HPReply(float.Parse(num, CultureInfo.InvariantCulture));
                     }
 
                     break;

@@ -133,7 +133,7 @@ public class HeroRest
         {
             if (item.Key <= lv && item.Value[0] == skillID)
             {
-                return float.Parse(item.Value[1]);
+                return float.Parse(item.Value[1], System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         return 0;
