@@ -18,7 +18,8 @@ namespace MelneLix
         {
             SGdata = null;
             //空存档（写入被打断）按新游戏开始
-            bool isNew = !File.Exists(SavePath) || string.IsNullOrWhiteSpace(File.ReadAllText(SavePath));
+            string json = File.Exists(SavePath) ? File.ReadAllText(SavePath) : null;
+            bool isNew = string.IsNullOrWhiteSpace(json);
             SabGuoData data;
             if (isNew)
             {
@@ -28,7 +29,7 @@ namespace MelneLix
             }
             else
             {
-                data = JsonConvert.DeserializeObject<SabGuoData>(File.ReadAllText(SavePath));
+                data = JsonConvert.DeserializeObject<SabGuoData>(json);
                 data.OnLoad();
             }
             SGdata = data;
