@@ -11,7 +11,7 @@ public class Skill_0: MonoBehaviour {
 	public double Hurt; //伤害 
 	public int path;    //行
 
-	bool b;
+	bool isMoving;
 	string play="DG_H";           //动画名称  fly
 	float speed = 25f;          //速度
 
@@ -34,17 +34,17 @@ public class Skill_0: MonoBehaviour {
 
 		transform.localPosition = new Vector3 (-(Variable.ScreenX + 2),Y,0);
 		Hurt = hurt;
-		b = true;
+		isMoving = true;
 		order.sortingOrder = Tools.LayerNum (transform.position.y);
 		path = _path;
 	}
 
 	void Update () {
-		if (b) {
+		if (isMoving) {
 			transform.Translate(Vector3.right * speed * Time.deltaTime);
 			if (transform.position.x >= Variable.ScreenX + 2) {
 				gameObject.SetActive (false);
-				b = false;
+				isMoving = false;
 			}
 		}
 	}

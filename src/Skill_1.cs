@@ -9,7 +9,7 @@ public class Skill_1 : MonoBehaviour{
 
 	SkeletonAnimation[] anim=new SkeletonAnimation[2];       //动画
 	float speed;        //速度
-	bool b;
+	bool isMoving;
 
 	void Awake(){
 		Ins = this;
@@ -33,11 +33,11 @@ public class Skill_1 : MonoBehaviour{
 		}
 		transform.localPosition = Vector3.left*(Variable.ScreenX + 2);
 		speed = 20f;
-		b = true;
+		isMoving = true;
 	}
 
 	void Update () {
-		if (b) {
+		if (isMoving) {
 			transform.Translate(Vector3.right * speed * Time.deltaTime);
 			if (transform.position.x < Variable.ScreenX) {
 				if (speed < 30) {
@@ -45,7 +45,7 @@ public class Skill_1 : MonoBehaviour{
 				}
 			} else if (transform.position.x >= Variable.ScreenX + 2) {
 				gameObject.SetActive (false);
-				b = false;
+				isMoving = false;
 			}
 		}
 	}

@@ -9,7 +9,7 @@ public class Skill_3 : MonoBehaviour
     public double Hurt;
 
     private float speed;
-    private bool b;
+    private bool isMoving;
 
     void Awake()
     {
@@ -39,7 +39,7 @@ public class Skill_3 : MonoBehaviour
         }
         transform.position = Vector3.left * (Variable.ScreenX + 2);
         speed = 6;
-        b = true;
+        isMoving = true;
         anim[0].AnimationName = null;
         anim[0].AnimationName = "animation2";
         StartCoroutine(IPlay());
@@ -54,7 +54,7 @@ public class Skill_3 : MonoBehaviour
 
     void Update()
     {
-        if (b)
+        if (isMoving)
         {
             transform.Translate(Vector3.right * speed * Time.deltaTime);
             if (transform.position.x < Variable.ScreenX)
@@ -75,7 +75,7 @@ public class Skill_3 : MonoBehaviour
                     UIGuidance.Ins.IsOverZ = true;
                 }
                 gameObject.SetActive(false);
-                b = false;
+                isMoving = false;
             }
         }
     }
@@ -91,7 +91,7 @@ public class Skill_3 : MonoBehaviour
         }
         transform.position = Vector3.left * (Variable.ScreenX + 2);
         speed = 6;
-        b = true;
+        isMoving = true;
         anim[0].AnimationName = null;
         anim[0].AnimationName = "animation2";
         StartCoroutine(IPlay());

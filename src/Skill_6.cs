@@ -7,7 +7,7 @@ public class Skill_6 : MonoBehaviour
 
     public double Hurt;
     private float speed;
-    private bool b;
+    private bool isMoving;
 
     void Awake()
     {
@@ -32,11 +32,11 @@ public class Skill_6 : MonoBehaviour
         transform.position = Vector3.left * (Variable.ScreenX + 2);
         Hurt = hurt;
         speed = 25;
-        b = true;
+        isMoving = true;
     }
     void Update()
     {
-        if (b)
+        if (isMoving)
         {
             transform.Translate(Vector3.right * speed * Time.deltaTime);
             if (transform.position.x < Variable.ScreenX + 2)
@@ -57,7 +57,7 @@ public class Skill_6 : MonoBehaviour
                     UIGuidance.Ins.IsOverG = true;
                 }
                 gameObject.SetActive(false);
-                b = false;
+                isMoving = false;
             }
         }
     }
@@ -72,6 +72,6 @@ public class Skill_6 : MonoBehaviour
         }
         transform.position = Vector3.left * (Variable.ScreenX + 2);
         speed = 25;
-        b = true;
+        isMoving = true;
     }
 }
