@@ -12,7 +12,7 @@ public class Skill_4 : MonoBehaviour
     private bool isOpen;
     private Hero hero;
     private int heroNumber;
-    private float times;
+    private float healCD;
     void Awake()
     {
         Ins = this;
@@ -38,7 +38,7 @@ public class Skill_4 : MonoBehaviour
         hero = _hero;
         time = _time;
         Num = num;
-        times = 0;
+        healCD = 0;
         heroNumber = Variable.heroCombatNamber;
         SetFZ();
 
@@ -92,12 +92,12 @@ public class Skill_4 : MonoBehaviour
             }
             if (!hero.isDie && hero.gameObject.activeSelf)
             {
-                if (times <= 0)
+                if (healCD <= 0)
                 {
                     Log.W_Green("小乔：回复");
                     if (time >= 0)
                     {
-                        times = 1;
+                        healCD = 1;
                         time--;
                     }
                     else
@@ -133,7 +133,7 @@ public class Skill_4 : MonoBehaviour
                 }
                 else
                 {
-                    times -= Time.deltaTime;
+                    healCD -= Time.deltaTime;
                 }
             }
             else
