@@ -55,8 +55,7 @@ public class Skill_7 : MonoBehaviour
         if (arr != null)
         {
             StartCoroutine(ITime());
-            int r = Random.Range(0, arr.Count);
-            Enemy enemy = arr[r].GetComponent<Enemy>();
+            Enemy enemy = arr[Random.Range(0, arr.Count)].GetComponent<Enemy>();
             if (enemy.ec.enemyType == EnumType.EnemyType.dogface)
             {
                 transform.position = enemy.transform.GetChild(0).GetChild(1).position;
