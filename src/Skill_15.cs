@@ -27,7 +27,6 @@ public class Skill_15 : MonoBehaviour{
 		anim.state.Complete += OnEndAnim;
 		this.gameObject.SetActive (false);
 		box.enabled = false;
-		int a=Tools.LayerNum (transform.position.y-1);
 	}
 
 	void OnEndAnim(Spine.TrackEntry t){
