@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SanGuoTests
 {
-    // The home screens of issue 9 played from the home map: formation, equipment, construction, offices, artifacts.
+    // The home screens played from the home map: formation, equipment, construction, offices, artifacts.
     public class HomeScreenTests
     {
         const string Menu = "Canvas/UIHome/Buttons/Menu/";

@@ -45,7 +45,7 @@ namespace SanGuoTests
         }
     }
 
-    // The shop, quests, events, settings and the guide from the home map (JOBS J30-J36, J39, J40, J42).
+    // The shop, quests, events, settings and the guide from the home map.
     public class ShopQuestTests
     {
         const string Shop = "tap Canvas/UIShop/Tog/";
