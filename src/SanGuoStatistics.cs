@@ -77,8 +77,7 @@ public class SanGuoStatistics : MonoBehaviour
     public void StartLevel()
     {
         //不同玩家开始 游戏时的 等级
-        string l = DataList.City[Mathf.Min(Data.occupyNumber,DataList.City.Count-1)].Name;
-        TDGAMission.OnBegin(l);
+        TDGAMission.OnBegin(DataList.City[Mathf.Min(Data.occupyNumber,DataList.City.Count-1)].Name);
     }
 
     public void Mission_Completed()
@@ -91,8 +90,7 @@ public class SanGuoStatistics : MonoBehaviour
     public void FailLevel()
     {
         // 失败时 等级
-        string l = DataList.City[Mathf.Min(Data.occupyNumber, DataList.City.Count-1)].Name;
-        TDGAMission.OnFailed(l, "上阵武将：" + Variable.heroNamber + "  |  关卡：" + Data.nowLevel);
+        TDGAMission.OnFailed(DataList.City[Mathf.Min(Data.occupyNumber, DataList.City.Count-1)].Name, "上阵武将：" + Variable.heroNamber + "  |  关卡：" + Data.nowLevel);
     }
     //_--------------------
     //统计充值请求

@@ -216,8 +216,7 @@ public static class Tools
                 }
             }
         }
-        string str = day[0] + day[1] + day[2] + day[3];
-        return str;
+        return day[0] + day[1] + day[2] + day[3];
     }
     #endregion
 
@@ -250,9 +249,7 @@ public static class Tools
                 DateTime t1 = Convert.ToDateTime(timeNow[0] + "-" + timeNow[1] + "-" + timeNow[2] + " " + dataMineNow[0] + ":" + dataMineNow[1] + ":" + dataMineNow[2]);
                 TimeSpan a = new TimeSpan(t.Ticks);
                 TimeSpan b = new TimeSpan(t1.Ticks);
-                TimeSpan c = a.Subtract(b).Duration();
-
-                return c;
+                return a.Subtract(b).Duration();
             }
             catch (Exception e)
             {
@@ -332,8 +329,7 @@ public static class Tools
     /// <returns></returns>
     public static Vector3 SetScale(float Y)
     {
-        Vector3 scele = Vector3.one * (1 + (LayerNum(Y) + 50) * 0.0002f);
-        return scele;
+        return Vector3.one * (1 + (LayerNum(Y) + 50) * 0.0002f);
     }
     /// <summary>
     /// 斐波拉契数列
@@ -602,8 +598,7 @@ public static class Tools
             string hour = xml.Split(new string[2] { "<hour>", "</hour>" }, StringSplitOptions.RemoveEmptyEntries)[1];
             string minite = xml.Split(new string[2] { "<minite>", "</minite>" }, StringSplitOptions.RemoveEmptyEntries)[1];
             string second = xml.Split(new string[2] { "<second>", "</second>" }, StringSplitOptions.RemoveEmptyEntries)[1];
-            string str = $"{year}-{month}-{day} {hour}:{minite}:{second}";
-            return str;
+            return $"{year}-{month}-{day} {hour}:{minite}:{second}";
         }
         catch (Exception)
         {
