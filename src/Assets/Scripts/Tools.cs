@@ -34,11 +34,11 @@ public static class Tools
     /// <summary>
     /// 根据字母返回数字
     /// </summary>
-    /// <param name="a"></param>
+    /// <param name="letter"></param>
     /// <returns></returns>
-    public static int CharToNum(char a)
+    public static int CharToNum(char letter)
     {
-        return Convert.ToInt32(a) - 96;
+        return Convert.ToInt32(letter) - 96;
     }
 
     #region 金币数量表达
@@ -54,50 +54,50 @@ public static class Tools
             _value = double.MaxValue;
         string _valuestr = _value.ToString("f0");
 
-        int num = _valuestr.Length - 1;
-        int n = num / 3;
-        if (n > 0)
+        int exponent = _valuestr.Length - 1;
+        int thousands = exponent / 3;
+        if (thousands > 0)
         {
-            double a = _value / System.Math.Pow(10f, (n * 3));
-            string str = a.ToString("f0");
-            int t = str.Length;
-            if (t == 1)
+            double scaled = _value / System.Math.Pow(10f, (thousands * 3));
+            string str = scaled.ToString("f0");
+            int wholeDigits = str.Length;
+            if (wholeDigits == 1)
             {
-                _valuestr = a.ToString("f2");
-                int num1 = int.Parse(_valuestr[_valuestr.Length - 1].ToString());
-                int num2 = int.Parse(_valuestr[_valuestr.Length - 2].ToString());
-                if (num1 == 0)
+                _valuestr = scaled.ToString("f2");
+                int lastDigit = int.Parse(_valuestr[_valuestr.Length - 1].ToString());
+                int secondLastDigit = int.Parse(_valuestr[_valuestr.Length - 2].ToString());
+                if (lastDigit == 0)
                 {
-                    if (num2 == 0)
-                        _valuestr = a.ToString("f0");
+                    if (secondLastDigit == 0)
+                        _valuestr = scaled.ToString("f0");
                     else
-                        _valuestr = a.ToString("f1");
+                        _valuestr = scaled.ToString("f1");
                 }
             }
-            else if (t == 2)
+            else if (wholeDigits == 2)
             {
-                _valuestr = a.ToString("f1");
-                int num1 = int.Parse(_valuestr[_valuestr.Length - 1].ToString());
-                if (num1 == 0)
-                    _valuestr = a.ToString("f0");
+                _valuestr = scaled.ToString("f1");
+                int lastDigit = int.Parse(_valuestr[_valuestr.Length - 1].ToString());
+                if (lastDigit == 0)
+                    _valuestr = scaled.ToString("f0");
             }
             else
             {
                 _valuestr = str;
             }
-            if (n < 5)
+            if (thousands < 5)
             {
-                string[] aa = new string[] { "k", "m", "b", "t" };
-                _valuestr += aa[n - 1];
+                string[] units = new string[] { "k", "m", "b", "t" };
+                _valuestr += units[thousands - 1];
             }
             else
             {
-                n -= 5;
-                int zhengshu = n / 26;
-                int yushu = n - zhengshu * 26;
-                char str0 = (char)(97 + zhengshu);
-                char str1 = (char)(97 + yushu);
-                _valuestr += str0 + "" + str1;
+                thousands -= 5;
+                int zhengshu = thousands / 26;
+                int yushu = thousands - zhengshu * 26;
+                char firstLetter = (char)(97 + zhengshu);
+                char secondLetter = (char)(97 + yushu);
+                _valuestr += firstLetter + "" + secondLetter;
             }
         }
         return _valuestr;
@@ -114,15 +114,15 @@ public static class Tools
             _value = double.MaxValue;
         string _valuestr = _value.ToString("f0");
 
-        int num = _valuestr.Length - 1;
-        if (num == 0)
+        int exponent = _valuestr.Length - 1;
+        if (exponent == 0)
             _valuestr = _value.ToString("f2");
-        else if (num == 1)
+        else if (exponent == 1)
             _valuestr = _value.ToString("f1");
-        else if (num > 2)
+        else if (exponent > 2)
         {
-            _value = _value / System.Math.Pow(10, num);
-            _valuestr = _value.ToString("f2") + "E+" + num;
+            _value = _value / System.Math.Pow(10, exponent);
+            _valuestr = _value.ToString("f2") + "E+" + exponent;
         }
         return _valuestr;
     }
@@ -185,38 +185,38 @@ public static class Tools
     }
     public static string TimeText(float _time, bool isChinses = true)
     {
-        int[] d = new int[4];
-        d[0] = (int)_time / 86400;
-        d[1] = (int)(_time - d[0] * 86400) / 3600;
-        d[2] = (int)(_time - d[0] * 86400 - d[1] * 3600) / 60;
-        d[3] = (int)(_time) % 60;
-        string[] day = new string[4];
-        for (int i = 0; i < d.Length; i++)
+        int[] values = new int[4];
+        values[0] = (int)_time / 86400;
+        values[1] = (int)(_time - values[0] * 86400) / 3600;
+        values[2] = (int)(_time - values[0] * 86400 - values[1] * 3600) / 60;
+        values[3] = (int)(_time) % 60;
+        string[] parts = new string[4];
+        for (int i = 0; i < values.Length; i++)
         {
             if (isChinses)
             {
-                if (d[i] > 0)
+                if (values[i] > 0)
                 {
-                    day[i] = d[i] + dateStr[i];
+                    parts[i] = values[i] + dateStr[i];
                 }
                 else
                 {
-                    day[i] = string.Empty;
+                    parts[i] = string.Empty;
                 }
             }
             else
             {
-                if (i != d.Length - 1)
+                if (i != values.Length - 1)
                 {
-                    day[i] = d[i] + ":";
+                    parts[i] = values[i] + ":";
                 }
                 else
                 {
-                    day[i] = d[i].ToString();
+                    parts[i] = values[i].ToString();
                 }
             }
         }
-        return day[0] + day[1] + day[2] + day[3];
+        return parts[0] + parts[1] + parts[2] + parts[3];
     }
     #endregion
 
@@ -245,11 +245,11 @@ public static class Tools
                     timeNow[i] = int.Parse(dateNow[0].Split('-')[i]);
                     dataMineNow[i] = int.Parse(dateNow[1].Split(':')[i]);
                 }
-                DateTime t = Convert.ToDateTime(timePast[0] + "-" + timePast[1] + "-" + timePast[2] + " " + dataMinePast[0] + ":" + dataMinePast[1] + ":" + dataMinePast[2]);
-                DateTime t1 = Convert.ToDateTime(timeNow[0] + "-" + timeNow[1] + "-" + timeNow[2] + " " + dataMineNow[0] + ":" + dataMineNow[1] + ":" + dataMineNow[2]);
-                TimeSpan a = new TimeSpan(t.Ticks);
-                TimeSpan b = new TimeSpan(t1.Ticks);
-                return a.Subtract(b).Duration();
+                DateTime past = Convert.ToDateTime(timePast[0] + "-" + timePast[1] + "-" + timePast[2] + " " + dataMinePast[0] + ":" + dataMinePast[1] + ":" + dataMinePast[2]);
+                DateTime now = Convert.ToDateTime(timeNow[0] + "-" + timeNow[1] + "-" + timeNow[2] + " " + dataMineNow[0] + ":" + dataMineNow[1] + ":" + dataMineNow[2]);
+                TimeSpan pastSpan = new TimeSpan(past.Ticks);
+                TimeSpan nowSpan = new TimeSpan(now.Ticks);
+                return pastSpan.Subtract(nowSpan).Duration();
             }
             catch (Exception e)
             {
@@ -278,26 +278,26 @@ public static class Tools
             string[] dateTimePast = pastTime.Split(' ')[1].Split(':');
             string[] dateNow = nowTime.Split(' ')[0].Split('-');
             string[] dateTimeNow = nowTime.Split(' ')[1].Split(':');
-            DateTime t = new DateTime(int.Parse(datePast[0]), int.Parse(datePast[1]), int.Parse(datePast[2]), int.Parse(dateTimePast[0]), int.Parse(dateTimePast[1]), int.Parse(dateTimePast[2]));
-            DateTime t1 = new DateTime(int.Parse(dateNow[0]), int.Parse(dateNow[1]), int.Parse(dateNow[2]), int.Parse(dateTimeNow[0]), int.Parse(dateTimeNow[1]), int.Parse(dateTimeNow[2]));
-            TimeSpan a = new TimeSpan(t.Ticks);
-            TimeSpan b = new TimeSpan(t1.Ticks);
-            TimeSpan c = a.Subtract(b).Duration();
-            if (c.Days > 0)
+            DateTime past = new DateTime(int.Parse(datePast[0]), int.Parse(datePast[1]), int.Parse(datePast[2]), int.Parse(dateTimePast[0]), int.Parse(dateTimePast[1]), int.Parse(dateTimePast[2]));
+            DateTime now = new DateTime(int.Parse(dateNow[0]), int.Parse(dateNow[1]), int.Parse(dateNow[2]), int.Parse(dateTimeNow[0]), int.Parse(dateTimeNow[1]), int.Parse(dateTimeNow[2]));
+            TimeSpan pastSpan = new TimeSpan(past.Ticks);
+            TimeSpan nowSpan = new TimeSpan(now.Ticks);
+            TimeSpan diff = pastSpan.Subtract(nowSpan).Duration();
+            if (diff.Days > 0)
             {
-                dateDiff += c.Days.ToString() + "天";
+                dateDiff += diff.Days.ToString() + "天";
             }
-            if (c.Hours > 0)
+            if (diff.Hours > 0)
             {
-                dateDiff += c.Hours.ToString() + "时";
+                dateDiff += diff.Hours.ToString() + "时";
             }
-            if (c.Minutes > 0)
+            if (diff.Minutes > 0)
             {
-                dateDiff += c.Minutes.ToString() + "分";
+                dateDiff += diff.Minutes.ToString() + "分";
             }
-            if (c.Seconds > 0)
+            if (diff.Seconds > 0)
             {
-                dateDiff += c.Seconds.ToString() + "秒";
+                dateDiff += diff.Seconds.ToString() + "秒";
             }
         }
         catch (Exception ex)
@@ -373,9 +373,9 @@ public static class Tools
                 DateTime  pastdateTime = Convert.ToDateTime(pastIntDate[0] + "-" + pastIntDate[1] + "-" + pastIntDate[2] + " " + pastTime[1]);
                 TimeSpan nwoT = new TimeSpan(nowTime.Ticks);
                 TimeSpan pastT = new TimeSpan(pastdateTime.Ticks);
-                TimeSpan c = nwoT.Subtract(pastT).Duration();
-                Variable.dayDiff = c.Days;
-                Variable.JBPTime = 604800 - (c.Days * 86400 + c.Hours * 3600 + c.Minutes * 60 + c.Seconds);
+                TimeSpan diff = nwoT.Subtract(pastT).Duration();
+                Variable.dayDiff = diff.Days;
+                Variable.JBPTime = 604800 - (diff.Days * 86400 + diff.Hours * 3600 + diff.Minutes * 60 + diff.Seconds);
                 if (UIHome.Ins != null)
                 {
                     if (Variable.dayDiff < 7)
