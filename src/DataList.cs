@@ -174,43 +174,43 @@ public class DataList
                 Name = _data[i].name,
             };
             //0是攻击，1是生命
-            string[] cutStr1 = _data[i].basepro.Split(';');
-            for (int j = 0; j < cutStr1.Length; j++)
+            string[] basePros = _data[i].basepro.Split(';');
+            for (int j = 0; j < basePros.Length; j++)
             {
-                pro.Pro.Add(int.Parse(cutStr1[j]));
+                pro.Pro.Add(int.Parse(basePros[j]));
             }
 
             //cost强化消耗
-            string[] cutStr2 = _data[i].stocost.Split('|');
-            for (int j = 0; j < cutStr2.Length; j++)
+            string[] qhCosts = _data[i].stocost.Split('|');
+            for (int j = 0; j < qhCosts.Length; j++)
             {
-                string[] cutStr3 = cutStr2[j].Split(';');
+                string[] qhItems = qhCosts[j].Split(';');
                 List<string[]> cost = new List<string[]>();
-                for (int k = 0; k < cutStr3.Length; k++)
+                for (int k = 0; k < qhItems.Length; k++)
                 {
-                    string[] cutSt4 = cutStr3[k].Split(':');
-                    cost.Add(cutSt4);
+                    string[] qhItem = qhItems[k].Split(':');
+                    cost.Add(qhItem);
                 }
                 pro.QHInfo.Add(j, cost);
             }
 
             //强化属性
-            string[] cutStr5 = _data[i].straddpro.Split(';');
-            for (int j = 0; j < cutStr5.Length; j++)
+            string[] qhPros = _data[i].straddpro.Split(';');
+            for (int j = 0; j < qhPros.Length; j++)
             {
-                pro.QHPro.Add(float.Parse(cutStr5[j], System.Globalization.CultureInfo.InvariantCulture));
+                pro.QHPro.Add(float.Parse(qhPros[j], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             //格消耗
-            string[] cutStr6 = _data[i].gracost.Split('|');
-            for (int j = 0; j < cutStr6.Length; j++)
+            string[] sxCosts = _data[i].gracost.Split('|');
+            for (int j = 0; j < sxCosts.Length; j++)
             {
-                string[] cutStr7 = cutStr6[j].Split(';');
+                string[] sxItems = sxCosts[j].Split(';');
                 List<string[]> cost = new List<string[]>();
-                for (int k = 0; k < cutStr7.Length; k++)
+                for (int k = 0; k < sxItems.Length; k++)
                 {
-                    string[] cutSt8 = cutStr7[k].Split(':');
-                    cost.Add(cutSt8);
+                    string[] sxItem = sxItems[k].Split(':');
+                    cost.Add(sxItem);
                 }
                 pro.SXInfo.Add(j, cost);
             }
