@@ -233,7 +233,7 @@ public class DataList
     }
 
     //编制表
-    public static void Setm_PublicOffice(List<PublicOfficeExcel> _data)
+    public static void SetPublicOffice(List<PublicOfficeExcel> _data)
     {
         for (int i = 0; i < _data.Count; i++)
         {

@@ -22,7 +22,7 @@ namespace MelneLix
             DataList.Set_City(GetExcelDataList<CityExcel>());
             DataList.SetEnemyPro(GetExcelDataList<EnemyProExcel>());
             DataList.SetEnemyTable(GetExcelDataList<EnemyTableExcel>());
-            DataList.Setm_PublicOffice(GetExcelDataList<PublicOfficeExcel>());
+            DataList.SetPublicOffice(GetExcelDataList<PublicOfficeExcel>());
             DataList.Set_Goods(GetExcelDataList<GoodsExcel>());
             DataList.Set_Skills(GetExcelDataList<SkillExcel>());
             DataList.Set_Box(GetExcelDataList<BoxExcel>());
