@@ -214,20 +214,20 @@ public class Data
         }
         if (buffCD.Length != 4 && buffCD.Length != 2)
         {
-            float[] t = buffCD;
+            float[] oldBuffCD = buffCD;
             buffCD = new float[4];
-            for (int i = 0; i < t.Length; i++)
+            for (int i = 0; i < oldBuffCD.Length; i++)
             {
-                buffCD[i] = t[i];
+                buffCD[i] = oldBuffCD[i];
             }
         }
         if (isOne == null || isOne.Length != 26)
         {
-            bool[] t = isOne;
+            bool[] oldIsOne = isOne;
             isOne = new bool[26];
-            for (int i = 0; t != null && i < t.Length && i < isOne.Length; i++)
+            for (int i = 0; oldIsOne != null && i < oldIsOne.Length && i < isOne.Length; i++)
             {
-                isOne[i] = t[i];
+                isOne[i] = oldIsOne[i];
             }
         }
         if (!Goods.ContainsKey("5"))
@@ -240,18 +240,18 @@ public class Data
         }
         if (buffCD.Length == 4)
         {
-            float[] t = buffCD;
+            float[] oldBuffCD = buffCD;
             buffCD = new float[2];
-            buffCD[0] = t[1];
-            buffCD[1] = t[2];
+            buffCD[0] = oldBuffCD[1];
+            buffCD[1] = oldBuffCD[2];
         }
         if (isGuidance.Length != 6)
         {
-            bool[] t = isGuidance;
+            bool[] oldIsGuidance = isGuidance;
             isGuidance = new bool[6];
-            for (int i = 0; i < t.Length; i++)
+            for (int i = 0; i < oldIsGuidance.Length; i++)
             {
-                isGuidance[i] = t[i];
+                isGuidance[i] = oldIsGuidance[i];
             }
         }
         occupyNumber = Mathf.Min(occupyNumber, DataList.City.Count);
