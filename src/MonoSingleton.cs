@@ -20,13 +20,13 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
                 {
                     ///DontDestroyOnLoad 不会把挂载的子物体一起删除
                     string instanceName = typeof(T).Name;
-                    GameObject obj = GameObject.Find(instanceName);
-                    if (obj == null)
+                    GameObject instanceObject = GameObject.Find(instanceName);
+                    if (instanceObject == null)
                     {
-                        obj = new GameObject(instanceName);
+                        instanceObject = new GameObject(instanceName);
                     }
-                    _instance = obj.AddComponent<T>();
-                    DontDestroyOnLoad(obj);
+                    _instance = instanceObject.AddComponent<T>();
+                    DontDestroyOnLoad(instanceObject);
                 }
             }
 

@@ -88,9 +88,9 @@ public class POPOffLine : PopUpBase
         if (!isTrue)
         {
             Log.L(string.Format("{0}←离线时间|上线时间→{1}", Data.LogoutTime, Variable.RolloutTime));
-            TimeSpan ts12 = Tools.Delta_T(Data.LogoutTime, Variable.RolloutTime);
+            TimeSpan ts = Tools.Delta_T(Data.LogoutTime, Variable.RolloutTime);
             Time_text.text = string.Format("{0}(最大收益1天)",Tools.DateDiff(Data.LogoutTime, Variable.RolloutTime));
-            timeS = ts12.Days * 24 * 60 * 60 + ts12.Hours * 60 * 60 + ts12.Minutes * 60 + ts12.Seconds;
+            timeS = ts.Days * 24 * 60 * 60 + ts.Hours * 60 * 60 + ts.Minutes * 60 + ts.Seconds;
             double zdphurt = Tools.GetEnemyJG();
             jg = timeS / 15 * Goods.GetAddJG(zdphurt);
             Log.E(timeS+ "|" + zdphurt + "|" + Tools.DoubleToAa(jg));

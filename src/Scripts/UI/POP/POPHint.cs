@@ -47,9 +47,9 @@ public class POPHint : PopUpBase
             };
         }
     }
-    IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b)
+        if (fadeIn)
         {
             cg.alpha = Mathf.Min((cg.alpha += 0.1f), 1);
         }
@@ -60,9 +60,9 @@ public class POPHint : PopUpBase
         yield return new WaitForSecondsRealtime(time * 0.1f);
         if (cg.alpha != 1 && this.gameObject.activeSelf)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
-        if(cg.alpha == 0 && !b)
+        if(cg.alpha == 0 && !fadeIn)
         {
             Singleton<ZXUIManager>.Instance.ClosePanel<POPHint>(false);
         }
