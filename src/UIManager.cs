@@ -155,14 +155,14 @@ public class UIManager : MonoBehaviour
     /// <param name="isRebirth">转生时为true，两种情况都收取</param>
     public void AllJG(bool isRebirth)
     {
-        foreach (JGAnimtion jg in Variable.JGAnimNum.ToArray())
+        foreach (JGAnimtion jg in Variable.JGAnims.ToArray())
         {
             if (jg != null && jg.gameObject.activeSelf)
             {
                 jg.PlayJG();
             }
         }
-        Variable.JGAnimNum.Clear();
+        Variable.JGAnims.Clear();
     }
 
     /// <summary>

@@ -34,7 +34,7 @@ public class Variable
     public static string trueRoFalseInfo;
     public static Action TrueAction;
 
-    public static List<JGAnimtion> JGAnimNum = new List<JGAnimtion>();
+    public static List<JGAnimtion> JGAnims = new List<JGAnimtion>();
 
     public static bool[] newHero = new bool[18];
 

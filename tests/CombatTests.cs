@@ -74,12 +74,12 @@ namespace SanGuoTests
                 Assert.True(Data.nextLvIsOn);
                 Assert.Equal(UICombat.Ins.maxKills, UICombat.Ins.nowKills);
                 Assert.Equal(1000, Data.Goods["1"]);
-                JGAnimtion coin = Variable.JGAnimNum[0];
-                int coins = Variable.JGAnimNum.Count;
+                JGAnimtion coin = Variable.JGAnims[0];
+                int coins = Variable.JGAnims.Count;
                 p.Command("touch " + coin.transform.position.x + " " + coin.transform.position.y);
                 // the stage's enemies drop 80.2 merit, 10% more with the claimed achievement
                 Assert.Equal(1000 + 80.2 * 1.1, Data.Goods["1"], 3);
-                Assert.Equal(coins - 1, Variable.JGAnimNum.Count);
+                Assert.Equal(coins - 1, Variable.JGAnims.Count);
             }
         }
 

@@ -17,7 +17,7 @@ public class JGAnimtion : MonoBehaviour
         jg = _jg;
         transform.position = pos;
         transform.DOScale(Vector3.one, 0.3f);
-        Variable.JGAnimNum.Add(this);
+        Variable.JGAnims.Add(this);
     }
 
     /// <summary>
@@ -25,7 +25,7 @@ public class JGAnimtion : MonoBehaviour
     /// </summary>
     public void PlayJG()
     {
-        Variable.JGAnimNum.Remove(this);
+        Variable.JGAnims.Remove(this);
         Goods.AddJG(jg);
         UIManager.Ins.UpdateJG();
         ZXResourceManager.Instance.DespawnObj(gameObject);
