@@ -5,16 +5,16 @@ namespace MelneLix
 {
     public class Singleton<T> where T : new()
     {
-        private static T _t=default(T);
+        private static T _instance=default(T);
         public static T Instance
         {
             get
             {
-                if (_t == null)
+                if (_instance == null)
                 {
-                    _t = Activator.CreateInstance<T>();
+                    _instance = Activator.CreateInstance<T>();
                 }
-                return _t;
+                return _instance;
             }
         }
     }
