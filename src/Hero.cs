@@ -369,7 +369,7 @@ public class Hero : MonoBehaviour
                     {
                         if (h.Name != "太史慈")
                         {
-                            OnShoot_1();
+                            ShootArrow();
                         }
                     }
                 }
@@ -407,7 +407,7 @@ public class Hero : MonoBehaviour
     {
         if (e.Data.name == "11" && gameObject.activeSelf)
         {
-            OnShoot_1();
+            ShootArrow();
         }
         else if (e.Data.name == "g_1" && gameObject.activeSelf && gameObject.name == h.ID)
         {
@@ -900,7 +900,7 @@ public class Hero : MonoBehaviour
     /// <summary>
     /// 放箭（动画事件下调）
     /// </summary>
-    void OnShoot_1()
+    void ShootArrow()
     {
         SetAnim("yidong");
         GameObject arrow;

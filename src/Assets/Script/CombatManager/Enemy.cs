@@ -576,7 +576,7 @@ public class Enemy : MonoBehaviour
     {
         if (gameObject.activeSelf && ec.prof == EnumType.ProfType.Archer)
         {
-            OnShoot1();
+            ShootArrow();
         }
     }
 
@@ -665,7 +665,7 @@ public class Enemy : MonoBehaviour
                                 default:
                                     if (transform.position.x > parent.position.x)
                                     {
-                                        Move_0();
+                                        MoveLeft();
                                     }
                                     else
                                     {
@@ -833,7 +833,7 @@ public class Enemy : MonoBehaviour
 
 
     // 移动0
-    private void Move_0()
+    private void MoveLeft()
     {
         transform.Translate(Vector2.left * Time.deltaTime * speed);
     }
@@ -889,19 +889,19 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[0, 0] != null)
                     {
-                        Move_1(Variable.rowHero[0, 0]);
+                        MoveTo(Variable.rowHero[0, 0]);
                         hero = Variable.rowHero[0, 0];
                     }
                     // 攻击非本行的第二个单位
                     else if (Variable.rowHero[0, 1] != null)
                     {
-                        Move_1(Variable.rowHero[0, 1]);
+                        MoveTo(Variable.rowHero[0, 1]);
                         hero = Variable.rowHero[0, 1];
                     }
                     // 攻击非本行的第三个单位
                     else if (Variable.rowHero[0, 2] != null)
                     {
-                        Move_1(Variable.rowHero[0, 2]);
+                        MoveTo(Variable.rowHero[0, 2]);
                         hero = Variable.rowHero[0, 2];
                     }
                     // 上面都没人，再打下一行
@@ -929,14 +929,14 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[0, 1] != null)
                     {
-                        Move_1(Variable.rowHero[0, 1]);
+                        MoveTo(Variable.rowHero[0, 1]);
                         hero = Variable.rowHero[0, 1];
 
                     }
                     // 攻击非本行的第二个单位
                     else if (Variable.rowHero[0, 0] != null)
                     {
-                        Move_1(Variable.rowHero[0, 0]);
+                        MoveTo(Variable.rowHero[0, 0]);
                         hero = Variable.rowHero[0, 0];
                     }
                     // 上面都没人，再打下一行
@@ -999,19 +999,19 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[1, 0] != null)
                     {
-                        Move_1(Variable.rowHero[1, 0]);
+                        MoveTo(Variable.rowHero[1, 0]);
                         hero = Variable.rowHero[1, 0];
                     }
                     // 攻击非本行的第二个单位
                     else if (Variable.rowHero[1, 1] != null)
                     {
-                        Move_1(Variable.rowHero[1, 1]);
+                        MoveTo(Variable.rowHero[1, 1]);
                         hero = Variable.rowHero[1, 1];
                     }
                     // 攻击非本行的第三个单位
                     else if (Variable.rowHero[1, 2] != null)
                     {
-                        Move_1(Variable.rowHero[1, 2]);
+                        MoveTo(Variable.rowHero[1, 2]);
                         hero = Variable.rowHero[1, 2];
                     }
                     // 上面都没人，再打下一行
@@ -1026,13 +1026,13 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[1, 1] != null)
                     {
-                        Move_1(Variable.rowHero[1, 1]);
+                        MoveTo(Variable.rowHero[1, 1]);
                         hero = Variable.rowHero[1, 1];
                     }
                     // 攻击非本行的第二个单位
                     else if(Variable.rowHero[1, 0] != null)
                     {
-                        Move_1(Variable.rowHero[1, 0]);
+                        MoveTo(Variable.rowHero[1, 0]);
                         hero = Variable.rowHero[1, 0];
                     }
                     // 上面都没人，再打下一行
@@ -1063,8 +1063,7 @@ public class Enemy : MonoBehaviour
 
     }
 
-    // Move1
-    private void Move_1(Hero h)
+    private void MoveTo(Hero h)
     {
         
         // 进行攻击
@@ -1221,7 +1220,7 @@ public class Enemy : MonoBehaviour
 
 
     // 射击
-    private void OnShoot1()
+    private void ShootArrow()
     {
         if (isAtt)
         {

@@ -385,7 +385,7 @@ public class UICombat : MonoBehaviour
             }
 
         });
-        Init_1_0();
+        RebirthBtnInit();
     }
     #endregion
 
@@ -1711,7 +1711,7 @@ public class UICombat : MonoBehaviour
             return RebirthBtn.transform;
         }
     }
-    void Init_1_0()
+    void RebirthBtnInit()
     {
         RebirthBtn = Buttons.GetChild(3).GetComponent<Button>();
         RebirthBtn_1 = RebirthBtn.transform.GetChild(0).GetComponent<CanvasGroup>();

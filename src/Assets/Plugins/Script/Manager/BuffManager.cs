@@ -57,15 +57,15 @@ public class BuffManager : MonoBehaviour
             }
             else
             {
-                AddBuff_1(ID, times);
+                StartBuff(ID, times);
             }
         }
         else
         {
-            AddBuff_1(ID, times);
+            StartBuff(ID, times);
         }
     }
-    private void AddBuff_1(int ID, float times)
+    private void StartBuff(int ID, float times)
     {
         if (Data.buffCD[ID] <= 0)
         {
