@@ -323,11 +323,11 @@ public class Hero : MonoBehaviour
             HeroMess.gameObject.SetActive(false);
         }
     }
-    public void SetHero(HeroClass _h, int i, int j)
+    public void SetHero(HeroClass _h, int hang, int lie)
     {
         h = _h;
-        Hang = i;
-        Lie = j;
+        Hang = hang;
+        Lie = lie;
         isDie = false;
         isAtt = false;
         isOne = true;
@@ -426,10 +426,10 @@ public class Hero : MonoBehaviour
     /// <summary>
     /// 播放动画
     /// </summary>
-    void SetAnim(string _str)
+    void SetAnim(string animName)
     {
         anim.AnimationName = null;
-        if (_str == "yidong")
+        if (animName == "yidong")
         {
             anim.loop = true;
         }
@@ -438,7 +438,7 @@ public class Hero : MonoBehaviour
             anim.loop = false;
 
         }
-        state = _str;
+        state = animName;
         anim.AnimationName = state;
     }
     /// <summary>
@@ -580,24 +580,24 @@ public class Hero : MonoBehaviour
             float HeroAtt = (float)h.att * h.gift;
             ATT_base = lv;
             //军团各属性加成
-            float j1 = 0f;
-            float j2 = 0f;
+            float fsAttPercent = 0f;
+            float fsSQAttPercent = 0f;
             switch (h.FS)
             {
                 case "蜀":
-                    j1 = CombatManager.Ins.row_place[Hang, Lie].AttPercent_Shu;
-                    j2 = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Shu;
+                    fsAttPercent = CombatManager.Ins.row_place[Hang, Lie].AttPercent_Shu;
+                    fsSQAttPercent = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Shu;
                     break;
                 case "吴":
-                    j1 = CombatManager.Ins.row_place[Hang, Lie].AttPercent_Wu;
-                    j2 = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Wu;
+                    fsAttPercent = CombatManager.Ins.row_place[Hang, Lie].AttPercent_Wu;
+                    fsSQAttPercent = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Wu;
                     break;
                 case "魏":
-                    j1 = CombatManager.Ins.row_place[Hang, Lie].AttPercent_Wei;
-                    j2 = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Wei;
+                    fsAttPercent = CombatManager.Ins.row_place[Hang, Lie].AttPercent_Wei;
+                    fsSQAttPercent = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Wei;
                     break;
                 case "群":
-                    j2 = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Qun;
+                    fsSQAttPercent = CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent_Qun;
                     break;
                 default: break;
             }
@@ -619,8 +619,8 @@ public class Hero : MonoBehaviour
             //军团技能
             AttAllBuff = HeroAtt *
                 bonus_WA * bonus_GZA *
-                (1 + CombatManager.Ins.row_place[Hang, Lie].heroAttPercent + attBuff_128 + attBuff + CombatManager.Ins.row_place[Hang, Lie].heroAttPercent_132 + j1) *
-                Variable.buffAdd[1] * j2 *
+                (1 + CombatManager.Ins.row_place[Hang, Lie].heroAttPercent + attBuff_128 + attBuff + CombatManager.Ins.row_place[Hang, Lie].heroAttPercent_132 + fsAttPercent) *
+                Variable.buffAdd[1] * fsSQAttPercent *
                 //增加基础攻击队伍
                 CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent1 *
                 CombatManager.Ins.row_place[Hang, Lie].SQ_AttPercent2 *
@@ -746,12 +746,12 @@ public class Hero : MonoBehaviour
 
         if (animMR != null)
         {
-            var a = Tools.LayerNum(anim.transform.position.y);
-            animMR.sortingOrder = a + Hang + Lie;
+            var layer = Tools.LayerNum(anim.transform.position.y);
+            animMR.sortingOrder = layer + Hang + Lie;
             size = Tools.SetScale(anim.transform.position.y);
             HeroPos.transform.localScale = size;
             ZF.localScale = size;
-            ZF_Lv.transform.localScale = Vector3.one * (0.6f + (a + 50) * 0.000002f);
+            ZF_Lv.transform.localScale = Vector3.one * (0.6f + (layer + 50) * 0.000002f);
             HeroMess.localScale = Vector3.one * (0.01f + (Tools.LayerNum(transform.position.y) + 50) * 0.000002f);
 
             if (ZF_MR.gameObject.activeSelf)
@@ -1238,14 +1238,14 @@ public class Hero : MonoBehaviour
               if (gameObject.activeSelf) StartCoroutine(ITime());
           });
     }
-    IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b) cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
+        if (fadeIn) cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
         else cg.alpha = Mathf.Min(cg.alpha -= 0.1f, 1);
         yield return new WaitForSecondsRealtime(time * 0.1f);
         if (cg.alpha != 1 && cg.alpha != 0)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
     }
     IEnumerator ITime()

@@ -54,11 +54,11 @@ public class HeroZhen : MonoBehaviour
 
     #region 初始化
 
-    public void SetHero(string heroID, int i, int j)
+    public void SetHero(string heroID, int hang, int lie)
     {
         h = DataList.HeroData[heroID];
-        Hang = i;
-        Lie = j;
+        Hang = hang;
+        Lie = lie;
     }
 
     /// <summary>
@@ -72,11 +72,11 @@ public class HeroZhen : MonoBehaviour
             attBuff = hpBuff = attBuff_128 = 0f;
             zhen_123 = zhen_456 = zhen_14 = zhen_25 = zhen_36 = zhen_1436 = zhen_wu = zhen_shu = zhen_wei = false;
             zhen_LC = zhen_XL = zhen_BP = zhen_BL = false;
-            foreach (KeyValuePair<int, string[]> s in h.skill)
+            foreach (KeyValuePair<int, string[]> item in h.skill)
             {
-                if (s.Key <= h.lv)
+                if (item.Key <= h.lv)
                 {
-                    Buff(s.Value[0], s.Value[1]);
+                    Buff(item.Value[0], item.Value[1]);
                 }
                 else
                 {
@@ -92,11 +92,11 @@ public class HeroZhen : MonoBehaviour
     public void HeroUpData()
     {
         bonus_GZA = 1f;
-        foreach (var key in Data.PO)
+        foreach (var item in Data.PO)
         {
-            if (key.Value == h.ID)
+            if (item.Value == h.ID)
             {
-                bonus_GZA = 1 + float.Parse(DataList.POData[key.Key].addPro[0][1]) * 0.01f;
+                bonus_GZA = 1 + float.Parse(DataList.POData[item.Key].addPro[0][1]) * 0.01f;
                 bonus_GZA = Mathf.Pow(bonus_GZA, UIEmbattle.Ins.ranksPlace[Hang, Lie].heroPOPro);
                 break;
             }
@@ -114,24 +114,24 @@ public class HeroZhen : MonoBehaviour
         }
         ATT_base = DataList.LvData[h.lv - 1][0];
         bonus_ZZ = h.gift;
-        float BuffA = 0;
-        float BuffB = 0;
+        float fsAttPercent = 0;
+        float fsSQAttPercent = 0;
         switch (h.FS)
         {
             case "蜀":
-                BuffA = UIEmbattle.Ins.ranksPlace[Hang, Lie].AttPercent_Shu;
-                BuffB = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Shu;
+                fsAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].AttPercent_Shu;
+                fsSQAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Shu;
                 break;
             case "吴":
-                BuffA = UIEmbattle.Ins.ranksPlace[Hang, Lie].AttPercent_Wu;
-                BuffB = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Wu;
+                fsAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].AttPercent_Wu;
+                fsSQAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Wu;
                 break;
             case "魏":
-                BuffA = UIEmbattle.Ins.ranksPlace[Hang, Lie].AttPercent_Wei;
-                BuffB = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Wei;
+                fsAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].AttPercent_Wei;
+                fsSQAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Wei;
                 break;
             case "群":
-                BuffB = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Qun;
+                fsSQAttPercent = UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent_Qun;
                 break;
             default:
                 break;
@@ -152,7 +152,7 @@ public class HeroZhen : MonoBehaviour
                 break;
         }
         AttAllBuff = ATT_base * h.att * h.gift * bonus_WA * bonus_GZA * (1 + UIEmbattle.Ins.ranksPlace[Hang, Lie].heroAttPercent + attBuff_128 + attBuff
-            + UIEmbattle.Ins.ranksPlace[Hang, Lie].heroAttPercent_132 + BuffA) * Variable.buffAdd[1] * BuffB * UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent1
+            + UIEmbattle.Ins.ranksPlace[Hang, Lie].heroAttPercent_132 + fsAttPercent) * Variable.buffAdd[1] * fsSQAttPercent * UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent1
             * UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_AttPercent2 * UIEmbattle.Ins.ranksPlace[Hang, Lie].SQ_heroAttAll * bonusProfAtt;
         MBATT = Math.Ceiling(AttAllBuff);
     }

@@ -256,12 +256,12 @@ public class POPBuff :PopUpBase {
 		return new BuffClass();
 	}
 
-	IEnumerator IUIAnim(Slider s1,Slider s2){
+	IEnumerator IUIAnim(Slider left,Slider right){
 		yield return new WaitForSecondsRealtime (0.01f);
-			s1.value += 0.025f;
-			s2.value += 0.025f;
-			if (s1.value != 1 && s2.value != 1) {
-				StartCoroutine (IUIAnim (s1, s2));
+			left.value += 0.025f;
+			right.value += 0.025f;
+			if (left.value != 1 && right.value != 1) {
+				StartCoroutine (IUIAnim (left, right));
 			} else {
 				StartCoroutine (ITextAnim ());
 			}

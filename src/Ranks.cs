@@ -16,22 +16,22 @@ public class Ranks : MonoBehaviour
             Dictionary<string, string> dic = new Dictionary<string, string>();
             for (int i = 0; i < info.Count; i++)
             {
-                string[] s1 = info[i].Split('|');
-                if (!dic.ContainsKey(s1[1]))
+                string[] parts = info[i].Split('|');
+                if (!dic.ContainsKey(parts[1]))
                 {
-                    dic.Add(s1[1], s1[0] + "|" + s1[2] + "|" + s1[3] + "|" + s1[1]);
+                    dic.Add(parts[1], parts[0] + "|" + parts[2] + "|" + parts[3] + "|" + parts[1]);
                 }
                 else
                 {
-                    string[] s2 = dic[s1[1]].Split('|');
-                    int value = int.Parse(s2[2]) + int.Parse(s1[3]);
-                    dic[s1[1]] = s2[0] + "|" + s2[1] + "|" + value + "|" + s1[1];
+                    string[] merged = dic[parts[1]].Split('|');
+                    int value = int.Parse(merged[2]) + int.Parse(parts[3]);
+                    dic[parts[1]] = merged[0] + "|" + merged[1] + "|" + value + "|" + parts[1];
                 }
             }
             foreach (string str in dic.Values)
             {
-                string[] s3 = str.Split('|');
-                string s4 = s3[0] + "|" + s3[1].Replace("<value>", s3[2]) + "|" + s3[3];
+                string[] fields = str.Split('|');
+                string s4 = fields[0] + "|" + fields[1].Replace("<value>", fields[2]) + "|" + fields[3];
                 _info.Add(s4);
             }
             return _info;

@@ -1150,10 +1150,10 @@ public class CombatManager : MonoBehaviour
     public void DespawnEnemy()
     {
         StopAllCoroutines();
-        GameObject[] ga = GameObject.FindGameObjectsWithTag("Enemy");
-        for (int i = 0; i < ga.Length; i++)
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+        for (int i = 0; i < enemies.Length; i++)
         {
-            Enemy enemy = ga[i].GetComponent<Enemy>();
+            Enemy enemy = enemies[i].GetComponent<Enemy>();
             if (enemy != null)
             {
                 enemy.Close();

@@ -412,7 +412,7 @@ public class Enemy : MonoBehaviour
 
         SkeletonAnimation _anim;
 
-        GameObject anim;
+        GameObject animObj;
 
         string animName = string.Empty;
 
@@ -450,15 +450,15 @@ public class Enemy : MonoBehaviour
         }
 
         // 创建动画
-        anim = ZXResourceManager.Instance.SpawnObj(animName);
-        anim.transform.parent = parent;
-        anim.transform.localPosition = Vector2.zero;
+        animObj = ZXResourceManager.Instance.SpawnObj(animName);
+        animObj.transform.parent = parent;
+        animObj.transform.localPosition = Vector2.zero;
 
         // 缩放
-        anim.transform.localScale = Vector3.one;
+        animObj.transform.localScale = Vector3.one;
 
         // 绑定
-        _anim = anim.GetComponent<SkeletonAnimation>();
+        _anim = animObj.GetComponent<SkeletonAnimation>();
 
         return _anim;
     }
@@ -467,15 +467,15 @@ public class Enemy : MonoBehaviour
     {
         SkeletonAnimation _anim;
 
-        GameObject anim;
+        GameObject animObj;
 
         // 创建动画
-        anim = ZXResourceManager.Instance.SpawnObj("SJ");
-        anim.transform.parent = parent;
-        anim.transform.localPosition = Vector2.zero;
+        animObj = ZXResourceManager.Instance.SpawnObj("SJ");
+        animObj.transform.parent = parent;
+        animObj.transform.localPosition = Vector2.zero;
 
         // 绑定
-        _anim = anim.GetComponent<SkeletonAnimation>();
+        _anim = animObj.GetComponent<SkeletonAnimation>();
 
         return _anim;
 
@@ -484,9 +484,9 @@ public class Enemy : MonoBehaviour
 
     private void OnEndAnim(TrackEntry t)
     {
-        string s = t.animation.name;
+        string animName = t.animation.name;
 
-        if (s == null)
+        if (animName == null)
         {
             return;
         }
@@ -502,7 +502,7 @@ public class Enemy : MonoBehaviour
         }
 
 
-        if (sj.TryGetValue(s, out int key))
+        if (sj.TryGetValue(animName, out int key))
         {
             switch (key)
             {
@@ -580,20 +580,20 @@ public class Enemy : MonoBehaviour
         }
     }
 
-    private void SetAnim(string _str)
+    private void SetAnim(string animName)
     {
         anim.AnimationName = null;
 
         bool isLoop = false;
 
-        if (_str == "yidong")
+        if (animName == "yidong")
         {
             isLoop = true;
         }
 
-        if (_str != null)
+        if (animName != null)
         {
-            state = _str;
+            state = animName;
 
             try
             {
@@ -1092,12 +1092,12 @@ public class Enemy : MonoBehaviour
             {
                 // 对英雄造成伤害时需要分段计算
 
-                double h = hero.OnHurt(GWAZZ * (1f - XRV), (int)ec.prof);
+                double heroHP = hero.OnHurt(GWAZZ * (1f - XRV), (int)ec.prof);
 
                 SetAnim("yidong");
 
                 time = 0;
-                if (h <= 0)
+                if (heroHP <= 0)
                 {
                     SetAnim("yidong");
                     isMove = true;
@@ -1180,36 +1180,36 @@ public class Enemy : MonoBehaviour
 
 
 
-    private void OnShoot(int num)
+    private void OnShoot(int hang)
     {
         // 寻找英雄所在行，pathNum为敌人所在行
-        if (Variable.rowHero[num, pathNum] != null)
+        if (Variable.rowHero[hang, pathNum] != null)
         {
-            hero = Variable.rowHero[num, pathNum];
+            hero = Variable.rowHero[hang, pathNum];
         }
-        else if (Variable.rowHero[num, 0] != null)
+        else if (Variable.rowHero[hang, 0] != null)
         {
-            hero = Variable.rowHero[num, 0];
+            hero = Variable.rowHero[hang, 0];
         }
-        else if (Variable.rowHero[num, 1] != null)
+        else if (Variable.rowHero[hang, 1] != null)
         {
-            hero = Variable.rowHero[num, 1];
+            hero = Variable.rowHero[hang, 1];
         }
-        else if (Variable.rowHero[num, 2] != null)
+        else if (Variable.rowHero[hang, 2] != null)
         {
-            hero = Variable.rowHero[num, 2];
+            hero = Variable.rowHero[hang, 2];
         }
         else
         {
             firstLine = false;
 
-            if (num == 0 && hero == null)
+            if (hang == 0 && hero == null)
             {
                 OnShoot(1);
 
                 return;
             }
-            else if (num == 1)
+            else if (hang == 1)
             {
                 hero = null;
 
@@ -1253,7 +1253,7 @@ public class Enemy : MonoBehaviour
             {
                 Vector3 pos = new Vector2(hero.transform.position.x, hero.transform.position.y + 0.5f);
 
-                Vector3 v = pos - arrow.transform.position;
+                Vector3 toHero = pos - arrow.transform.position;
 
 
                 int Axis = 0;
@@ -1272,7 +1272,7 @@ public class Enemy : MonoBehaviour
                     Axis = 0;
                 }
 
-                arrow.transform.rotation = Quaternion.Euler(Vector3.forward * -(180 - Vector3.Angle(arrow.transform.forward, v) * Axis));
+                arrow.transform.rotation = Quaternion.Euler(Vector3.forward * -(180 - Vector3.Angle(arrow.transform.forward, toHero) * Axis));
 
                 
 
@@ -1517,7 +1517,7 @@ public class Enemy : MonoBehaviour
 
 
     // 受击后自我扣血
-    public void OnAttDie(double t)
+    public void OnAttDie(double hurt)
     {
         tag = "EnemyDie";
 
@@ -1526,12 +1526,12 @@ public class Enemy : MonoBehaviour
         if (gameObject.activeSelf)
         {
             if (UICombat.Ins != null)
-                UICombat.Ins.TextAnim(new Vector3(HP_Pos.position.x, HP_Pos.position.y + 0.1f, HP_Pos.position.z), t.DoubleToAa(), false, EnumType.IColor.r);
+                UICombat.Ins.TextAnim(new Vector3(HP_Pos.position.x, HP_Pos.position.y + 0.1f, HP_Pos.position.z), hurt.DoubleToAa(), false, EnumType.IColor.r);
         }
         else
         {
             if (UICombat.Ins != null)
-                UICombat.Ins.TextAnim(DiePos, t.DoubleToAa(), false, EnumType.IColor.r);
+                UICombat.Ins.TextAnim(DiePos, hurt.DoubleToAa(), false, EnumType.IColor.r);
 
         }
 
@@ -1915,13 +1915,13 @@ public class Enemy : MonoBehaviour
         Hero h = skill.transform.parent.GetComponent<Hero>();
         if (Vector3.Magnitude(transform.position - h.E.transform.position) <= h.ScopeM)
         {
-            double s = h.GetHurt(this);
+            double hurt = h.GetHurt(this);
 
             // 被击杀的不用判定
             if (this != h.E)
             {
                 // 击杀的伤害需要额外判定
-                AllHurt += s;
+                AllHurt += hurt;
 
                 // 被击杀用AllHurt判定
                 if (AllHurt >= HPMax)
@@ -1929,24 +1929,24 @@ public class Enemy : MonoBehaviour
                     isDie = true;
 
                     tag = "NotEnemy";
-                    OnAttDie(s);
+                    OnAttDie(hurt);
                 }
                 else
                 {
-                    OnHurt(s, h);
+                    OnHurt(hurt, h);
                 }
             }
             // 导弹自己不用判定
             else
             {
                 // 用GWHP计算击杀自己的队长的导弹
-                if (GWHP - s <= 0)
+                if (GWHP - hurt <= 0)
                 {
-                    OnAttDie(s);
+                    OnAttDie(hurt);
                 }
                 else
                 {
-                    OnHurt(s, h);
+                    OnHurt(hurt, h);
                 }
             }
 
@@ -1964,37 +1964,37 @@ public class Enemy : MonoBehaviour
         {
             if (Mathf.Abs(transform.position.x - h.E.transform.position.x) < 3)
             {
-                double s = h.GetHurt(this);
+                double hurt = h.GetHurt(this);
 
                 // 被击杀的不用判定
                 if (this != h.E)
                 {
                     // 击杀的伤害需要额外判定
-                    AllHurt += s;
+                    AllHurt += hurt;
 
                     if (AllHurt >= HPMax)
                     {
                         isDie = true;
 
                         tag = "NotEnemy";
-                        OnAttDie(s);
+                        OnAttDie(hurt);
                     }
                     else
                     {
-                        OnHurt(s, h);
+                        OnHurt(hurt, h);
                     }
                 }
                 // 导弹自己不用判定
                 else
                 {
                     // 用GWHP计算击杀自己的队长的导弹
-                    if (GWHP - s <= 0)
+                    if (GWHP - hurt <= 0)
                     {
-                        OnAttDie(s);
+                        OnAttDie(hurt);
                     }
                     else
                     {
-                        OnHurt(s, h);
+                        OnHurt(hurt, h);
                     }
                 }
 
@@ -2009,37 +2009,37 @@ public class Enemy : MonoBehaviour
     private void Att122(Collider2D skill)
     {
         Hero h = skill.transform.parent.GetComponent<Hero>();
-        double s = h.GetHurt(this);
+        double hurt = h.GetHurt(this);
 
         // 被击杀的不用判定
         if (this != h.E)
         {
             // 击杀的伤害需要额外判定
-            AllHurt += s;
+            AllHurt += hurt;
 
             if (AllHurt >= HPMax)
             {
                 isDie = true;
 
                 tag = "NotEnemy";
-                OnAttDie(s);
+                OnAttDie(hurt);
             }
             else
             {
-                OnHurt(s, h);
+                OnHurt(hurt, h);
             }
         }
         // 导弹自己不用判定
         else
         {
             // 用GWHP计算击杀自己的队长的导弹
-            if (GWHP - s <= 0)
+            if (GWHP - hurt <= 0)
             {
-                OnAttDie(s);
+                OnAttDie(hurt);
             }
             else
             {
-                OnHurt(s, h);
+                OnHurt(hurt, h);
             }
         }
 
@@ -2265,19 +2265,19 @@ public class Enemy : MonoBehaviour
     {
         Skill_2 s = skill.GetComponent<Skill_2>();
 
-        double h = 0;
+        double hurt = 0;
 
         if (ec.prof == EnumType.ProfType.Infantry)
         {
-            h = s.Hurt + s.Hurt_Infantry;
+            hurt = s.Hurt + s.Hurt_Infantry;
         }
         else
         {
-            h = s.Hurt;
+            hurt = s.Hurt;
         }
 
         // 击杀算法
-        AllHurt += h;
+        AllHurt += hurt;
 
         if (AllHurt >= HPMax)
         {
@@ -2285,11 +2285,11 @@ public class Enemy : MonoBehaviour
 
             tag = "NotEnemy";
 
-            OnAttDie(h);
+            OnAttDie(hurt);
         }
         else
         {
-            OnHurt(h, null);
+            OnHurt(hurt, null);
 
         }
 
@@ -2448,19 +2448,19 @@ public class Enemy : MonoBehaviour
         Skill_15 s = skill.GetComponent<Skill_15>();
 
 
-        double h = 0;
+        double hurt = 0;
 
         if (ec.prof == EnumType.ProfType.Archer)
         {
-            h = s.Hurt + s.Hurt_Archer;
+            hurt = s.Hurt + s.Hurt_Archer;
         }
         else
         {
-            h = s.Hurt;
+            hurt = s.Hurt;
         }
 
         // 击杀算法
-        AllHurt += h;
+        AllHurt += hurt;
 
         if (AllHurt >= HPMax)
         {
@@ -2468,11 +2468,11 @@ public class Enemy : MonoBehaviour
 
             tag = "NotEnemy";
 
-            OnAttDie(h);
+            OnAttDie(hurt);
         }
         else
         {
-            OnHurt(h, null);
+            OnHurt(hurt, null);
 
         }
 
@@ -2620,12 +2620,12 @@ public class Enemy : MonoBehaviour
         SetAnim("yidong");
 
 
-        float z;
+        float x;
 
         // 不超过要塞
-        z = Mathf.Min(transform.position.x + m, CombatManager.Ins.Apos.x);
+        x = Mathf.Min(transform.position.x + m, CombatManager.Ins.Apos.x);
 
-        transform.DOMove(new Vector2(z, transform.position.y), 0.1f).onComplete = () =>
+        transform.DOMove(new Vector2(x, transform.position.y), 0.1f).onComplete = () =>
         {
             isJT = false;
         };

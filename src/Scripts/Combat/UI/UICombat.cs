@@ -1299,8 +1299,8 @@ public class UICombat : MonoBehaviour
 
                             //技能按钮委托
                             Hero H = Variable.rowHero[i, j];
-                            Button btn = skill_btn[i, j];
-                            GameObject go = CD_image[i, j].gameObject;
+                            Button skillBtn = skill_btn[i, j];
+                            GameObject cdMask = CD_image[i, j].gameObject;
                             int _i = i;
                             int _j = j;
                             skill_btn[i, j].onClick.RemoveAllListeners();
@@ -1315,8 +1315,8 @@ public class UICombat : MonoBehaviour
                                 }
                                 DicSkillCD[H.h.ID] = ICD(H.h.ID, cdMax, cdMax, _i, _j);
                                 StartCoroutine(DicSkillCD[H.h.ID]);
-                                btn.enabled = false;
-                                go.SetActive(true);
+                                skillBtn.enabled = false;
+                                cdMask.SetActive(true);
                                 Variable.rowHero[_i, _j].OnSkill();
                             });
                             if (Variable.rowHero[i, j].isDie)
@@ -1354,8 +1354,8 @@ public class UICombat : MonoBehaviour
         {
             skill_image[i, j].sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Skills", h.h.skill[10][0]);
             skill_btn[i, j].enabled = true;
-            Button btn = skill_btn[i, j];
-            GameObject go = CD_image[i, j].gameObject;
+            Button skillBtn = skill_btn[i, j];
+            GameObject cdMask = CD_image[i, j].gameObject;
             int _i = i;
             int _j = j;
             skill_btn[i, j].onClick.RemoveAllListeners();
@@ -1370,8 +1370,8 @@ public class UICombat : MonoBehaviour
                 }
                 DicSkillCD[h.h.ID] = ICD(h.h.ID, cdMax, cdMax, _i, _j);
                 StartCoroutine(DicSkillCD[Variable.rowHero[i, j].h.ID]);
-                btn.enabled = false;
-                go.SetActive(true);
+                skillBtn.enabled = false;
+                cdMask.SetActive(true);
                 h.OnSkill();
             });
         }
@@ -1491,10 +1491,10 @@ public class UICombat : MonoBehaviour
         };
     }
 
-    IEnumerator IHurtText(Transform go)
+    IEnumerator IHurtText(Transform hurtText)
     {
         yield return new WaitForSecondsRealtime(0.5f);
-        go.transform.DOScale(Vector3.one * 0.6f, 0.5f);
+        hurtText.transform.DOScale(Vector3.one * 0.6f, 0.5f);
     }
     #endregion
 
@@ -1560,8 +1560,8 @@ public class UICombat : MonoBehaviour
             {
                 if (Data.place_hero[i, j] != null)
                 {
-                    int _a = Mathf.Min(DataList.LvData.Count - 1, Data.HeroLv[Data.place_hero[i, j]]);
-                    if (Goods.GetJG >= DataList.LvData[_a][2] * DataList.HeroData[Data.place_hero[i, j]].money && _a != DataList.LvData.Count - 1)
+                    int lvIndex = Mathf.Min(DataList.LvData.Count - 1, Data.HeroLv[Data.place_hero[i, j]]);
+                    if (Goods.GetJG >= DataList.LvData[lvIndex][2] * DataList.HeroData[Data.place_hero[i, j]].money && lvIndex != DataList.LvData.Count - 1)
                     {
                         isShow = true;
                         return;
