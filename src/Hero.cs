@@ -576,9 +576,8 @@ public class Hero : MonoBehaviour
             }
             #region 数据校准（原武侠计算）
             //数据校准 基础攻击
-            var lv = DataList.LvData[h.lv - 1][0];
             float HeroAtt = (float)h.att * h.gift;
-            ATT_base = lv;
+            ATT_base = DataList.LvData[h.lv - 1][0];
             //军团各属性加成
             float fsAttPercent = 0f;
             float fsSQAttPercent = 0f;

@@ -31,8 +31,7 @@ public class Ranks : MonoBehaviour
             foreach (string str in dic.Values)
             {
                 string[] fields = str.Split('|');
-                string s4 = fields[0] + "|" + fields[1].Replace("<value>", fields[2]) + "|" + fields[3];
-                _info.Add(s4);
+                _info.Add(fields[0] + "|" + fields[1].Replace("<value>", fields[2]) + "|" + fields[3]);
             }
             return _info;
         }

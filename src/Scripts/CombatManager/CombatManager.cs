@@ -751,8 +751,7 @@ public class CombatManager : MonoBehaviour
             {
                 if (isBossLevel)
                 {
-                    GameObject[] gos = GameObject.FindGameObjectsWithTag("BossBox");
-                    if (gos.Length == 0)
+                    if (GameObject.FindGameObjectsWithTag("BossBox").Length == 0)
                     {
                         NextLevel();
                     }

@@ -410,8 +410,6 @@ public class Enemy : MonoBehaviour
             ZXResourceManager.Instance.DespawnObj(parent.GetChild(0).gameObject);
         }
 
-        SkeletonAnimation _anim;
-
         GameObject animObj;
 
         string animName = string.Empty;
@@ -458,15 +456,11 @@ public class Enemy : MonoBehaviour
         animObj.transform.localScale = Vector3.one;
 
         // 绑定
-        _anim = animObj.GetComponent<SkeletonAnimation>();
-
-        return _anim;
+        return animObj.GetComponent<SkeletonAnimation>();
     }
 
     private Spine.Unity.SkeletonAnimation SetSJAnim(Transform parent)
     {
-        SkeletonAnimation _anim;
-
         GameObject animObj;
 
         // 创建动画
@@ -475,9 +469,7 @@ public class Enemy : MonoBehaviour
         animObj.transform.localPosition = Vector2.zero;
 
         // 绑定
-        _anim = animObj.GetComponent<SkeletonAnimation>();
-
-        return _anim;
+        return animObj.GetComponent<SkeletonAnimation>();
 
     }
 
@@ -1501,9 +1493,7 @@ public class Enemy : MonoBehaviour
             case EnumType.EnemyType.boss:
                 if (GWHP - HPMax * 0.5 > 0)
                 {
-                    var pro = (float)((GWHP - HPMax * 0.5) / (HPMax * 0.5));
-
-                    HP_1.value = pro;
+                    HP_1.value = (float)((GWHP - HPMax * 0.5) / (HPMax * 0.5));
                 }
                 else
                 {
