@@ -859,7 +859,7 @@ public class Hero : MonoBehaviour
             //对BOSS是否增加伤害
             JSATT = heroAtt * (1 + JSATT_buff);
 
-            if ((int)E.ec.enemyType == 0)
+            if (E.ec.enemyType == EnumType.EnemyType.boss)
             {
                 JSATT *= (1 + addBossHurt);
             }
@@ -1553,7 +1553,7 @@ public class Hero : MonoBehaviour
         //局部的，不改普攻已记下的伤害
         double JSATT = heroAtt * (1 + JSATT_buff);
 
-        if ((int)_e.ec.enemyType == 0)
+        if (_e.ec.enemyType == EnumType.EnemyType.boss)
         {
             JSATT *= (1 + addBossHurt);
         }
