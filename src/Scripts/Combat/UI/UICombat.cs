@@ -96,7 +96,7 @@ public class UICombat : MonoBehaviour
 
     // 风险提示
     CanvasGroup riskTip;
-    private int _a = 1;
+    private int _a_riskTip = 1;
 
     // 2：其他按钮
     Transform Buttons;
@@ -1116,20 +1116,20 @@ public class UICombat : MonoBehaviour
         //风险提示
         if (riskTip.gameObject.activeSelf)
         {
-            if (_a == 1)
+            if (_a_riskTip == 1)
             {
-                riskTip.alpha = Mathf.Max(riskTip.alpha + _a * Time.unscaledDeltaTime, 0);
+                riskTip.alpha = Mathf.Max(riskTip.alpha + _a_riskTip * Time.unscaledDeltaTime, 0);
                 if (riskTip.alpha == 1)
                 {
-                    _a = -1;
+                    _a_riskTip = -1;
                 }
             }
-            else if (_a == -1)
+            else if (_a_riskTip == -1)
             {
-                riskTip.alpha = Mathf.Min(riskTip.alpha + _a * Time.unscaledDeltaTime, 1);
+                riskTip.alpha = Mathf.Min(riskTip.alpha + _a_riskTip * Time.unscaledDeltaTime, 1);
                 if (riskTip.alpha == 0)
                 {
-                    _a = 1;
+                    _a_riskTip = 1;
                 }
             }
         }
