@@ -751,8 +751,7 @@ public class CombatManager : MonoBehaviour
             {
                 if (isBossLevel)
                 {
-                    GameObject[] gos = GameObject.FindGameObjectsWithTag("BossBox");
-                    if (gos.Length == 0)
+                    if (GameObject.FindGameObjectsWithTag("BossBox").Length == 0)
                     {
                         NextLevel();
                     }
@@ -1150,10 +1149,10 @@ public class CombatManager : MonoBehaviour
     public void DespawnEnemy()
     {
         StopAllCoroutines();
-        GameObject[] ga = GameObject.FindGameObjectsWithTag("Enemy");
-        for (int i = 0; i < ga.Length; i++)
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+        for (int i = 0; i < enemies.Length; i++)
         {
-            Enemy enemy = ga[i].GetComponent<Enemy>();
+            Enemy enemy = enemies[i].GetComponent<Enemy>();
             if (enemy != null)
             {
                 enemy.Close();

@@ -410,9 +410,7 @@ public class Enemy : MonoBehaviour
             ZXResourceManager.Instance.DespawnObj(parent.GetChild(0).gameObject);
         }
 
-        SkeletonAnimation _anim;
-
-        GameObject anim;
+        GameObject animObj;
 
         string animName = string.Empty;
 
@@ -450,43 +448,37 @@ public class Enemy : MonoBehaviour
         }
 
         // 创建动画
-        anim = ZXResourceManager.Instance.SpawnObj(animName);
-        anim.transform.parent = parent;
-        anim.transform.localPosition = Vector2.zero;
+        animObj = ZXResourceManager.Instance.SpawnObj(animName);
+        animObj.transform.parent = parent;
+        animObj.transform.localPosition = Vector2.zero;
 
         // 缩放
-        anim.transform.localScale = Vector3.one;
+        animObj.transform.localScale = Vector3.one;
 
         // 绑定
-        _anim = anim.GetComponent<SkeletonAnimation>();
-
-        return _anim;
+        return animObj.GetComponent<SkeletonAnimation>();
     }
 
     private Spine.Unity.SkeletonAnimation SetSJAnim(Transform parent)
     {
-        SkeletonAnimation _anim;
-
-        GameObject anim;
+        GameObject animObj;
 
         // 创建动画
-        anim = ZXResourceManager.Instance.SpawnObj("SJ");
-        anim.transform.parent = parent;
-        anim.transform.localPosition = Vector2.zero;
+        animObj = ZXResourceManager.Instance.SpawnObj("SJ");
+        animObj.transform.parent = parent;
+        animObj.transform.localPosition = Vector2.zero;
 
         // 绑定
-        _anim = anim.GetComponent<SkeletonAnimation>();
-
-        return _anim;
+        return animObj.GetComponent<SkeletonAnimation>();
 
     }
 
 
     private void OnEndAnim(TrackEntry t)
     {
-        string s = t.animation.name;
+        string animName = t.animation.name;
 
-        if (s == null)
+        if (animName == null)
         {
             return;
         }
@@ -502,7 +494,7 @@ public class Enemy : MonoBehaviour
         }
 
 
-        if (sj.TryGetValue(s, out int key))
+        if (sj.TryGetValue(animName, out int key))
         {
             switch (key)
             {
@@ -576,24 +568,24 @@ public class Enemy : MonoBehaviour
     {
         if (gameObject.activeSelf && ec.prof == EnumType.ProfType.Archer)
         {
-            OnShoot1();
+            ShootArrow();
         }
     }
 
-    private void SetAnim(string _str)
+    private void SetAnim(string animName)
     {
         anim.AnimationName = null;
 
         bool isLoop = false;
 
-        if (_str == "yidong")
+        if (animName == "yidong")
         {
             isLoop = true;
         }
 
-        if (_str != null)
+        if (animName != null)
         {
-            state = _str;
+            state = animName;
 
             try
             {
@@ -665,7 +657,7 @@ public class Enemy : MonoBehaviour
                                 default:
                                     if (transform.position.x > parent.position.x)
                                     {
-                                        Move_0();
+                                        MoveLeft();
                                     }
                                     else
                                     {
@@ -833,7 +825,7 @@ public class Enemy : MonoBehaviour
 
 
     // 移动0
-    private void Move_0()
+    private void MoveLeft()
     {
         transform.Translate(Vector2.left * Time.deltaTime * speed);
     }
@@ -889,19 +881,19 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[0, 0] != null)
                     {
-                        Move_1(Variable.rowHero[0, 0]);
+                        MoveTo(Variable.rowHero[0, 0]);
                         hero = Variable.rowHero[0, 0];
                     }
                     // 攻击非本行的第二个单位
                     else if (Variable.rowHero[0, 1] != null)
                     {
-                        Move_1(Variable.rowHero[0, 1]);
+                        MoveTo(Variable.rowHero[0, 1]);
                         hero = Variable.rowHero[0, 1];
                     }
                     // 攻击非本行的第三个单位
                     else if (Variable.rowHero[0, 2] != null)
                     {
-                        Move_1(Variable.rowHero[0, 2]);
+                        MoveTo(Variable.rowHero[0, 2]);
                         hero = Variable.rowHero[0, 2];
                     }
                     // 上面都没人，再打下一行
@@ -929,14 +921,14 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[0, 1] != null)
                     {
-                        Move_1(Variable.rowHero[0, 1]);
+                        MoveTo(Variable.rowHero[0, 1]);
                         hero = Variable.rowHero[0, 1];
 
                     }
                     // 攻击非本行的第二个单位
                     else if (Variable.rowHero[0, 0] != null)
                     {
-                        Move_1(Variable.rowHero[0, 0]);
+                        MoveTo(Variable.rowHero[0, 0]);
                         hero = Variable.rowHero[0, 0];
                     }
                     // 上面都没人，再打下一行
@@ -999,19 +991,19 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[1, 0] != null)
                     {
-                        Move_1(Variable.rowHero[1, 0]);
+                        MoveTo(Variable.rowHero[1, 0]);
                         hero = Variable.rowHero[1, 0];
                     }
                     // 攻击非本行的第二个单位
                     else if (Variable.rowHero[1, 1] != null)
                     {
-                        Move_1(Variable.rowHero[1, 1]);
+                        MoveTo(Variable.rowHero[1, 1]);
                         hero = Variable.rowHero[1, 1];
                     }
                     // 攻击非本行的第三个单位
                     else if (Variable.rowHero[1, 2] != null)
                     {
-                        Move_1(Variable.rowHero[1, 2]);
+                        MoveTo(Variable.rowHero[1, 2]);
                         hero = Variable.rowHero[1, 2];
                     }
                     // 上面都没人，再打下一行
@@ -1026,13 +1018,13 @@ public class Enemy : MonoBehaviour
                     // 攻击非本行的第一个单位
                     if (Variable.rowHero[1, 1] != null)
                     {
-                        Move_1(Variable.rowHero[1, 1]);
+                        MoveTo(Variable.rowHero[1, 1]);
                         hero = Variable.rowHero[1, 1];
                     }
                     // 攻击非本行的第二个单位
                     else if(Variable.rowHero[1, 0] != null)
                     {
-                        Move_1(Variable.rowHero[1, 0]);
+                        MoveTo(Variable.rowHero[1, 0]);
                         hero = Variable.rowHero[1, 0];
                     }
                     // 上面都没人，再打下一行
@@ -1063,8 +1055,7 @@ public class Enemy : MonoBehaviour
 
     }
 
-    // Move1
-    private void Move_1(Hero h)
+    private void MoveTo(Hero h)
     {
         
         // 进行攻击
@@ -1093,12 +1084,12 @@ public class Enemy : MonoBehaviour
             {
                 // 对英雄造成伤害时需要分段计算
 
-                double h = hero.OnHurt(GWAZZ * (1f - XRV), (int)ec.prof);
+                double heroHP = hero.OnHurt(GWAZZ * (1f - XRV), (int)ec.prof);
 
                 SetAnim("yidong");
 
                 time = 0;
-                if (h <= 0)
+                if (heroHP <= 0)
                 {
                     SetAnim("yidong");
                     isMove = true;
@@ -1181,36 +1172,36 @@ public class Enemy : MonoBehaviour
 
 
 
-    private void OnShoot(int num)
+    private void OnShoot(int hang)
     {
         // 寻找英雄所在行，pathNum为敌人所在行
-        if (Variable.rowHero[num, pathNum] != null)
+        if (Variable.rowHero[hang, pathNum] != null)
         {
-            hero = Variable.rowHero[num, pathNum];
+            hero = Variable.rowHero[hang, pathNum];
         }
-        else if (Variable.rowHero[num, 0] != null)
+        else if (Variable.rowHero[hang, 0] != null)
         {
-            hero = Variable.rowHero[num, 0];
+            hero = Variable.rowHero[hang, 0];
         }
-        else if (Variable.rowHero[num, 1] != null)
+        else if (Variable.rowHero[hang, 1] != null)
         {
-            hero = Variable.rowHero[num, 1];
+            hero = Variable.rowHero[hang, 1];
         }
-        else if (Variable.rowHero[num, 2] != null)
+        else if (Variable.rowHero[hang, 2] != null)
         {
-            hero = Variable.rowHero[num, 2];
+            hero = Variable.rowHero[hang, 2];
         }
         else
         {
             firstLine = false;
 
-            if (num == 0 && hero == null)
+            if (hang == 0 && hero == null)
             {
                 OnShoot(1);
 
                 return;
             }
-            else if (num == 1)
+            else if (hang == 1)
             {
                 hero = null;
 
@@ -1221,7 +1212,7 @@ public class Enemy : MonoBehaviour
 
 
     // 射击
-    private void OnShoot1()
+    private void ShootArrow()
     {
         if (isAtt)
         {
@@ -1254,7 +1245,7 @@ public class Enemy : MonoBehaviour
             {
                 Vector3 pos = new Vector2(hero.transform.position.x, hero.transform.position.y + 0.5f);
 
-                Vector3 v = pos - arrow.transform.position;
+                Vector3 toHero = pos - arrow.transform.position;
 
 
                 int Axis = 0;
@@ -1273,7 +1264,7 @@ public class Enemy : MonoBehaviour
                     Axis = 0;
                 }
 
-                arrow.transform.rotation = Quaternion.Euler(Vector3.forward * -(180 - Vector3.Angle(arrow.transform.forward, v) * Axis));
+                arrow.transform.rotation = Quaternion.Euler(Vector3.forward * -(180 - Vector3.Angle(arrow.transform.forward, toHero) * Axis));
 
                 
 
@@ -1502,9 +1493,7 @@ public class Enemy : MonoBehaviour
             case EnumType.EnemyType.boss:
                 if (GWHP - HPMax * 0.5 > 0)
                 {
-                    var pro = (float)((GWHP - HPMax * 0.5) / (HPMax * 0.5));
-
-                    HP_1.value = pro;
+                    HP_1.value = (float)((GWHP - HPMax * 0.5) / (HPMax * 0.5));
                 }
                 else
                 {
@@ -1518,7 +1507,7 @@ public class Enemy : MonoBehaviour
 
 
     // 受击后自我扣血
-    public void OnAttDie(double t)
+    public void OnAttDie(double hurt)
     {
         tag = "EnemyDie";
 
@@ -1527,12 +1516,12 @@ public class Enemy : MonoBehaviour
         if (gameObject.activeSelf)
         {
             if (UICombat.Ins != null)
-                UICombat.Ins.TextAnim(new Vector3(HP_Pos.position.x, HP_Pos.position.y + 0.1f, HP_Pos.position.z), t.DoubleToAa(), false, EnumType.IColor.r);
+                UICombat.Ins.TextAnim(new Vector3(HP_Pos.position.x, HP_Pos.position.y + 0.1f, HP_Pos.position.z), hurt.DoubleToAa(), false, EnumType.IColor.r);
         }
         else
         {
             if (UICombat.Ins != null)
-                UICombat.Ins.TextAnim(DiePos, t.DoubleToAa(), false, EnumType.IColor.r);
+                UICombat.Ins.TextAnim(DiePos, hurt.DoubleToAa(), false, EnumType.IColor.r);
 
         }
 
@@ -1916,13 +1905,13 @@ public class Enemy : MonoBehaviour
         Hero h = skill.transform.parent.GetComponent<Hero>();
         if (Vector3.Magnitude(transform.position - h.E.transform.position) <= h.ScopeM)
         {
-            double s = h.GetHurt(this);
+            double hurt = h.GetHurt(this);
 
             // 被击杀的不用判定
             if (this != h.E)
             {
                 // 击杀的伤害需要额外判定
-                AllHurt += s;
+                AllHurt += hurt;
 
                 // 被击杀用AllHurt判定
                 if (AllHurt >= HPMax)
@@ -1930,24 +1919,24 @@ public class Enemy : MonoBehaviour
                     isDie = true;
 
                     tag = "NotEnemy";
-                    OnAttDie(s);
+                    OnAttDie(hurt);
                 }
                 else
                 {
-                    OnHurt(s, h);
+                    OnHurt(hurt, h);
                 }
             }
             // 导弹自己不用判定
             else
             {
                 // 用GWHP计算击杀自己的队长的导弹
-                if (GWHP - s <= 0)
+                if (GWHP - hurt <= 0)
                 {
-                    OnAttDie(s);
+                    OnAttDie(hurt);
                 }
                 else
                 {
-                    OnHurt(s, h);
+                    OnHurt(hurt, h);
                 }
             }
 
@@ -1965,37 +1954,37 @@ public class Enemy : MonoBehaviour
         {
             if (Mathf.Abs(transform.position.x - h.E.transform.position.x) < 3)
             {
-                double s = h.GetHurt(this);
+                double hurt = h.GetHurt(this);
 
                 // 被击杀的不用判定
                 if (this != h.E)
                 {
                     // 击杀的伤害需要额外判定
-                    AllHurt += s;
+                    AllHurt += hurt;
 
                     if (AllHurt >= HPMax)
                     {
                         isDie = true;
 
                         tag = "NotEnemy";
-                        OnAttDie(s);
+                        OnAttDie(hurt);
                     }
                     else
                     {
-                        OnHurt(s, h);
+                        OnHurt(hurt, h);
                     }
                 }
                 // 导弹自己不用判定
                 else
                 {
                     // 用GWHP计算击杀自己的队长的导弹
-                    if (GWHP - s <= 0)
+                    if (GWHP - hurt <= 0)
                     {
-                        OnAttDie(s);
+                        OnAttDie(hurt);
                     }
                     else
                     {
-                        OnHurt(s, h);
+                        OnHurt(hurt, h);
                     }
                 }
 
@@ -2010,37 +1999,37 @@ public class Enemy : MonoBehaviour
     private void Att122(Collider2D skill)
     {
         Hero h = skill.transform.parent.GetComponent<Hero>();
-        double s = h.GetHurt(this);
+        double hurt = h.GetHurt(this);
 
         // 被击杀的不用判定
         if (this != h.E)
         {
             // 击杀的伤害需要额外判定
-            AllHurt += s;
+            AllHurt += hurt;
 
             if (AllHurt >= HPMax)
             {
                 isDie = true;
 
                 tag = "NotEnemy";
-                OnAttDie(s);
+                OnAttDie(hurt);
             }
             else
             {
-                OnHurt(s, h);
+                OnHurt(hurt, h);
             }
         }
         // 导弹自己不用判定
         else
         {
             // 用GWHP计算击杀自己的队长的导弹
-            if (GWHP - s <= 0)
+            if (GWHP - hurt <= 0)
             {
-                OnAttDie(s);
+                OnAttDie(hurt);
             }
             else
             {
-                OnHurt(s, h);
+                OnHurt(hurt, h);
             }
         }
 
@@ -2266,19 +2255,19 @@ public class Enemy : MonoBehaviour
     {
         Skill_2 s = skill.GetComponent<Skill_2>();
 
-        double h = 0;
+        double hurt = 0;
 
         if (ec.prof == EnumType.ProfType.Infantry)
         {
-            h = s.Hurt + s.Hurt_Infantry;
+            hurt = s.Hurt + s.Hurt_Infantry;
         }
         else
         {
-            h = s.Hurt;
+            hurt = s.Hurt;
         }
 
         // 击杀算法
-        AllHurt += h;
+        AllHurt += hurt;
 
         if (AllHurt >= HPMax)
         {
@@ -2286,11 +2275,11 @@ public class Enemy : MonoBehaviour
 
             tag = "NotEnemy";
 
-            OnAttDie(h);
+            OnAttDie(hurt);
         }
         else
         {
-            OnHurt(h, null);
+            OnHurt(hurt, null);
 
         }
 
@@ -2449,19 +2438,19 @@ public class Enemy : MonoBehaviour
         Skill_15 s = skill.GetComponent<Skill_15>();
 
 
-        double h = 0;
+        double hurt = 0;
 
         if (ec.prof == EnumType.ProfType.Archer)
         {
-            h = s.Hurt + s.Hurt_Archer;
+            hurt = s.Hurt + s.Hurt_Archer;
         }
         else
         {
-            h = s.Hurt;
+            hurt = s.Hurt;
         }
 
         // 击杀算法
-        AllHurt += h;
+        AllHurt += hurt;
 
         if (AllHurt >= HPMax)
         {
@@ -2469,11 +2458,11 @@ public class Enemy : MonoBehaviour
 
             tag = "NotEnemy";
 
-            OnAttDie(h);
+            OnAttDie(hurt);
         }
         else
         {
-            OnHurt(h, null);
+            OnHurt(hurt, null);
 
         }
 
@@ -2621,12 +2610,12 @@ public class Enemy : MonoBehaviour
         SetAnim("yidong");
 
 
-        float z;
+        float x;
 
         // 不超过要塞
-        z = Mathf.Min(transform.position.x + m, CombatManager.Ins.Apos.x);
+        x = Mathf.Min(transform.position.x + m, CombatManager.Ins.Apos.x);
 
-        transform.DOMove(new Vector2(z, transform.position.y), 0.1f).onComplete = () =>
+        transform.DOMove(new Vector2(x, transform.position.y), 0.1f).onComplete = () =>
         {
             isJT = false;
         };
