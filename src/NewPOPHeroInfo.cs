@@ -100,7 +100,7 @@ public class NewPOPHeroInfo : MonoBehaviour
                 lvNumber[i].isOn = false;
             }
 
-            lvNumber[i].onValueChanged.AddListener((a) =>
+            lvNumber[i].onValueChanged.AddListener((isOn) =>
                 {
                     for (int j = 0; j < heroItem.Length; j++)
                     {
@@ -242,8 +242,8 @@ public class NewPOPHeroInfo : MonoBehaviour
     void SetLvUpBtn(string ID,Text jg, Image btn)
     {
         
-        double a = LvAndJG(ID)[1];
-        jg.text = Tools.DoubleToAa(a);
+        double jgCost = LvAndJG(ID)[1];
+        jg.text = Tools.DoubleToAa(jgCost);
         if (Data.GuidanceID == 0)
         {// 免费升级
             if (heroBtnImage[0].sprite.name != "on_lv")
@@ -252,7 +252,7 @@ public class NewPOPHeroInfo : MonoBehaviour
             }
             heroJG[0].text = "免费";
         }
-        else if (Goods.GetJG >= a)
+        else if (Goods.GetJG >= jgCost)
         {
             if (btn.sprite.name != "on_lv")
             {
@@ -397,15 +397,15 @@ public class NewPOPHeroInfo : MonoBehaviour
         {
             if (nowHeroID == i.ToString())
             {
-                int arg = 0;
+                int index = 0;
                 foreach (var item in DataList.HeroData[nowHeroID].skill)
                 {
                     if (item.Key <= Data.HeroLv[nowHeroID] && item.Key != 10)
                     {
-                        if (arg < AbilityInfo.Count)
+                        if (index < AbilityInfo.Count)
                         {
-                            AbilityItem[arg].SetActive(true);
-                            AbilityLv[arg].text = "<color=#95F366>" + item.Key + "级：</color>";
+                            AbilityItem[index].SetActive(true);
+                            AbilityLv[index].text = "<color=#95F366>" + item.Key + "级：</color>";
                             if (item.Key != 10)
                             {
                                 string info = string.Empty;
@@ -417,14 +417,14 @@ public class NewPOPHeroInfo : MonoBehaviour
                                 {
                                     info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[item.Key][0]].info[0].Replace("<value>", DataList.HeroData[nowHeroID].skill[item.Key][1].ToString());
                                 }
-                                AbilityInfo[arg].text = "<color=#95F366>" + GetInfo(info) + "</color>";
+                                AbilityInfo[index].text = "<color=#95F366>" + GetInfo(info) + "</color>";
                             }
                         }
                         else
                         {
-                            GameObject b = Instantiate(AbilityItem[0], AbilityItem[0].transform.parent);
-                            Text lv = b.transform.GetChild(0).GetComponent<Text>();
-                            Text info = b.transform.GetChild(1).GetComponent<Text>();
+                            GameObject go = Instantiate(AbilityItem[0], AbilityItem[0].transform.parent);
+                            Text lv = go.transform.GetChild(0).GetComponent<Text>();
+                            Text info = go.transform.GetChild(1).GetComponent<Text>();
 
                             lv.text = "<color=#95F366>" + item.Key + "级：</color>";
                             if (item.Key != 10)
@@ -440,20 +440,20 @@ public class NewPOPHeroInfo : MonoBehaviour
                                 }
                                 info.text = "<color=#95F366>" + GetInfo(_info) + "</color>";
                             }
-                            AbilityItem.Add(b);
+                            AbilityItem.Add(go);
                             AbilityLv.Add(lv);
                             AbilityInfo.Add(info);
                         }
-                        arg++;
+                        index++;
                     }
                     else
                     {
                         if (item.Key != 10)
                         {
-                            if (arg < AbilityInfo.Count)
+                            if (index < AbilityInfo.Count)
                             {
-                                AbilityItem[arg].SetActive(true);
-                                AbilityLv[arg].text = item.Key + "级：";
+                                AbilityItem[index].SetActive(true);
+                                AbilityLv[index].text = item.Key + "级：";
                                 if (item.Key != 10)
                                 {
                                     string info = string.Empty;
@@ -465,14 +465,14 @@ public class NewPOPHeroInfo : MonoBehaviour
                                     {
                                         info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[item.Key][0]].info[0].Replace("<value>", DataList.HeroData[nowHeroID].skill[item.Key][1].ToString());
                                     }
-                                    AbilityInfo[arg].text = GetInfo(info);
+                                    AbilityInfo[index].text = GetInfo(info);
                                 }
                             }
                             else
                             {
-                                GameObject b = Instantiate(AbilityItem[0], AbilityItem[0].transform.parent);
-                                Text lv = b.transform.GetChild(0).GetComponent<Text>();
-                                Text info = b.transform.GetChild(1).GetComponent<Text>();
+                                GameObject go = Instantiate(AbilityItem[0], AbilityItem[0].transform.parent);
+                                Text lv = go.transform.GetChild(0).GetComponent<Text>();
+                                Text info = go.transform.GetChild(1).GetComponent<Text>();
 
                                 lv.text = item.Key + "级：";
                                 if (item.Key != 10)
@@ -488,11 +488,11 @@ public class NewPOPHeroInfo : MonoBehaviour
                                     }
                                     info.text = GetInfo(_info);
                                 }
-                                AbilityItem.Add(b);
+                                AbilityItem.Add(go);
                                 AbilityLv.Add(lv);
                                 AbilityInfo.Add(info);
                             }
-                            arg++;
+                            index++;
                         }
                     }
                 }
@@ -591,16 +591,16 @@ public class NewPOPHeroInfo : MonoBehaviour
                         }
                         else
                         {
-                            GameObject ss = Instantiate(StateItem[0], StateItem[0].transform.parent);
-                            ss.SetActive(true);
-                            Text text = ss.transform.GetChild(0).GetComponent<Text>();
+                            GameObject go = Instantiate(StateItem[0], StateItem[0].transform.parent);
+                            go.SetActive(true);
+                            Text text = go.transform.GetChild(0).GetComponent<Text>();
                             string[] infos = CombatManager.Ins.row_place[i, k].Info[j].Split('|');
                             if (infos[0] == Data.place_hero[i, k])
                             {
                                 infos[0] = Data.place_hero[i, k];
                             }
                             text.text = string.Format("<color=#ffffff>{0}:</color><color=#E1DF6A>{1}</color>", infos[0], infos[1]);
-                            StateItem.Add(ss);
+                            StateItem.Add(go);
                             StateHeroName.Add(text);
                         }
                     }

@@ -72,7 +72,7 @@ public class UIHeroInfo : UIBase
     private GameObject[] togs_gameObject = new GameObject[2];
     private GameObject[] stateImage = new GameObject[2];
     private GameObject HeroOtherInfoBG;
-    private int n = 1;
+    private int lvNumMode = 1;
     private Text forConditions;
     private GameObject heroLvUpInfo;
     [NonSerialized]
@@ -270,7 +270,7 @@ public class UIHeroInfo : UIBase
 
             go.GetComponent<Image>().sprite = ZXResourceManager.Instance.
                     LoadAsset<Sprite>("assetbundles/Textures/Hero", go.name);
-            go.GetComponent<Toggle>().onValueChanged.AddListener((a) =>
+            go.GetComponent<Toggle>().onValueChanged.AddListener((selected) =>
             {
                 SetHero(go.name);
                 dianHero[int.Parse(go.name)].SetActive(false);
@@ -296,14 +296,14 @@ public class UIHeroInfo : UIBase
     /// <summary>
     /// 武将界面和部队界面切换
     /// </summary>
-    /// <param name="b">true显示武将界面</param>
-    private void SetState(bool b)
+    /// <param name="showHeroInfo">true显示武将界面</param>
+    private void SetState(bool showHeroInfo)
     {
-        stateImage[0].SetActive(b);
-        HeroInfo.gameObject.SetActive(b);
-        stateImage[1].SetActive(!b);
-        HeroOtherInfo.gameObject.SetActive(!b);
-        HeroOtherInfoBG.SetActive(!b);
+        stateImage[0].SetActive(showHeroInfo);
+        HeroInfo.gameObject.SetActive(showHeroInfo);
+        stateImage[1].SetActive(!showHeroInfo);
+        HeroOtherInfo.gameObject.SetActive(!showHeroInfo);
+        HeroOtherInfoBG.SetActive(!showHeroInfo);
     }
 
     private void SetHero(string heroID)
@@ -325,11 +325,11 @@ public class UIHeroInfo : UIBase
     {
         if (!isUpdate)
         {
-            n++;
-            if (n > 3)
-                n = 1;
+            lvNumMode++;
+            if (lvNumMode > 3)
+                lvNumMode = 1;
         }
-        switch (n)
+        switch (lvNumMode)
         {
             case 1:
                 AddLv = 1; break;
@@ -339,7 +339,7 @@ public class UIHeroInfo : UIBase
                 break;
         }
         lvNum_text.text = "+" + AddLv;
-        if (n == 3)
+        if (lvNumMode == 3)
         {
             lvNum_text.text = "MAX";
             jg = 0;
@@ -390,10 +390,10 @@ public class UIHeroInfo : UIBase
                         if (Variable.rowHero[i, j] != null)
                         {
 
-                            int num = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
+                            int lv = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
 
-                            heroHpAdd.text = "(+" + Tools.DoubleToAa(DataList.HeroData[nowHeroID].hp * DataList.LvData[num][1] - DataList.HeroData[nowHeroID].hp * DataList.LvData[Data.HeroLv[nowHeroID] - 1][1]) + ")";
-                            double num2 = (DataList.LvData[num][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * Variable.rowHero[i, j].AttAllBuff;
+                            heroHpAdd.text = "(+" + Tools.DoubleToAa(DataList.HeroData[nowHeroID].hp * DataList.LvData[lv][1] - DataList.HeroData[nowHeroID].hp * DataList.LvData[Data.HeroLv[nowHeroID] - 1][1]) + ")";
+                            double num2 = (DataList.LvData[lv][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * Variable.rowHero[i, j].AttAllBuff;
                             heroAttAdd.text = "(+" + Tools.DoubleToAa(num2) + ")";
                         }
                         else
@@ -404,9 +404,9 @@ public class UIHeroInfo : UIBase
                     else if (!isFighting.activeSelf)
                     {
                         HeroRest heroRest = HeroContrler.Ins.GetHero(nowHeroID);
-                        int num = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
-                        heroHpAdd.text = "(+" + Tools.DoubleToAa(heroRest.GetHPAttPro(DataList.HeroData[nowHeroID].hp * DataList.LvData[num][1], AddLv + Data.HeroLv[nowHeroID] - 1) - heroRest.GetHPAttPro(DataList.HeroData[nowHeroID].hp * DataList.LvData[Data.HeroLv[nowHeroID] - 1][1], Data.HeroLv[nowHeroID])) + ")";
-                        double num3 = (DataList.LvData[num][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * heroRest.AttAllBuff;
+                        int lv = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
+                        heroHpAdd.text = "(+" + Tools.DoubleToAa(heroRest.GetHPAttPro(DataList.HeroData[nowHeroID].hp * DataList.LvData[lv][1], AddLv + Data.HeroLv[nowHeroID] - 1) - heroRest.GetHPAttPro(DataList.HeroData[nowHeroID].hp * DataList.LvData[Data.HeroLv[nowHeroID] - 1][1], Data.HeroLv[nowHeroID])) + ")";
+                        double num3 = (DataList.LvData[lv][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * heroRest.AttAllBuff;
                         heroAttAdd.text = "(+" + Tools.DoubleToAa(num3) + ")";
 
                     }
@@ -418,13 +418,13 @@ public class UIHeroInfo : UIBase
             heroHpAdd.text = heroAttAdd.text = string.Empty;
         }
 
-        if (n == 1||n==0)
+        if (lvNumMode == 1||lvNumMode==0)
         {
             lvBG[0].SetActive(false);
             lvBG[1].SetActive(false);
 
         }
-        else if (n == 2)
+        else if (lvNumMode == 2)
         {
             lvBG[0].SetActive(true);
             lvBG[1].SetActive(false);
@@ -462,8 +462,8 @@ public class UIHeroInfo : UIBase
                 if (Data.place_hero[i, j] == nowHeroID)
                 {
                     isOn = true;
-                    int num = Data.HeroLv[nowHeroID] + AddLv;
-                    Data.HeroLv[nowHeroID] = Mathf.Min(num, DataList.LvData.Count);
+                    int lv = Data.HeroLv[nowHeroID] + AddLv;
+                    Data.HeroLv[nowHeroID] = Mathf.Min(lv, DataList.LvData.Count);
                     if (Variable.rowHero[i, j] != null)
                     {
                         try
@@ -486,8 +486,8 @@ public class UIHeroInfo : UIBase
         }
         else
         {
-            int num = Data.HeroLv[nowHeroID] + AddLv;
-            Data.HeroLv[nowHeroID] = Mathf.Min(num, DataList.LvData.Count);
+            int lv = Data.HeroLv[nowHeroID] + AddLv;
+            Data.HeroLv[nowHeroID] = Mathf.Min(lv, DataList.LvData.Count);
         }
 
         UpdateHeroInfo();
@@ -587,11 +587,11 @@ public class UIHeroInfo : UIBase
                         isFighting.SetActive(true);
                         if (Variable.rowHero[i, j] != null)
                         {
-                            int num = (int)Variable.rowHero[i, j].HP;
-                            heroHP.text = Tools.DoubleToAa(num);
+                            int HP = (int)Variable.rowHero[i, j].HP;
+                            heroHP.text = Tools.DoubleToAa(HP);
                             heroAtt.text = Tools.DoubleToAa(Variable.rowHero[i, j].MBATT);
-                            float num2 = (int)(Variable.rowHero[i, j].MBAS * 10) * 0.1f;
-                            heroAsp.text = num2.ToString("f1") + "秒";
+                            float asp = (int)(Variable.rowHero[i, j].MBAS * 10) * 0.1f;
+                            heroAsp.text = asp.ToString("f1") + "秒";
                         }
                         else
                         {
@@ -621,21 +621,21 @@ public class UIHeroInfo : UIBase
                             throw;
                         }
 
-                        int num3 = 0;
+                        int equipIndex = 0;
                         for (int k = 0; k < 4; k++)
                         {
                             if (Data.dicEquip.ContainsKey(DataList.HeroData[nowHeroID].equipID[k]))
                             {
-                                GameObject go = equip_grade[num3].gameObject;
+                                GameObject go = equip_grade[equipIndex].gameObject;
                                 go.SetActive(true);
                                 go.name = DataList.HeroData[nowHeroID].equipID[k];
                                 EquipInfo(go);
                             }
                             else
                             {
-                                equip_grade[num3].gameObject.SetActive(false);
+                                equip_grade[equipIndex].gameObject.SetActive(false);
                             }
-                            num3++;
+                            equipIndex++;
                         }
 
                         if (Data.HeroLv[nowHeroID] >= 10)
@@ -700,21 +700,21 @@ public class UIHeroInfo : UIBase
                     throw;
                 }
 
-                int num10 = 0;
+                int equipIndex = 0;
                 for (int i = 0; i < 4; i++)
                 {
                     if (Data.dicEquip.ContainsKey(DataList.HeroData[nowHeroID].equipID[i]))
                     {
-                        GameObject go = equip_grade[num10].gameObject;
+                        GameObject go = equip_grade[equipIndex].gameObject;
                         go.SetActive(true);
                         go.name = DataList.HeroData[nowHeroID].equipID[i];
                         EquipInfo(go);
                     }
                     else
                     {
-                        equip_grade[num10].gameObject.SetActive(false);
+                        equip_grade[equipIndex].gameObject.SetActive(false);
                     }
-                    num10++;
+                    equipIndex++;
                 }
 
                 if (Data.HeroLv[nowHeroID] >= 10)
@@ -949,13 +949,13 @@ public class UIHeroInfo : UIBase
     /// <summary>
     /// 等级军功解锁的技能与攻击光环
     /// </summary>
-    private void UpdateLvUpInfo(bool isTrue)
+    private void UpdateLvUpInfo(bool isOwned)
     {
         for (int i = 0; i < AbilityInfo.Count; i++)
         {
             AbilityItem[i].SetActive(false);
         }
-        if (isTrue)//已经拥有该武将
+        if (isOwned)//已经拥有该武将
         {
             for (int i = 0; i < DataList.HeroData.Count; i++)
             {
@@ -1164,8 +1164,8 @@ public class UIHeroInfo : UIBase
     /// <summary>
     /// 部队的状态（状态、攻击光环）
     /// </summary>
-    /// <param name="b">b有无出战武将</param>
-    private void UpdateHeroState(bool b)
+    /// <param name="hasFightingHero">有无出战武将</param>
+    private void UpdateHeroState(bool hasFightingHero)
     {
         for (int i = 0; i < StateItem.Count; i++)
         {
@@ -1173,7 +1173,7 @@ public class UIHeroInfo : UIBase
             //不推荐此方法
             StateItem[i].SetActive(false);
         }
-        if (b)
+        if (hasFightingHero)
         {
             for (int i = 0; i < Data.place_hero.GetLength(0); i++)
             {

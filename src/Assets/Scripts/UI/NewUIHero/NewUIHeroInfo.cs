@@ -71,7 +71,7 @@ public class NewUIHeroInfo : MonoBehaviour
     public string nowHeroID;
     private bool isHave;
     private int AddLv;
-    private int n = 1;
+    private int lvNumMode = 1;
     public GameObject[] dianHero;
     private bool isOn;
     private double jg;
@@ -219,7 +219,7 @@ public class NewUIHeroInfo : MonoBehaviour
                     heroName.lineSpacing = 2;
                 }
                 go.GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", go.name);
-                go.GetComponent<Toggle>().onValueChanged.AddListener((bool b) =>
+                go.GetComponent<Toggle>().onValueChanged.AddListener((bool selected) =>
                 {
                     SetHero(go.name);
                     dianHero[int.Parse(go.name)].SetActive(false);
@@ -249,13 +249,13 @@ public class NewUIHeroInfo : MonoBehaviour
 
     }
 
-    private void SetState(bool b)
+    private void SetState(bool showHeroInfo)
     {
-        stateImage[0].SetActive(b);
-        HeroInfo.gameObject.SetActive(b);
-        stateImage[1].SetActive(!b);
-        HeroOtherInfo.gameObject.SetActive(!b);
-        HeroOtherInfoBG.SetActive(!b);
+        stateImage[0].SetActive(showHeroInfo);
+        HeroInfo.gameObject.SetActive(showHeroInfo);
+        stateImage[1].SetActive(!showHeroInfo);
+        HeroOtherInfo.gameObject.SetActive(!showHeroInfo);
+        HeroOtherInfoBG.SetActive(!showHeroInfo);
     }
 
 
@@ -274,14 +274,14 @@ public class NewUIHeroInfo : MonoBehaviour
     {
         if (!isUpdate)
         {
-            n++;
-            if (n > 3)
+            lvNumMode++;
+            if (lvNumMode > 3)
             {
-                n = 1;
+                lvNumMode = 1;
             }
         }
 
-        switch (n)
+        switch (lvNumMode)
         {
             case 1:
                 AddLv = 1;
@@ -294,7 +294,7 @@ public class NewUIHeroInfo : MonoBehaviour
         }
 
         lvNum_text.text = "+" + AddLv;
-        if (n == 3)
+        if (lvNumMode == 3)
         {
             lvNum_text.text = "MAX";
             jg = 0;
@@ -389,12 +389,12 @@ public class NewUIHeroInfo : MonoBehaviour
             heroHpAdd.text = heroAttAdd.text = string.Empty;
         }
         //升级数量 
-        if (n == 1 || n == 0)
+        if (lvNumMode == 1 || lvNumMode == 0)
         {
             lvBG[0].SetActive(false);
             lvBG[1].SetActive(false);
         }
-        else if (n == 2)
+        else if (lvNumMode == 2)
         {
             //十级
             lvBG[0].SetActive(true);
@@ -597,13 +597,13 @@ public class NewUIHeroInfo : MonoBehaviour
                         }
 
 
-                        int n = 0;
+                        int equipIndex = 0;
                         for (int k = 0; k < 4; k++)
                         {
                             //装备等级
                             if (Data.dicEquip.ContainsKey(DataList.HeroData[nowHeroID].equipID[k]))
                             {
-                                GameObject go = equip_grade[n].gameObject;
+                                GameObject go = equip_grade[equipIndex].gameObject;
                                 go.SetActive(true);
                                 go.name = DataList.HeroData[nowHeroID].equipID[k];
 
@@ -611,9 +611,9 @@ public class NewUIHeroInfo : MonoBehaviour
                             }
                             else
                             {
-                                equip_grade[n].gameObject.SetActive(false);
+                                equip_grade[equipIndex].gameObject.SetActive(false);
                             }
-                            n++;
+                            equipIndex++;
                         }
 
                         if (Data.HeroLv[nowHeroID] >= 10)
@@ -672,22 +672,22 @@ public class NewUIHeroInfo : MonoBehaviour
                     throw;
                 }
 
-                int n = 0;
+                int equipIndex = 0;
                 for (int k = 0; k < 4; k++)
                 {
                     //装备等级
                     if (Data.dicEquip.ContainsKey(DataList.HeroData[nowHeroID].equipID[k]))
                     {
-                        GameObject go = equip_grade[n].gameObject;
+                        GameObject go = equip_grade[equipIndex].gameObject;
                         go.SetActive(true);
                         go.name = DataList.HeroData[nowHeroID].equipID[k];
                         EquipInfo(go);
                     }
                     else
                     {
-                        equip_grade[n].gameObject.SetActive(false);
+                        equip_grade[equipIndex].gameObject.SetActive(false);
                     }
-                    n++;
+                    equipIndex++;
                 }
 
                 if (Data.HeroLv[nowHeroID] >= 10)
@@ -844,28 +844,28 @@ public class NewUIHeroInfo : MonoBehaviour
 
     }
 
-    private void UpdateLvUpInfo(bool isTrue)
+    private void UpdateLvUpInfo(bool isOwned)
     {
         for (int i = 0; i < AbilityInfo.Count; i++)
         {
             AbilityItem[i].SetActive(false);
         }
 
-        if (isTrue)
+        if (isOwned)
         {
             for (int j = 0; j < DataList.HeroData.Count; j++)
             {
                 if (nowHeroID == j.ToString())
                 {
-                    int n = 0;
+                    int index = 0;
                     foreach (var Lv in DataList.HeroData[nowHeroID].skill)
                     {
                         if (Lv.Key <= Data.HeroLv[nowHeroID] && Lv.Key != 10)
                         {
-                            if (n < AbilityInfo.Count)
+                            if (index < AbilityInfo.Count)
                             {
-                                AbilityItem[n].SetActive(true);
-                                AbilityLv[n].text = "<color=#95F366>" + Lv.Key + "级：</color>";
+                                AbilityItem[index].SetActive(true);
+                                AbilityLv[index].text = "<color=#95F366>" + Lv.Key + "级：</color>";
                                 if (Lv.Key != 10)
                                 {
                                     string info = string.Empty;
@@ -878,7 +878,7 @@ public class NewUIHeroInfo : MonoBehaviour
                                         info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[Lv.Key][0]].info[0].Replace("<value>", DataList.HeroData[nowHeroID].skill[Lv.Key][1] + "");
                                     }
 
-                                    AbilityInfo[n].text = "<color=#95F366>" + GetInfo(info) + "</color>";
+                                    AbilityInfo[index].text = "<color=#95F366>" + GetInfo(info) + "</color>";
                                 }
                             }
                             else
@@ -908,16 +908,16 @@ public class NewUIHeroInfo : MonoBehaviour
                                 AbilityLv.Add(lv);
                                 AbilityInfo.Add(info);
                             }
-                            n++;
+                            index++;
                         }
                         else
                         {
                             if (Lv.Key != 10)
                             {
-                                if (n < AbilityInfo.Count)
+                                if (index < AbilityInfo.Count)
                                 {
-                                    AbilityItem[n].SetActive(true);
-                                    AbilityLv[n].text = Lv.Key + "级:";
+                                    AbilityItem[index].SetActive(true);
+                                    AbilityLv[index].text = Lv.Key + "级:";
                                     if (Lv.Key != 10)
                                     {
                                         string info = string.Empty;
@@ -930,7 +930,7 @@ public class NewUIHeroInfo : MonoBehaviour
                                             info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[Lv.Key][0]].info[0].Replace("<value>", DataList.HeroData[nowHeroID].skill[Lv.Key][1] + "");
                                         }
 
-                                        AbilityInfo[n].text = GetInfo(info);
+                                        AbilityInfo[index].text = GetInfo(info);
                                     }
                                 }
                                 else
@@ -960,7 +960,7 @@ public class NewUIHeroInfo : MonoBehaviour
                                     AbilityLv.Add(lv);
                                     AbilityInfo.Add(info);
                                 }
-                                n++;
+                                index++;
                             }
 
                         }
@@ -977,15 +977,15 @@ public class NewUIHeroInfo : MonoBehaviour
             {
                 if (nowHeroID == j.ToString())
                 {
-                    int n = 0;
+                    int index = 0;
                     foreach (var Lv in DataList.HeroData[nowHeroID].skill)
                     {
                         if (Lv.Key != 10)
                         {
-                            if (n < AbilityInfo.Count)
+                            if (index < AbilityInfo.Count)
                             {
-                                AbilityItem[n].SetActive(true);
-                                AbilityLv[n].text = Lv.Key + "级:";
+                                AbilityItem[index].SetActive(true);
+                                AbilityLv[index].text = Lv.Key + "级:";
                                 if (Lv.Key != 10)
                                 {
                                     string info = string.Empty;
@@ -998,7 +998,7 @@ public class NewUIHeroInfo : MonoBehaviour
                                         info = DataList.SkillData[DataList.HeroData[nowHeroID].skill[Lv.Key][0]].info[0].Replace("<value>", DataList.HeroData[nowHeroID].skill[Lv.Key][1] + "");
                                     }
 
-                                    AbilityInfo[n].text = GetInfo(info);
+                                    AbilityInfo[index].text = GetInfo(info);
                                 }
                             }
                             else
@@ -1028,7 +1028,7 @@ public class NewUIHeroInfo : MonoBehaviour
                                 AbilityLv.Add(lv);
                                 AbilityInfo.Add(info);
                             }
-                            n++;
+                            index++;
                         }
                     }
                     break;
@@ -1055,7 +1055,7 @@ public class NewUIHeroInfo : MonoBehaviour
     }
 
 
-    private void UpdateHeroState(bool b)
+    private void UpdateHeroState(bool hasFightingHero)
     {
         for (int j = 0; j < StateItem.Count; j++)
         {
@@ -1064,7 +1064,7 @@ public class NewUIHeroInfo : MonoBehaviour
 
 
 
-        if (b)
+        if (hasFightingHero)
         {
 
             for (int i = 0; i < Data.place_hero.GetLength(0); i++)
@@ -1075,18 +1075,18 @@ public class NewUIHeroInfo : MonoBehaviour
                     {
                         if (CombatManager.Ins != null)
                         {
-                            for (int n = 0; n < CombatManager.Ins.row_place[i, j].Info.Count; n++)
+                            for (int k = 0; k < CombatManager.Ins.row_place[i, j].Info.Count; k++)
                             {
-                                string x = CombatManager.Ins.row_place[i, j].Info[n].Split('|')[2];
+                                string id = CombatManager.Ins.row_place[i, j].Info[k].Split('|')[2];
 
-                                if (x == "128" || x == "ne8")
+                                if (id == "128" || id == "ne8")
                                 {
                                     if (DataList.HeroData[nowHeroID].FS != "魏")
                                     {
                                         continue;
                                     }
                                 }
-                                else if (x == "132" || x == "ne7")
+                                else if (id == "132" || id == "ne7")
                                 {
                                     if (DataList.HeroData[nowHeroID].FS != "蜀")
                                     {
@@ -1094,28 +1094,28 @@ public class NewUIHeroInfo : MonoBehaviour
                                         continue;
                                     }
                                 }
-                                else if (x == "135" || x == "ne9")
+                                else if (id == "135" || id == "ne9")
                                 {
                                     if (DataList.HeroData[nowHeroID].FS != "吴")
                                     {
                                         continue;
                                     }
                                 }
-                                else if (x == "ne10")
+                                else if (id == "ne10")
                                 {
                                     if (DataList.HeroData[nowHeroID].FS != "群")
                                     {
                                         continue;
                                     }
                                 }
-                                else if (x == "ne12")  //骑兵
+                                else if (id == "ne12")  //骑兵
                                 {
                                     if (DataList.HeroData[nowHeroID].prof != EnumType.ProfType.Cavalryman)
                                     {
                                         continue;
                                     }
                                 }
-                                else if (x == "ne13")   //步兵
+                                else if (id == "ne13")   //步兵
                                 {
 
                                     if (DataList.HeroData[nowHeroID].prof != EnumType.ProfType.Infantry)
@@ -1123,7 +1123,7 @@ public class NewUIHeroInfo : MonoBehaviour
                                         continue;
                                     }
                                 }
-                                else if (x == "ne14")  //弓兵
+                                else if (id == "ne14")  //弓兵
                                 {
 
                                     if (DataList.HeroData[nowHeroID].prof != EnumType.ProfType.Archer)
@@ -1134,20 +1134,20 @@ public class NewUIHeroInfo : MonoBehaviour
 
                                 if (CombatManager.Ins.row_place[i, j].Info.Count < StateItem.Count)
                                 {
-                                    StateItem[n].SetActive(true);
-                                    string[] state = CombatManager.Ins.row_place[i, j].Info[n].Split('|');
+                                    StateItem[k].SetActive(true);
+                                    string[] state = CombatManager.Ins.row_place[i, j].Info[k].Split('|');
                                     if (state[0] == Data.place_hero[i, j])
                                     {
                                         state[0] = Data.place_hero[i, j];
                                     }
-                                    StateHeroName[n].text = string.Format("<color=#ffffff>{0}:</color><color=#E1DF6A>{1}</color>", state[0], state[1]);
+                                    StateHeroName[k].text = string.Format("<color=#ffffff>{0}:</color><color=#E1DF6A>{1}</color>", state[0], state[1]);
                                 }
                                 else
                                 {
                                     GameObject go = Instantiate(StateItem[0], StateItem[0].transform.parent);
                                     Text heroName = go.transform.GetChild(0).GetComponent<Text>();
 
-                                    string[] state = CombatManager.Ins.row_place[i, j].Info[n].Split('|');
+                                    string[] state = CombatManager.Ins.row_place[i, j].Info[k].Split('|');
                                     if (state[0] == Data.place_hero[i, j])
                                     {
                                         state[0] = Data.place_hero[i, j];
