@@ -393,8 +393,7 @@ public class UIHeroInfo : UIBase
                             int lv = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
 
                             heroHpAdd.text = "(+" + Tools.DoubleToAa(DataList.HeroData[nowHeroID].hp * DataList.LvData[lv][1] - DataList.HeroData[nowHeroID].hp * DataList.LvData[Data.HeroLv[nowHeroID] - 1][1]) + ")";
-                            double num2 = (DataList.LvData[lv][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * Variable.rowHero[i, j].AttAllBuff;
-                            heroAttAdd.text = "(+" + Tools.DoubleToAa(num2) + ")";
+                            heroAttAdd.text = "(+" + Tools.DoubleToAa((DataList.LvData[lv][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * Variable.rowHero[i, j].AttAllBuff) + ")";
                         }
                         else
                         {
@@ -406,8 +405,7 @@ public class UIHeroInfo : UIBase
                         HeroRest heroRest = HeroContrler.Ins.GetHero(nowHeroID);
                         int lv = Mathf.Min(AddLv + Data.HeroLv[nowHeroID] - 1, DataList.LvData.Count - 1);
                         heroHpAdd.text = "(+" + Tools.DoubleToAa(heroRest.GetHPAttPro(DataList.HeroData[nowHeroID].hp * DataList.LvData[lv][1], AddLv + Data.HeroLv[nowHeroID] - 1) - heroRest.GetHPAttPro(DataList.HeroData[nowHeroID].hp * DataList.LvData[Data.HeroLv[nowHeroID] - 1][1], Data.HeroLv[nowHeroID])) + ")";
-                        double num3 = (DataList.LvData[lv][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * heroRest.AttAllBuff;
-                        heroAttAdd.text = "(+" + Tools.DoubleToAa(num3) + ")";
+                        heroAttAdd.text = "(+" + Tools.DoubleToAa((DataList.LvData[lv][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * heroRest.AttAllBuff) + ")";
 
                     }
                 }
@@ -605,8 +603,7 @@ public class UIHeroInfo : UIBase
                             if (Variable.rowHero[i, j] != null && AddLv + Data.HeroLv[nowHeroID] - 1 < DataList.LvData.Count)
                             {
                                 heroHpAdd.text = "(+" + Tools.DoubleToAa(Variable.rowHero[i, j].GetHPAttPro(AddLv + Data.HeroLv[nowHeroID] - 1) - Variable.rowHero[i, j].GetHPAttPro(Data.HeroLv[nowHeroID] - 1)) + ")";
-                                double num1 = (DataList.LvData[AddLv + Data.HeroLv[nowHeroID] - 1][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * Variable.rowHero[i, j].AttAllBuff;
-                                heroAttAdd.text = "(+" + Tools.DoubleToAa(num1) + ")";
+                                heroAttAdd.text = "(+" + Tools.DoubleToAa((DataList.LvData[AddLv + Data.HeroLv[nowHeroID] - 1][0] - DataList.LvData[Data.HeroLv[nowHeroID] - 1][0]) * Variable.rowHero[i, j].AttAllBuff) + ")";
                             }
                             else
                             {
