@@ -132,8 +132,8 @@ public class UIEmbattle : UIBase {
         togs = Embattle.GetChild(0).GetChild(1).GetComponent<ToggleGroup>();
         have = togs.transform.GetChild(0).GetComponent<Toggle>();
         all = togs.transform.GetChild(1).GetComponent<Toggle>();
-        have.onValueChanged.AddListener((bool a)=> HeroTab(false));
-        all.onValueChanged.AddListener((bool a) => HeroTab(true));
+        have.onValueChanged.AddListener((bool isOn)=> HeroTab(false));
+        all.onValueChanged.AddListener((bool isOn) => HeroTab(true));
 
         heroItem = new GameObject[DataList.HeroData.Count];
         heroState = new GameObject[DataList.HeroData.Count];
@@ -426,19 +426,19 @@ public class UIEmbattle : UIBase {
                         _ranks = hit.collider.transform;
                         Ranks ranks = _ranks.GetComponent<Ranks>();
                         HeroZhen hz = pitchGo.GetComponent<HeroZhen>();
-                        HeroZhen hz2;
+                        HeroZhen pitchHz;
                         if (_ranks.childCount > 1)
                         {
-                            hz2 = HZ[hz.Hang, hz.Lie];
+                            pitchHz = HZ[hz.Hang, hz.Lie];
 
-                            Ranks ranks2 = pitchGo.transform.parent.GetComponent<Ranks>();
-                            HeroZhen hz_ = _ranks.GetChild(1).GetComponent<HeroZhen>();
-                            hz_.Hang = ranks2.Hang;
-                            hz_.Lie = ranks2.Lie;
+                            Ranks pitchRanks = pitchGo.transform.parent.GetComponent<Ranks>();
+                            HeroZhen targetHz = _ranks.GetChild(1).GetComponent<HeroZhen>();
+                            targetHz.Hang = pitchRanks.Hang;
+                            targetHz.Lie = pitchRanks.Lie;
                             hz.Hang = ranks.Hang;
                             hz.Lie = ranks.Lie;
-                            HZ[ranks2.Hang, ranks2.Lie] = hz_;
-                            HZ[ranks.Hang, ranks.Lie] = hz2;
+                            HZ[pitchRanks.Hang, pitchRanks.Lie] = targetHz;
+                            HZ[ranks.Hang, ranks.Lie] = pitchHz;
                             Transform zhen = _ranks.GetChild(1);
                             zhen.SetParent(pitchGoParent);
                             zhen.localPosition = Vector2.zero;
@@ -449,11 +449,11 @@ public class UIEmbattle : UIBase {
                         }
                         else
                         {
-                            HeroZhen hz_ = HZ[hz.Hang, hz.Lie];
+                            HeroZhen movedHz = HZ[hz.Hang, hz.Lie];
                             HZ[hz.Hang, hz.Lie] = null;
                             hz.Hang = ranks.Hang;
                             hz.Lie = ranks.Lie;
-                            HZ[hz.Hang, hz.Lie] = hz_;
+                            HZ[hz.Hang, hz.Lie] = movedHz;
                             pitchGo.transform.SetParent(_ranks.transform);
                             pitchGo.transform.localPosition = Vector2.zero;
                             UpdateHeroInfo();
@@ -1175,10 +1175,10 @@ public class UIEmbattle : UIBase {
 
     private void Save()
     {
-        int num = 0;
+        int heroCount = 0;
         foreach (HeroZhen z in HZ)
-            if (z != null) num++;
-        if(num == 0)
+            if (z != null) heroCount++;
+        if(heroCount == 0)
         {
             UIManager.Ins.Hint("至少要有一个武将参战");
             return;

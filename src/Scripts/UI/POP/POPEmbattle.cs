@@ -35,51 +35,51 @@ public class POPEmbattle : PopUpBase
         List<string> infos = new List<string>();
         for (int i = 0; i < Infos.Count; i++)
         {
-            string[] ss = Infos[i].Split('|');
-            string s = ss[2];
-            if (s == "128" || s == "ne8")
+            string[] parts = Infos[i].Split('|');
+            string id = parts[2];
+            if (id == "128" || id == "ne8")
             {
                 if (hero.FS != "魏")
                 {
                     continue;
                 }
             }
-            else if (s == "132" || s == "ne7")
+            else if (id == "132" || id == "ne7")
             {
                 if (hero.FS != "蜀")
                 {
                     continue;
                 }
             }
-            else if (s == "135" || s == "ne9")
+            else if (id == "135" || id == "ne9")
             {
                 if (hero.FS != "吴")
                 {
                     continue;
                 }
             }
-            else if (s == "ne10")
+            else if (id == "ne10")
             {
                 if (hero.FS != "群")
                 {
                     continue;
                 }
             }
-            else if (s == "ne12")
+            else if (id == "ne12")
             {
                 if (hero.prof != EnumType.ProfType.Cavalryman)
                 {
                     continue;
                 }
             }
-            else if (s == "ne13")
+            else if (id == "ne13")
             {
                 if (hero.prof != EnumType.ProfType.Infantry)
                 {
                     continue;
                 }
             }
-            else if (s == "ne14")
+            else if (id == "ne14")
             {
                 if (hero.prof != EnumType.ProfType.Archer)
                 {
@@ -98,11 +98,11 @@ public class POPEmbattle : PopUpBase
             }
             else
             {
-                var obj = Instantiate(infoText[0], content);
-                obj.text = Info[0] + ":<color=#E1DF6A>" + Info[1] + "</color>";
-                obj.gameObject.SetActive(true);
+                var text = Instantiate(infoText[0], content);
+                text.text = Info[0] + ":<color=#E1DF6A>" + Info[1] + "</color>";
+                text.gameObject.SetActive(true);
 
-                infoText.Add(obj);
+                infoText.Add(text);
             }
         }
     }
