@@ -111,12 +111,12 @@ public class UIEquip : UIBase
             go.name = key;
             go.GetComponent<Image>().sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", key);
             Text tex = go.transform.GetChild(1).GetChild(0).GetComponent<Text>();
-            string name = DataList.HeroData[key].Name;
+            string heroName = DataList.HeroData[key].Name;
             GameObject Dian = go.transform.GetChild(2).gameObject;
             Dian.SetActive(false);
             dian.Add(Dian);
-            tex.text = name;
-            if (name.Length == 2)
+            tex.text = heroName;
+            if (heroName.Length == 2)
             {
                 tex.lineSpacing = 2;
             }
@@ -868,7 +868,7 @@ public class UIEquip : UIBase
             jbBS.sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Img", Const.GoodsID(Data.dicEquip[go.name].SXInfo[Data.dicEquip[go.name].SXLv][1][0] + "X"));
             infoText.text = string.Format("装备品质提升为{0}\n强化等级上限突破至{1}", PZ_Name[Data.dicEquip[go.name].SXLv], (Data.dicEquip[go.name].SXLv + 2) * 5);
 
-            string temp = string.Empty;
+            string nextUnitStr = string.Empty;
             value = DataList.EquipData[go.name].Pro[Data.dicEquip[go.name].SXLv + 1];
             switch (int.Parse(Data.dicEquip[go.name].ID) / 100)
             {
@@ -885,11 +885,11 @@ public class UIEquip : UIBase
                     }
                     break;
                 default:
-                    temp = "%";
+                    nextUnitStr = "%";
                     break;
             }
             value = Mathf.Round(value);
-            nextJBText.text = ("+" + Tools.DoubleToE(value)) + temp;
+            nextJBText.text = ("+" + Tools.DoubleToE(value)) + nextUnitStr;
         }
         else
         {
@@ -1172,9 +1172,9 @@ public class UIEquip : UIBase
         };
     }
 
-    private IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    private IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b)
+        if (fadeIn)
         {
             cg.alpha = Mathf.Min((cg.alpha += 0.1f), 1);
         }
@@ -1183,9 +1183,9 @@ public class UIEquip : UIBase
             cg.alpha = Mathf.Min((cg.alpha -= 0.1f), 1);
         }
         yield return new WaitForSecondsRealtime(time * 0.1f);
-        if (cg.alpha != (b ? 1 : 0) && gameObject.activeSelf)
+        if (cg.alpha != (fadeIn ? 1 : 0) && gameObject.activeSelf)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
     }
 

@@ -32,7 +32,7 @@ public class ZUINewEquip : MonoBehaviour
 
     private AudioSource source;
     //升级神器类型 1单次 2 10次 0全部
-    private int n = 0;
+    private int lvNumMode = 0;
     private int _index = 16;
     private CanvasGroup anim;
     #region 方法
@@ -61,9 +61,9 @@ public class ZUINewEquip : MonoBehaviour
         lvImage[0] = PayEquip.GetChild(3).GetChild(0).GetChild(0).gameObject;
         lvImage[1] = PayEquip.GetChild(3).GetChild(0).GetChild(1).gameObject;
         lvNumText = PayEquip.GetChild(3).GetChild(1).GetComponent<Text>();
-        n = 1;
+        lvNumMode = 1;
         NewEquipInit();
-        n = 0;
+        lvNumMode = 0;
         LvNumber();
 
         source = transform.GetComponent<AudioSource>();
@@ -160,11 +160,11 @@ public class ZUINewEquip : MonoBehaviour
         {
             return;
         }
-        string name = string.Empty;
+        string equipName = string.Empty;
         string info = string.Empty;
         if (Data.dicNewEquips.ContainsKey(index.ToString()))
         {
-            name = DataList.NewEquipData[index].Name + "\t等级:" + Data.dicNewEquips[index.ToString()].lv;
+            equipName = DataList.NewEquipData[index].Name + "\t等级:" + Data.dicNewEquips[index.ToString()].lv;
             info = DataList.NewEquipData[index].info.Replace("<value>", NewEquipManager.GetValueStr(index.ToString()));
             if (Data.dicNewEquips[index.ToString()].lv >= DataList.NewEquipData[index].MaxLv)
             {
@@ -182,12 +182,12 @@ public class ZUINewEquip : MonoBehaviour
         }
         else
         {
-            name = DataList.NewEquipData[index].Name;
+            equipName = DataList.NewEquipData[index].Name;
             info = DataList.NewEquipData[index].info.Replace("<value>", NewEquipManager.GetValueStr(index.ToString()));
             MaxLv[index].SetActive(false);
         }
 
-        newEquipName[index].text = name;
+        newEquipName[index].text = equipName;
         newEquipInfo[index].text = info;
 
         int num = 1;
@@ -328,17 +328,17 @@ public class ZUINewEquip : MonoBehaviour
     {
         if (!Data.dicNewEquips.ContainsKey(equipID))
         {
-            NewEquip newEquips = DataList.NewEquipData[int.Parse(equipID)];
+            NewEquip newEquip = DataList.NewEquipData[int.Parse(equipID)];
             //获得时设为1
-            newEquips.lv = 1;
-            Goods.AddNewEquip(equipID, newEquips);
+            newEquip.lv = 1;
+            Goods.AddNewEquip(equipID, newEquip);
             Singleton<ZXUIManager>.Instance.OpenPanel<POPAward>(MelneLix.UIType.WINDOW);
-            POPAward.Ins.PlayNewEquip(newEquips);
-            if (newEquips.type == 0)
+            POPAward.Ins.PlayNewEquip(newEquip);
+            if (newEquip.type == 0)
             {
                 HeroContrler.Ins.UpdateHero();
             }
-            else if (newEquips.type == 1)
+            else if (newEquip.type == 1)
             {
                 //增加buff
                 NewEquipManager.SetAddBuff();
@@ -428,7 +428,7 @@ public class ZUINewEquip : MonoBehaviour
             }
             Singleton<ZXSaveManager>.Instance.SaveAll();
 
-            if (n == 0)
+            if (lvNumMode == 0)
             {
                 for (int i = 0; i < DataList.NewEquipData.Count; i++)
                 {
@@ -455,26 +455,26 @@ public class ZUINewEquip : MonoBehaviour
     /// </summary>
     private void LvNumber()
     {
-        if (n == 0)
+        if (lvNumMode == 0)
         {
             lvImage[0].SetActive(false);
             lvImage[1].SetActive(false);
             lvNumText.text = "1";
-            n = 1;
+            lvNumMode = 1;
         }
-        else if (n == 1)
+        else if (lvNumMode == 1)
         {
             lvImage[0].SetActive(true);
             lvImage[1].SetActive(false);
             lvNumText.text = "10";
-            n = 2;
+            lvNumMode = 2;
         }
-        else if (n == 2)
+        else if (lvNumMode == 2)
         {
             lvImage[0].SetActive(true);
             lvImage[1].SetActive(true);
             lvNumText.text = "Max";
-            n = 0;
+            lvNumMode = 0;
         }
         for (int i = 0; i < DataList.NewEquipData.Count; i++)
         {
@@ -559,12 +559,12 @@ public class ZUINewEquip : MonoBehaviour
         };
     }
 
-    private IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    private IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b) cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
+        if (fadeIn) cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
         else cg.alpha = Mathf.Min(cg.alpha -= 0.1f, 1);
         yield return new WaitForSecondsRealtime(time * 0.1f);
-        if (cg.alpha != 1 && gameObject.activeSelf) StartCoroutine(IFade(cg, time, b));
+        if (cg.alpha != 1 && gameObject.activeSelf) StartCoroutine(IFade(cg, time, fadeIn));
     }
 
     #endregion
