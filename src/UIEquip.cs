@@ -121,8 +121,7 @@ public class UIEquip : UIBase
                 tex.lineSpacing = 2;
             }
             Toggle tog = go.GetComponent<Toggle>();
-            tog.onValueChanged.AddListener((UnityAction<bool>)
-            (delegate (bool a)
+            tog.onValueChanged.AddListener(delegate (bool isOn)
             {
                 if (togHeroID != go.name)
                 {
@@ -135,7 +134,7 @@ public class UIEquip : UIBase
                         Variable.EquipDian_HeroID = string.Empty;
                     }
                 }
-            }));
+            });
             tog.isOn = false;
             if (go.name == "0")
             {
@@ -156,18 +155,16 @@ public class UIEquip : UIBase
         compoundBtn = info[2].transform.GetChild(4).GetComponent<Button>();
         btnBG = compoundBtn.GetComponent<Image>();
         sliderNum = info[2].transform.GetChild(5).GetComponent<Slider>();
-        sliderNum.onValueChanged.AddListener((UnityAction<float>)
-       (delegate (float a)
+        sliderNum.onValueChanged.AddListener(delegate (float value)
        {
            UpdateNUmber();
-       }));
+       });
         bsContent = transform.GetChild(3).GetChild(1).GetChild(1).GetChild(1).GetChild(0).GetChild(0);
         BSImage = bsContent.GetChild(0).gameObject;
-        compoundBtn.onClick.AddListener((UnityAction)
-       (delegate ()
+        compoundBtn.onClick.AddListener(delegate ()
        {
            Compound();
-       }));
+       });
 
         info_text.text = "说明：五个低级强化石合成一个高级强化石";
         for (int i = 0; i < 4; i++)
@@ -181,8 +178,7 @@ public class UIEquip : UIBase
             BS_QH_number[i].text = Data.Goods[go.name].ToString();
             Toggle tog = go.GetComponent<Toggle>();
             tog.isOn = false;
-            tog.onValueChanged.AddListener((UnityAction<bool>)
-           (delegate (bool a)
+            tog.onValueChanged.AddListener(delegate (bool isOn)
            {
                if (BSID != go.name)
                {
@@ -190,7 +186,7 @@ public class UIEquip : UIBase
                    UpdateBS();
                    info_text.text = "说明：五个低级强化石合成一个高级强化石";
                }
-           }));
+           });
         }
         for (int i = 0; i < 3; i++)
         {
@@ -203,8 +199,7 @@ public class UIEquip : UIBase
             BS_SJ_number[i].name = go.name;
             Toggle tog = go.GetComponent<Toggle>();
             tog.isOn = false;
-            tog.onValueChanged.AddListener((UnityAction<bool>)
-           (delegate (bool a)
+            tog.onValueChanged.AddListener(delegate (bool isOn)
            {
                if (BSID != go.name)
                {
@@ -212,7 +207,7 @@ public class UIEquip : UIBase
                    UpdateBS();
                    info_text.text = "说明：五个低级进阶石合成一个高级进阶石";
                }
-           }));
+           });
         }
         Destroy(BSImage);
 
@@ -227,8 +222,7 @@ public class UIEquip : UIBase
 
     private void BtnInit()
     {
-        return_btn.onClick.AddListener((UnityAction)
-            (delegate()
+        return_btn.onClick.AddListener(delegate ()
             {
                 ZXUIManager.Instance.ClosePanel<UIEquip>(false);
                 if (UICombat.Ins)
@@ -246,21 +240,19 @@ public class UIEquip : UIBase
                     POPGuidance.Ins.CloseG(false);
                 }
 
-            }));
-        BZ_btn.onClick.AddListener((UnityAction)
-            (delegate ()
+            });
+        BZ_btn.onClick.AddListener(delegate ()
             {
                  Variable.PopInfoID = "EquipInfo";
                  ZXUIManager.Instance.OpenPanel<POPInfo>(UIType.WINDOW);
-            }));
+            });
         for (int i = 0; i < Togs.Length; i++)
         {
             Togs[i].name = i.ToString();
-            Togs[i].onValueChanged.AddListener((UnityAction<bool>)
-              (delegate (bool a)
+            Togs[i].onValueChanged.AddListener(delegate (bool isOn)
               {
                   ShowInfo();
-              }));
+              });
         }
     }
 
@@ -653,8 +645,7 @@ public class UIEquip : UIBase
             equipLvUp.gameObject.SetActive(false);
         }
         equipLvUp.onClick.RemoveAllListeners();
-        equipLvUp.onClick.AddListener((UnityAction)
-           (delegate ()
+        equipLvUp.onClick.AddListener(delegate ()
            {
                if (Data.GuidanceID == 6)
                {
@@ -741,7 +732,7 @@ public class UIEquip : UIBase
                        equipLvUp.gameObject.SetActive(false);
                    }
                }
-           }));
+           });
     }
 
     private void QHAnim(string ID, CanvasGroup anim)
@@ -919,8 +910,7 @@ public class UIEquip : UIBase
         bsText.text = bs.ToString();
 
         equipLvUp.onClick.RemoveAllListeners();
-        equipLvUp.onClick.AddListener((UnityAction)
-         (delegate ()
+        equipLvUp.onClick.AddListener(delegate ()
          {
              if (Data.dicEquip[go.name].SXLv < Data.dicEquip[go.name].SXInfo.Count)
              {
@@ -961,7 +951,7 @@ public class UIEquip : UIBase
                      UIManager.Ins.Hint("金币或材料不足");
                  }
              }
-         }));
+         });
     }
     private void SXAnim()
     {
@@ -1200,11 +1190,11 @@ public class UIEquip : UIBase
         UITab[1] = transform.GetChild(6).GetChild(1).GetComponent<Toggle>();
         UITab[0].isOn = true;
         UITab[1].isOn = false;
-        UITab[0].onValueChanged.AddListener((UnityAction<bool>)delegate (bool a)
+        UITab[0].onValueChanged.AddListener(delegate (bool isOn)
         {
             OnUITab();
         });
-        UITab[1].onValueChanged.AddListener((UnityAction<bool>)delegate (bool a)
+        UITab[1].onValueChanged.AddListener(delegate (bool isOn)
         {
             OnUITab();
         });
