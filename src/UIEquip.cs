@@ -997,9 +997,9 @@ public class UIEquip : UIBase
         sliderNum.minValue = 0;
         sliderNum.value = 0;
         double count = Data.Goods[BSID];
-        if (count >= 5)
+        if (count >= compoundNumber)
         {
-            sliderNum.maxValue = (int)System.Math.Floor(count / 5);
+            sliderNum.maxValue = (int)System.Math.Floor(count / compoundNumber);
         }
         else
         {
@@ -1076,7 +1076,7 @@ public class UIEquip : UIBase
                 compoundBtn.enabled = true;
                 btnBG.sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Button", "on");
             }
-            nowNum.text = (Data.Goods[BSID] - (sliderNum.value * 5)).ToString();
+            nowNum.text = (Data.Goods[BSID] - (sliderNum.value * compoundNumber)).ToString();
             nextNum.text = sliderNum.value.ToString();
             compoundJB.text = Tools.DoubleToAa(jb * sliderNum.value);
             if (jb * sliderNum.value > Data.Goods["2"])
@@ -1106,13 +1106,13 @@ public class UIEquip : UIBase
     /// </summary>
     private void Compound()
     {
-        if (Data.Goods[BSID] >= 5 && Goods.GetJB >= (jb * sliderNum.value))
+        if (Data.Goods[BSID] >= compoundNumber && Goods.GetJB >= (jb * sliderNum.value))
         {
             if (SanGuoStatistics.Ins != null)
             {
                 SanGuoStatistics.Ins.OnEvent("装备页面：点击合成");
             }
-            Data.Goods[BSID] = Data.Goods[BSID] - ((int)sliderNum.value * 5);
+            Data.Goods[BSID] = Data.Goods[BSID] - ((int)sliderNum.value * compoundNumber);
             Data.Goods[(int.Parse(BSID) + 1).ToString()] = Data.Goods[(int.Parse(BSID) + 1).ToString()] + (int)sliderNum.value;
             Goods.SubJB((int)sliderNum.value * jb);
             QusetManager.Ins.Completed(4);
