@@ -266,7 +266,6 @@ public class NewEquipManager
 		foreach (string key in Data.dicNewEquips.Keys) {
 			NewEquip ne = Data.dicNewEquips [key];
 			if (ne.type == 1) {
-				float num = 0f;
 				switch(ne.ID){
 				case "0":
 					isAddTime = true;
@@ -282,8 +281,7 @@ public class NewEquipManager
 					qhAdd = (float)GetValue(ne.ID);
 					break;
 				case "18":
-					num = (float)GetValue(ne.ID);
-					jgAdd = num;
+					jgAdd = (float)GetValue(ne.ID);
 					break;
 				default:
 					break;
@@ -299,8 +297,6 @@ public class NewEquipManager
 	/// <param name="_newEquipId">New equip identifier.</param>
 	/// <param name="nowLv">Now lv.</param>
 	public static double GetLvUpQH(string _newEquipId, int nowLv){
-		double price = 0;
-
 		int t = 1; 
 		float m = 1f;
 		switch (_newEquipId) {
@@ -374,10 +370,7 @@ public class NewEquipManager
 			Debug.LogError ("越界");
 			return double.MaxValue;
 		}
-		double price2 = price1 * 0.05d;
-		price = Math.Round (price2 * (1.9f + 0.1f * (nowLv - 1)) * m * 0.2f);
-
-		return price;
+		return Math.Round (price1 * 0.05d * (1.9f + 0.1f * (nowLv - 1)) * m * 0.2f);
 	}
 
 	/// <summary>

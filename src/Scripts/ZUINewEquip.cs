@@ -200,8 +200,7 @@ public class ZUINewEquip : MonoBehaviour
         //计算有效级数
         for (int i = 1; i <= num; i++)
         {
-            double k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-            qh += k;
+            qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
         }
 
         Log.E(newEquip.Name + "|" + num + "|" + qh);
@@ -399,8 +398,7 @@ public class ZUINewEquip : MonoBehaviour
         //计算有效级数
         for (int i = 1; i <= num; i++)
         {
-            double k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-            qh += k;
+            qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
         }
         qh = System.Math.Round(qh);
         if (Goods.GetQH >= qh)
@@ -503,8 +501,7 @@ public class ZUINewEquip : MonoBehaviour
             for (int i = 1; i < newEquip.MaxLv; i++)
             {
 
-                double k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-                qh += k;
+                qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
                 num = i;
                 if (qh > Goods.GetQH)
                 {

@@ -62,8 +62,7 @@ public class Goods
     }
     public static double GetAddJG(double _number)
     {
-        double jg = _number * NewEquipManager.jgAdd * Variable.buffAdd[0] * Variable.AddJGPro;
-        return jg;
+        return _number * NewEquipManager.jgAdd * Variable.buffAdd[0] * Variable.AddJGPro;
     }
     /// <summary>
     /// 添加金币
@@ -376,8 +375,7 @@ public class Goods
             Log.L("购入价格：" + qhUpNumber);
             for (int i = 2; i <= ne.lv; i++)
             {
-                double value = NewEquipManager.GetLvUpQH(ne.ID, i);
-                qhUpNumber += value;
+                qhUpNumber += NewEquipManager.GetLvUpQH(ne.ID, i);
             }
             return qhUpNumber;
         }
