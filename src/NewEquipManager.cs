@@ -224,7 +224,7 @@ public class NewEquipManager
 			Log.L("区段："+JGzone+"|最大限制："+Tools.DoubleToE(MaxJG));
 
 			//--->>>自动升级
-			bool r = false;
+			bool leveledUp = false;
 			for (int i = 0; i < AppearHero.Count; i++) {
 
 				Log.W (DataList.HeroData [AppearHero [i]].Name);
@@ -240,7 +240,7 @@ public class NewEquipManager
 						if (Goods.GetJG >= jgCost) {
 							Goods.SubJG (jgCost);
 							Data.HeroLv [AppearHero [i]] += j - 1;
-							r = true;
+							leveledUp = true;
 							Log.W (string.Format("自动升级(逐级)|{0}:消耗{1}军功，提升{2}等级/n剩余军功{3}", DataList.HeroData[AppearHero[i]].Name, Tools.DoubleToAa(jgCost), j - 1, Data.Goods["1"]));
 							break;
 						} else {
@@ -249,7 +249,7 @@ public class NewEquipManager
 					}
 				}
 			}
-			if (r) {
+			if (leveledUp) {
 				HeroContrler.Ins.UpdateHero ();
 				UIManager.Ins.UpdateJG ();
 			}
