@@ -190,20 +190,20 @@ public class ZUINewEquip : MonoBehaviour
         newEquipName[index].text = equipName;
         newEquipInfo[index].text = info;
 
-        int num = 1;
+        int lvUpCount = 1;
         if (lvNumText.text == "10")
-            num = 10;
+            lvUpCount = 10;
         else if (lvNumText.text == "Max")
-            num = MaxLvs(index.ToString());
+            lvUpCount = MaxLvs(index.ToString());
         double qh = 0;
         NewEquip newEquip = Goods.GetNewEquip(index.ToString());
         //计算有效级数
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= lvUpCount; i++)
         {
             qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
         }
 
-        Log.E(newEquip.Name + "|" + num + "|" + qh);
+        Log.E(newEquip.Name + "|" + lvUpCount + "|" + qh);
         qh = System.Math.Round(qh);
         newEquipQH[index].text = Tools.DoubleToAa(qh);
 
@@ -387,16 +387,16 @@ public class ZUINewEquip : MonoBehaviour
     /// </summary>
     private void NewEquipLvUp(string ID)
     {
-        int num = 1;
+        int lvUpCount = 1;
         if (lvNumText.text == "10")
-            num = 10;
+            lvUpCount = 10;
         else if (lvNumText.text == "Max")
-            num = MaxLvs(ID);
+            lvUpCount = MaxLvs(ID);
         double qh = 0;
         NewEquip newEquip = Goods.GetNewEquip(ID);
-        Log.L(newEquip.Name + "|等级提升：" + num);
+        Log.L(newEquip.Name + "|等级提升：" + lvUpCount);
         //计算有效级数
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= lvUpCount; i++)
         {
             qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
         }
@@ -413,7 +413,7 @@ public class ZUINewEquip : MonoBehaviour
             }
             Anim();
             Goods.SubQH(qh);
-            Data.dicNewEquips[ID].lv += num;
+            Data.dicNewEquips[ID].lv += lvUpCount;
             if (Data.dicNewEquips[ID].MaxLv != 0)
                 Data.dicNewEquips[ID].lv = (int)Mathf.Min((float)Data.dicNewEquips[ID].lv, Data.dicNewEquips[ID].MaxLv);
             if (Data.dicNewEquips[ID].type == 0)
@@ -482,14 +482,14 @@ public class ZUINewEquip : MonoBehaviour
     }
 
     /// <summary>
-    /// max 下计算正确的num
+    /// max 下计算正确的lvUpCount
     /// </summary>
     /// <param name="ID"></param>
     /// <returns></returns>
     private int MaxLvs(string ID)
     {
         NewEquip newEquip = Goods.GetNewEquip(ID);
-        int num = 1;
+        int lvUpCount = 1;
         double qh = 0;
         if (newEquip.MaxLv != float.PositiveInfinity)
         {
@@ -502,15 +502,15 @@ public class ZUINewEquip : MonoBehaviour
             {
 
                 qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-                num = i;
+                lvUpCount = i;
                 if (qh > Goods.GetQH)
                 {
-                    num = i - 1;
-                    if (num == 0)
+                    lvUpCount = i - 1;
+                    if (lvUpCount == 0)
                     {
-                        num = 1;
+                        lvUpCount = 1;
                     }
-                    return num;
+                    return lvUpCount;
                 }
             }
         }
@@ -518,24 +518,24 @@ public class ZUINewEquip : MonoBehaviour
         {
             Debug.LogError("这里应该不出现了");
             int j = 1;
-            double k = 0;
+            double lvUpQH = 0;
             do
             {
-                k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + j);
-                qh += k;
+                lvUpQH = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + j);
+                qh += lvUpQH;
                 j++;
             } while (qh < Goods.GetQH);
-            num = j - 2;
-            if (num <= 0)
+            lvUpCount = j - 2;
+            if (lvUpCount <= 0)
             {
-                num = 1;
+                lvUpCount = 1;
             }
-            Log.E(string.Concat(newEquip.Name, "|", num, "|", Tools.DoubleToE(qh)));
-            return num;
+            Log.E(string.Concat(newEquip.Name, "|", lvUpCount, "|", Tools.DoubleToE(qh)));
+            return lvUpCount;
         }
 
-        Log.E(string.Concat(newEquip.Name, "|", newEquip.MaxLv, "|", num, "|", Tools.DoubleToE(qh)));
-        return num;
+        Log.E(string.Concat(newEquip.Name, "|", newEquip.MaxLv, "|", lvUpCount, "|", Tools.DoubleToE(qh)));
+        return lvUpCount;
 
     }
 
