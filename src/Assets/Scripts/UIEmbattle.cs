@@ -144,25 +144,25 @@ public class UIEmbattle : UIBase {
         HeroDian = new GameObject[DataList.HeroData.Count];
         for (int i = 0; i < DataList.HeroData.Count; i++)
         {
-            GameObject obj = Instantiate(HeroItem, content);
-            GameObject State = obj.transform.GetChild(1).gameObject;
-            GameObject Name = obj.transform.GetChild(0).gameObject;
-            obj.GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", i.ToString());
-            Button btn = obj.GetComponent<Button>();
-            FSSL[i] = obj.transform.GetChild(2).gameObject;
+            GameObject item = Instantiate(HeroItem, content);
+            GameObject State = item.transform.GetChild(1).gameObject;
+            GameObject Name = item.transform.GetChild(0).gameObject;
+            item.GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", i.ToString());
+            Button btn = item.GetComponent<Button>();
+            FSSL[i] = item.transform.GetChild(2).gameObject;
             FSSL[i].GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/FSSL", DataList.HeroData[i.ToString()].FS);
-            HeroDian[i] = obj.transform.GetChild(3).gameObject;
+            HeroDian[i] = item.transform.GetChild(3).gameObject;
             HeroDian[i].SetActive(false);
             Name.transform.GetChild(0).GetComponent<Text>().text = DataList.HeroData[i.ToString()].Name;
-            obj.name = i.ToString();
+            item.name = i.ToString();
             btn.onClick.AddListener(() => {
-                SetHero(obj.name);
+                SetHero(item.name);
             });
-            heroItem[i] = obj;
+            heroItem[i] = item;
             heroState[i] = State;
             heroName[i] = Name;
             heroBtn[i] = btn;
-            NullImage[i] = obj.transform.GetChild(4).gameObject;
+            NullImage[i] = item.transform.GetChild(4).gameObject;
         }
         Destroy(HeroItem);
     }
@@ -283,16 +283,16 @@ public class UIEmbattle : UIBase {
             {
                 if (ranksT[i, j].childCount == 1)
                 {
-                    GameObject obj = ZXResourceManager.Instance.SpawnObj(heroID);
-                    obj.name = heroID;
-                    obj.GetComponent<Renderer>().sortingOrder = 5;
-                    obj.transform.SetParent(ranksT[i, j]);
-                    obj.transform.localPosition = Vector3.zero;
-                    obj.transform.localScale = Vector3.one;
-                    Spine.Unity.SkeletonAnimation ske = obj.GetComponent<Spine.Unity.SkeletonAnimation>();
+                    GameObject heroObj = ZXResourceManager.Instance.SpawnObj(heroID);
+                    heroObj.name = heroID;
+                    heroObj.GetComponent<Renderer>().sortingOrder = 5;
+                    heroObj.transform.SetParent(ranksT[i, j]);
+                    heroObj.transform.localPosition = Vector3.zero;
+                    heroObj.transform.localScale = Vector3.one;
+                    Spine.Unity.SkeletonAnimation ske = heroObj.GetComponent<Spine.Unity.SkeletonAnimation>();
                     ske.AnimationState.SetAnimation(0, "yidong", true);
                     ske.skeleton.flipX = false;
-                    HZ[i, j] = obj.AddComponent<HeroZhen>();
+                    HZ[i, j] = heroObj.AddComponent<HeroZhen>();
                     HZ[i, j].SetHero(heroID, i, j);
                     UpdateHeroInfo();
                     return;
@@ -353,18 +353,18 @@ public class UIEmbattle : UIBase {
 
                 if(Data.place_hero[i,j] != null)
                 {
-                    GameObject obj = ZXResourceManager.Instance.SpawnObj(Data.place_hero[i, j]);
-                    obj.name = Data.place_hero[i, j];
+                    GameObject heroObj = ZXResourceManager.Instance.SpawnObj(Data.place_hero[i, j]);
+                    heroObj.name = Data.place_hero[i, j];
 
-                    Spine.Unity.SkeletonAnimation ske = obj.GetComponent<Spine.Unity.SkeletonAnimation>();
+                    Spine.Unity.SkeletonAnimation ske = heroObj.GetComponent<Spine.Unity.SkeletonAnimation>();
                     ske.AnimationState.SetAnimation(0, "yidong", true);
                     ske.skeleton.flipX = false;
 
-                    obj.GetComponent<Renderer>().sortingOrder = 5;
-                    obj.transform.SetParent(ranksT[i, j]);
-                    obj.transform.localScale = Vector3.one;
-                    obj.transform.localPosition = Vector3.zero;
-                    HZ[i, j] = obj.AddComponent<HeroZhen>();
+                    heroObj.GetComponent<Renderer>().sortingOrder = 5;
+                    heroObj.transform.SetParent(ranksT[i, j]);
+                    heroObj.transform.localScale = Vector3.one;
+                    heroObj.transform.localPosition = Vector3.zero;
+                    HZ[i, j] = heroObj.AddComponent<HeroZhen>();
                     HZ[i, j].SetHero(Data.place_hero[i, j], i, j);
                 }
             }
