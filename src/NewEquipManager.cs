@@ -224,7 +224,7 @@ public class NewEquipManager
 			Log.L("区段："+JGzone+"|最大限制："+Tools.DoubleToE(MaxJG));
 
 			//--->>>自动升级
-			bool r = false;
+			bool leveledUp = false;
 			for (int i = 0; i < AppearHero.Count; i++) {
 
 				Log.W (DataList.HeroData [AppearHero [i]].Name);
@@ -240,7 +240,7 @@ public class NewEquipManager
 						if (Goods.GetJG >= jgCost) {
 							Goods.SubJG (jgCost);
 							Data.HeroLv [AppearHero [i]] += j - 1;
-							r = true;
+							leveledUp = true;
 							Log.W (string.Format("自动升级(逐级)|{0}:消耗{1}军功，提升{2}等级/n剩余军功{3}", DataList.HeroData[AppearHero[i]].Name, Tools.DoubleToAa(jgCost), j - 1, Data.Goods["1"]));
 							break;
 						} else {
@@ -249,7 +249,7 @@ public class NewEquipManager
 					}
 				}
 			}
-			if (r) {
+			if (leveledUp) {
 				HeroContrler.Ins.UpdateHero ();
 				UIManager.Ins.UpdateJG ();
 			}
@@ -266,7 +266,6 @@ public class NewEquipManager
 		foreach (string key in Data.dicNewEquips.Keys) {
 			NewEquip ne = Data.dicNewEquips [key];
 			if (ne.type == 1) {
-				float num = 0f;
 				switch(ne.ID){
 				case "0":
 					isAddTime = true;
@@ -282,8 +281,7 @@ public class NewEquipManager
 					qhAdd = (float)GetValue(ne.ID);
 					break;
 				case "18":
-					num = (float)GetValue(ne.ID);
-					jgAdd = num;
+					jgAdd = (float)GetValue(ne.ID);
 					break;
 				default:
 					break;
@@ -299,8 +297,6 @@ public class NewEquipManager
 	/// <param name="_newEquipId">New equip identifier.</param>
 	/// <param name="nowLv">Now lv.</param>
 	public static double GetLvUpQH(string _newEquipId, int nowLv){
-		double price = 0;
-
 		int t = 1; 
 		float m = 1f;
 		switch (_newEquipId) {
@@ -374,10 +370,7 @@ public class NewEquipManager
 			Debug.LogError ("越界");
 			return double.MaxValue;
 		}
-		double price2 = price1 * 0.05d;
-		price = Math.Round (price2 * (1.9f + 0.1f * (nowLv - 1)) * m * 0.2f);
-
-		return price;
+		return Math.Round (price1 * 0.05d * (1.9f + 0.1f * (nowLv - 1)) * m * 0.2f);
 	}
 
 	/// <summary>

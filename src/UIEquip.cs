@@ -111,18 +111,17 @@ public class UIEquip : UIBase
             go.name = key;
             go.GetComponent<Image>().sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", key);
             Text tex = go.transform.GetChild(1).GetChild(0).GetComponent<Text>();
-            string name = DataList.HeroData[key].Name;
+            string heroName = DataList.HeroData[key].Name;
             GameObject Dian = go.transform.GetChild(2).gameObject;
             Dian.SetActive(false);
             dian.Add(Dian);
-            tex.text = name;
-            if (name.Length == 2)
+            tex.text = heroName;
+            if (heroName.Length == 2)
             {
                 tex.lineSpacing = 2;
             }
             Toggle tog = go.GetComponent<Toggle>();
-            tog.onValueChanged.AddListener((UnityAction<bool>)
-            (delegate (bool a)
+            tog.onValueChanged.AddListener(delegate (bool isOn)
             {
                 if (togHeroID != go.name)
                 {
@@ -135,7 +134,7 @@ public class UIEquip : UIBase
                         Variable.EquipDian_HeroID = string.Empty;
                     }
                 }
-            }));
+            });
             tog.isOn = false;
             if (go.name == "0")
             {
@@ -156,18 +155,16 @@ public class UIEquip : UIBase
         compoundBtn = info[2].transform.GetChild(4).GetComponent<Button>();
         btnBG = compoundBtn.GetComponent<Image>();
         sliderNum = info[2].transform.GetChild(5).GetComponent<Slider>();
-        sliderNum.onValueChanged.AddListener((UnityAction<float>)
-       (delegate (float a)
+        sliderNum.onValueChanged.AddListener(delegate (float value)
        {
            UpdateNUmber();
-       }));
+       });
         bsContent = transform.GetChild(3).GetChild(1).GetChild(1).GetChild(1).GetChild(0).GetChild(0);
         BSImage = bsContent.GetChild(0).gameObject;
-        compoundBtn.onClick.AddListener((UnityAction)
-       (delegate ()
+        compoundBtn.onClick.AddListener(delegate ()
        {
            Compound();
-       }));
+       });
 
         info_text.text = "说明：五个低级强化石合成一个高级强化石";
         for (int i = 0; i < 4; i++)
@@ -181,8 +178,7 @@ public class UIEquip : UIBase
             BS_QH_number[i].text = Data.Goods[go.name].ToString();
             Toggle tog = go.GetComponent<Toggle>();
             tog.isOn = false;
-            tog.onValueChanged.AddListener((UnityAction<bool>)
-           (delegate (bool a)
+            tog.onValueChanged.AddListener(delegate (bool isOn)
            {
                if (BSID != go.name)
                {
@@ -190,7 +186,7 @@ public class UIEquip : UIBase
                    UpdateBS();
                    info_text.text = "说明：五个低级强化石合成一个高级强化石";
                }
-           }));
+           });
         }
         for (int i = 0; i < 3; i++)
         {
@@ -203,8 +199,7 @@ public class UIEquip : UIBase
             BS_SJ_number[i].name = go.name;
             Toggle tog = go.GetComponent<Toggle>();
             tog.isOn = false;
-            tog.onValueChanged.AddListener((UnityAction<bool>)
-           (delegate (bool a)
+            tog.onValueChanged.AddListener(delegate (bool isOn)
            {
                if (BSID != go.name)
                {
@@ -212,7 +207,7 @@ public class UIEquip : UIBase
                    UpdateBS();
                    info_text.text = "说明：五个低级进阶石合成一个高级进阶石";
                }
-           }));
+           });
         }
         Destroy(BSImage);
 
@@ -227,8 +222,7 @@ public class UIEquip : UIBase
 
     private void BtnInit()
     {
-        return_btn.onClick.AddListener((UnityAction)
-            (delegate()
+        return_btn.onClick.AddListener(delegate ()
             {
                 ZXUIManager.Instance.ClosePanel<UIEquip>(false);
                 if (UICombat.Ins)
@@ -246,21 +240,19 @@ public class UIEquip : UIBase
                     POPGuidance.Ins.CloseG(false);
                 }
 
-            }));
-        BZ_btn.onClick.AddListener((UnityAction)
-            (delegate ()
+            });
+        BZ_btn.onClick.AddListener(delegate ()
             {
                  Variable.PopInfoID = "EquipInfo";
                  ZXUIManager.Instance.OpenPanel<POPInfo>(UIType.WINDOW);
-            }));
+            });
         for (int i = 0; i < Togs.Length; i++)
         {
             Togs[i].name = i.ToString();
-            Togs[i].onValueChanged.AddListener((UnityAction<bool>)
-              (delegate (bool a)
+            Togs[i].onValueChanged.AddListener(delegate (bool isOn)
               {
                   ShowInfo();
-              }));
+              });
         }
     }
 
@@ -653,8 +645,7 @@ public class UIEquip : UIBase
             equipLvUp.gameObject.SetActive(false);
         }
         equipLvUp.onClick.RemoveAllListeners();
-        equipLvUp.onClick.AddListener((UnityAction)
-           (delegate ()
+        equipLvUp.onClick.AddListener(delegate ()
            {
                if (Data.GuidanceID == 6)
                {
@@ -741,7 +732,7 @@ public class UIEquip : UIBase
                        equipLvUp.gameObject.SetActive(false);
                    }
                }
-           }));
+           });
     }
 
     private void QHAnim(string ID, CanvasGroup anim)
@@ -868,7 +859,7 @@ public class UIEquip : UIBase
             jbBS.sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Img", Const.GoodsID(Data.dicEquip[go.name].SXInfo[Data.dicEquip[go.name].SXLv][1][0] + "X"));
             infoText.text = string.Format("装备品质提升为{0}\n强化等级上限突破至{1}", PZ_Name[Data.dicEquip[go.name].SXLv], (Data.dicEquip[go.name].SXLv + 2) * 5);
 
-            string temp = string.Empty;
+            string nextUnitStr = string.Empty;
             value = DataList.EquipData[go.name].Pro[Data.dicEquip[go.name].SXLv + 1];
             switch (int.Parse(Data.dicEquip[go.name].ID) / 100)
             {
@@ -885,11 +876,11 @@ public class UIEquip : UIBase
                     }
                     break;
                 default:
-                    temp = "%";
+                    nextUnitStr = "%";
                     break;
             }
             value = Mathf.Round(value);
-            nextJBText.text = ("+" + Tools.DoubleToE(value)) + temp;
+            nextJBText.text = ("+" + Tools.DoubleToE(value)) + nextUnitStr;
         }
         else
         {
@@ -919,8 +910,7 @@ public class UIEquip : UIBase
         bsText.text = bs.ToString();
 
         equipLvUp.onClick.RemoveAllListeners();
-        equipLvUp.onClick.AddListener((UnityAction)
-         (delegate ()
+        equipLvUp.onClick.AddListener(delegate ()
          {
              if (Data.dicEquip[go.name].SXLv < Data.dicEquip[go.name].SXInfo.Count)
              {
@@ -961,7 +951,7 @@ public class UIEquip : UIBase
                      UIManager.Ins.Hint("金币或材料不足");
                  }
              }
-         }));
+         });
     }
     private void SXAnim()
     {
@@ -1007,9 +997,9 @@ public class UIEquip : UIBase
         sliderNum.minValue = 0;
         sliderNum.value = 0;
         double count = Data.Goods[BSID];
-        if (count >= 5)
+        if (count >= compoundNumber)
         {
-            sliderNum.maxValue = (int)System.Math.Floor(count / 5);
+            sliderNum.maxValue = (int)System.Math.Floor(count / compoundNumber);
         }
         else
         {
@@ -1086,7 +1076,7 @@ public class UIEquip : UIBase
                 compoundBtn.enabled = true;
                 btnBG.sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Button", "on");
             }
-            nowNum.text = (Data.Goods[BSID] - (sliderNum.value * 5)).ToString();
+            nowNum.text = (Data.Goods[BSID] - (sliderNum.value * compoundNumber)).ToString();
             nextNum.text = sliderNum.value.ToString();
             compoundJB.text = Tools.DoubleToAa(jb * sliderNum.value);
             if (jb * sliderNum.value > Data.Goods["2"])
@@ -1116,13 +1106,13 @@ public class UIEquip : UIBase
     /// </summary>
     private void Compound()
     {
-        if (Data.Goods[BSID] >= 5 && Goods.GetJB >= (jb * sliderNum.value))
+        if (Data.Goods[BSID] >= compoundNumber && Goods.GetJB >= (jb * sliderNum.value))
         {
             if (SanGuoStatistics.Ins != null)
             {
                 SanGuoStatistics.Ins.OnEvent("装备页面：点击合成");
             }
-            Data.Goods[BSID] = Data.Goods[BSID] - ((int)sliderNum.value * 5);
+            Data.Goods[BSID] = Data.Goods[BSID] - ((int)sliderNum.value * compoundNumber);
             Data.Goods[(int.Parse(BSID) + 1).ToString()] = Data.Goods[(int.Parse(BSID) + 1).ToString()] + (int)sliderNum.value;
             Goods.SubJB((int)sliderNum.value * jb);
             QusetManager.Ins.Completed(4);
@@ -1172,9 +1162,9 @@ public class UIEquip : UIBase
         };
     }
 
-    private IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    private IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b)
+        if (fadeIn)
         {
             cg.alpha = Mathf.Min((cg.alpha += 0.1f), 1);
         }
@@ -1183,9 +1173,9 @@ public class UIEquip : UIBase
             cg.alpha = Mathf.Min((cg.alpha -= 0.1f), 1);
         }
         yield return new WaitForSecondsRealtime(time * 0.1f);
-        if (cg.alpha != (b ? 1 : 0) && gameObject.activeSelf)
+        if (cg.alpha != (fadeIn ? 1 : 0) && gameObject.activeSelf)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
     }
 
@@ -1200,11 +1190,11 @@ public class UIEquip : UIBase
         UITab[1] = transform.GetChild(6).GetChild(1).GetComponent<Toggle>();
         UITab[0].isOn = true;
         UITab[1].isOn = false;
-        UITab[0].onValueChanged.AddListener((UnityAction<bool>)delegate (bool a)
+        UITab[0].onValueChanged.AddListener(delegate (bool isOn)
         {
             OnUITab();
         });
-        UITab[1].onValueChanged.AddListener((UnityAction<bool>)delegate (bool a)
+        UITab[1].onValueChanged.AddListener(delegate (bool isOn)
         {
             OnUITab();
         });

@@ -32,7 +32,7 @@ public class ZUINewEquip : MonoBehaviour
 
     private AudioSource source;
     //升级神器类型 1单次 2 10次 0全部
-    private int n = 0;
+    private int lvNumMode = 0;
     private int _index = 16;
     private CanvasGroup anim;
     #region 方法
@@ -61,9 +61,9 @@ public class ZUINewEquip : MonoBehaviour
         lvImage[0] = PayEquip.GetChild(3).GetChild(0).GetChild(0).gameObject;
         lvImage[1] = PayEquip.GetChild(3).GetChild(0).GetChild(1).gameObject;
         lvNumText = PayEquip.GetChild(3).GetChild(1).GetComponent<Text>();
-        n = 1;
+        lvNumMode = 1;
         NewEquipInit();
-        n = 0;
+        lvNumMode = 0;
         LvNumber();
 
         source = transform.GetComponent<AudioSource>();
@@ -160,11 +160,11 @@ public class ZUINewEquip : MonoBehaviour
         {
             return;
         }
-        string name = string.Empty;
+        string equipName = string.Empty;
         string info = string.Empty;
         if (Data.dicNewEquips.ContainsKey(index.ToString()))
         {
-            name = DataList.NewEquipData[index].Name + "\t等级:" + Data.dicNewEquips[index.ToString()].lv;
+            equipName = DataList.NewEquipData[index].Name + "\t等级:" + Data.dicNewEquips[index.ToString()].lv;
             info = DataList.NewEquipData[index].info.Replace("<value>", NewEquipManager.GetValueStr(index.ToString()));
             if (Data.dicNewEquips[index.ToString()].lv >= DataList.NewEquipData[index].MaxLv)
             {
@@ -182,29 +182,28 @@ public class ZUINewEquip : MonoBehaviour
         }
         else
         {
-            name = DataList.NewEquipData[index].Name;
+            equipName = DataList.NewEquipData[index].Name;
             info = DataList.NewEquipData[index].info.Replace("<value>", NewEquipManager.GetValueStr(index.ToString()));
             MaxLv[index].SetActive(false);
         }
 
-        newEquipName[index].text = name;
+        newEquipName[index].text = equipName;
         newEquipInfo[index].text = info;
 
-        int num = 1;
+        int lvUpCount = 1;
         if (lvNumText.text == "10")
-            num = 10;
+            lvUpCount = 10;
         else if (lvNumText.text == "Max")
-            num = MaxLvs(index.ToString());
+            lvUpCount = MaxLvs(index.ToString());
         double qh = 0;
         NewEquip newEquip = Goods.GetNewEquip(index.ToString());
         //计算有效级数
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= lvUpCount; i++)
         {
-            double k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-            qh += k;
+            qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
         }
 
-        Log.E(newEquip.Name + "|" + num + "|" + qh);
+        Log.E(newEquip.Name + "|" + lvUpCount + "|" + qh);
         qh = System.Math.Round(qh);
         newEquipQH[index].text = Tools.DoubleToAa(qh);
 
@@ -328,17 +327,17 @@ public class ZUINewEquip : MonoBehaviour
     {
         if (!Data.dicNewEquips.ContainsKey(equipID))
         {
-            NewEquip newEquips = DataList.NewEquipData[int.Parse(equipID)];
+            NewEquip newEquip = DataList.NewEquipData[int.Parse(equipID)];
             //获得时设为1
-            newEquips.lv = 1;
-            Goods.AddNewEquip(equipID, newEquips);
+            newEquip.lv = 1;
+            Goods.AddNewEquip(equipID, newEquip);
             Singleton<ZXUIManager>.Instance.OpenPanel<POPAward>(MelneLix.UIType.WINDOW);
-            POPAward.Ins.PlayNewEquip(newEquips);
-            if (newEquips.type == 0)
+            POPAward.Ins.PlayNewEquip(newEquip);
+            if (newEquip.type == 0)
             {
                 HeroContrler.Ins.UpdateHero();
             }
-            else if (newEquips.type == 1)
+            else if (newEquip.type == 1)
             {
                 //增加buff
                 NewEquipManager.SetAddBuff();
@@ -388,19 +387,18 @@ public class ZUINewEquip : MonoBehaviour
     /// </summary>
     private void NewEquipLvUp(string ID)
     {
-        int num = 1;
+        int lvUpCount = 1;
         if (lvNumText.text == "10")
-            num = 10;
+            lvUpCount = 10;
         else if (lvNumText.text == "Max")
-            num = MaxLvs(ID);
+            lvUpCount = MaxLvs(ID);
         double qh = 0;
         NewEquip newEquip = Goods.GetNewEquip(ID);
-        Log.L(newEquip.Name + "|等级提升：" + num);
+        Log.L(newEquip.Name + "|等级提升：" + lvUpCount);
         //计算有效级数
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= lvUpCount; i++)
         {
-            double k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-            qh += k;
+            qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
         }
         qh = System.Math.Round(qh);
         if (Goods.GetQH >= qh)
@@ -415,7 +413,7 @@ public class ZUINewEquip : MonoBehaviour
             }
             Anim();
             Goods.SubQH(qh);
-            Data.dicNewEquips[ID].lv += num;
+            Data.dicNewEquips[ID].lv += lvUpCount;
             if (Data.dicNewEquips[ID].MaxLv != 0)
                 Data.dicNewEquips[ID].lv = (int)Mathf.Min((float)Data.dicNewEquips[ID].lv, Data.dicNewEquips[ID].MaxLv);
             if (Data.dicNewEquips[ID].type == 0)
@@ -428,7 +426,7 @@ public class ZUINewEquip : MonoBehaviour
             }
             Singleton<ZXSaveManager>.Instance.SaveAll();
 
-            if (n == 0)
+            if (lvNumMode == 0)
             {
                 for (int i = 0; i < DataList.NewEquipData.Count; i++)
                 {
@@ -455,26 +453,26 @@ public class ZUINewEquip : MonoBehaviour
     /// </summary>
     private void LvNumber()
     {
-        if (n == 0)
+        if (lvNumMode == 0)
         {
             lvImage[0].SetActive(false);
             lvImage[1].SetActive(false);
             lvNumText.text = "1";
-            n = 1;
+            lvNumMode = 1;
         }
-        else if (n == 1)
+        else if (lvNumMode == 1)
         {
             lvImage[0].SetActive(true);
             lvImage[1].SetActive(false);
             lvNumText.text = "10";
-            n = 2;
+            lvNumMode = 2;
         }
-        else if (n == 2)
+        else if (lvNumMode == 2)
         {
             lvImage[0].SetActive(true);
             lvImage[1].SetActive(true);
             lvNumText.text = "Max";
-            n = 0;
+            lvNumMode = 0;
         }
         for (int i = 0; i < DataList.NewEquipData.Count; i++)
         {
@@ -484,14 +482,14 @@ public class ZUINewEquip : MonoBehaviour
     }
 
     /// <summary>
-    /// max 下计算正确的num
+    /// max 下计算正确的lvUpCount
     /// </summary>
     /// <param name="ID"></param>
     /// <returns></returns>
     private int MaxLvs(string ID)
     {
         NewEquip newEquip = Goods.GetNewEquip(ID);
-        int num = 1;
+        int lvUpCount = 1;
         double qh = 0;
         if (newEquip.MaxLv != float.PositiveInfinity)
         {
@@ -503,17 +501,16 @@ public class ZUINewEquip : MonoBehaviour
             for (int i = 1; i < newEquip.MaxLv; i++)
             {
 
-                double k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
-                qh += k;
-                num = i;
+                qh += NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + i);
+                lvUpCount = i;
                 if (qh > Goods.GetQH)
                 {
-                    num = i - 1;
-                    if (num == 0)
+                    lvUpCount = i - 1;
+                    if (lvUpCount == 0)
                     {
-                        num = 1;
+                        lvUpCount = 1;
                     }
-                    return num;
+                    return lvUpCount;
                 }
             }
         }
@@ -521,24 +518,24 @@ public class ZUINewEquip : MonoBehaviour
         {
             Debug.LogError("这里应该不出现了");
             int j = 1;
-            double k = 0;
+            double lvUpQH = 0;
             do
             {
-                k = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + j);
-                qh += k;
+                lvUpQH = NewEquipManager.GetLvUpQH(newEquip.ID, newEquip.lv + j);
+                qh += lvUpQH;
                 j++;
             } while (qh < Goods.GetQH);
-            num = j - 2;
-            if (num <= 0)
+            lvUpCount = j - 2;
+            if (lvUpCount <= 0)
             {
-                num = 1;
+                lvUpCount = 1;
             }
-            Log.E(string.Concat(newEquip.Name, "|", num, "|", Tools.DoubleToE(qh)));
-            return num;
+            Log.E(string.Concat(newEquip.Name, "|", lvUpCount, "|", Tools.DoubleToE(qh)));
+            return lvUpCount;
         }
 
-        Log.E(string.Concat(newEquip.Name, "|", newEquip.MaxLv, "|", num, "|", Tools.DoubleToE(qh)));
-        return num;
+        Log.E(string.Concat(newEquip.Name, "|", newEquip.MaxLv, "|", lvUpCount, "|", Tools.DoubleToE(qh)));
+        return lvUpCount;
 
     }
 
@@ -559,12 +556,12 @@ public class ZUINewEquip : MonoBehaviour
         };
     }
 
-    private IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    private IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b) cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
+        if (fadeIn) cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
         else cg.alpha = Mathf.Min(cg.alpha -= 0.1f, 1);
         yield return new WaitForSecondsRealtime(time * 0.1f);
-        if (cg.alpha != 1 && gameObject.activeSelf) StartCoroutine(IFade(cg, time, b));
+        if (cg.alpha != 1 && gameObject.activeSelf) StartCoroutine(IFade(cg, time, fadeIn));
     }
 
     #endregion

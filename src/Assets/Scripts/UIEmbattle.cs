@@ -132,8 +132,8 @@ public class UIEmbattle : UIBase {
         togs = Embattle.GetChild(0).GetChild(1).GetComponent<ToggleGroup>();
         have = togs.transform.GetChild(0).GetComponent<Toggle>();
         all = togs.transform.GetChild(1).GetComponent<Toggle>();
-        have.onValueChanged.AddListener((bool a)=> HeroTab(false));
-        all.onValueChanged.AddListener((bool a) => HeroTab(true));
+        have.onValueChanged.AddListener((bool isOn)=> HeroTab(false));
+        all.onValueChanged.AddListener((bool isOn) => HeroTab(true));
 
         heroItem = new GameObject[DataList.HeroData.Count];
         heroState = new GameObject[DataList.HeroData.Count];
@@ -144,25 +144,25 @@ public class UIEmbattle : UIBase {
         HeroDian = new GameObject[DataList.HeroData.Count];
         for (int i = 0; i < DataList.HeroData.Count; i++)
         {
-            GameObject obj = Instantiate(HeroItem, content);
-            GameObject State = obj.transform.GetChild(1).gameObject;
-            GameObject Name = obj.transform.GetChild(0).gameObject;
-            obj.GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", i.ToString());
-            Button btn = obj.GetComponent<Button>();
-            FSSL[i] = obj.transform.GetChild(2).gameObject;
+            GameObject item = Instantiate(HeroItem, content);
+            GameObject State = item.transform.GetChild(1).gameObject;
+            GameObject Name = item.transform.GetChild(0).gameObject;
+            item.GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", i.ToString());
+            Button btn = item.GetComponent<Button>();
+            FSSL[i] = item.transform.GetChild(2).gameObject;
             FSSL[i].GetComponent<Image>().sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/FSSL", DataList.HeroData[i.ToString()].FS);
-            HeroDian[i] = obj.transform.GetChild(3).gameObject;
+            HeroDian[i] = item.transform.GetChild(3).gameObject;
             HeroDian[i].SetActive(false);
             Name.transform.GetChild(0).GetComponent<Text>().text = DataList.HeroData[i.ToString()].Name;
-            obj.name = i.ToString();
+            item.name = i.ToString();
             btn.onClick.AddListener(() => {
-                SetHero(obj.name);
+                SetHero(item.name);
             });
-            heroItem[i] = obj;
+            heroItem[i] = item;
             heroState[i] = State;
             heroName[i] = Name;
             heroBtn[i] = btn;
-            NullImage[i] = obj.transform.GetChild(4).gameObject;
+            NullImage[i] = item.transform.GetChild(4).gameObject;
         }
         Destroy(HeroItem);
     }
@@ -283,16 +283,16 @@ public class UIEmbattle : UIBase {
             {
                 if (ranksT[i, j].childCount == 1)
                 {
-                    GameObject obj = ZXResourceManager.Instance.SpawnObj(heroID);
-                    obj.name = heroID;
-                    obj.GetComponent<Renderer>().sortingOrder = 5;
-                    obj.transform.SetParent(ranksT[i, j]);
-                    obj.transform.localPosition = Vector3.zero;
-                    obj.transform.localScale = Vector3.one;
-                    Spine.Unity.SkeletonAnimation ske = obj.GetComponent<Spine.Unity.SkeletonAnimation>();
+                    GameObject heroObj = ZXResourceManager.Instance.SpawnObj(heroID);
+                    heroObj.name = heroID;
+                    heroObj.GetComponent<Renderer>().sortingOrder = 5;
+                    heroObj.transform.SetParent(ranksT[i, j]);
+                    heroObj.transform.localPosition = Vector3.zero;
+                    heroObj.transform.localScale = Vector3.one;
+                    Spine.Unity.SkeletonAnimation ske = heroObj.GetComponent<Spine.Unity.SkeletonAnimation>();
                     ske.AnimationState.SetAnimation(0, "yidong", true);
                     ske.skeleton.flipX = false;
-                    HZ[i, j] = obj.AddComponent<HeroZhen>();
+                    HZ[i, j] = heroObj.AddComponent<HeroZhen>();
                     HZ[i, j].SetHero(heroID, i, j);
                     UpdateHeroInfo();
                     return;
@@ -353,18 +353,18 @@ public class UIEmbattle : UIBase {
 
                 if(Data.place_hero[i,j] != null)
                 {
-                    GameObject obj = ZXResourceManager.Instance.SpawnObj(Data.place_hero[i, j]);
-                    obj.name = Data.place_hero[i, j];
+                    GameObject heroObj = ZXResourceManager.Instance.SpawnObj(Data.place_hero[i, j]);
+                    heroObj.name = Data.place_hero[i, j];
 
-                    Spine.Unity.SkeletonAnimation ske = obj.GetComponent<Spine.Unity.SkeletonAnimation>();
+                    Spine.Unity.SkeletonAnimation ske = heroObj.GetComponent<Spine.Unity.SkeletonAnimation>();
                     ske.AnimationState.SetAnimation(0, "yidong", true);
                     ske.skeleton.flipX = false;
 
-                    obj.GetComponent<Renderer>().sortingOrder = 5;
-                    obj.transform.SetParent(ranksT[i, j]);
-                    obj.transform.localScale = Vector3.one;
-                    obj.transform.localPosition = Vector3.zero;
-                    HZ[i, j] = obj.AddComponent<HeroZhen>();
+                    heroObj.GetComponent<Renderer>().sortingOrder = 5;
+                    heroObj.transform.SetParent(ranksT[i, j]);
+                    heroObj.transform.localScale = Vector3.one;
+                    heroObj.transform.localPosition = Vector3.zero;
+                    HZ[i, j] = heroObj.AddComponent<HeroZhen>();
                     HZ[i, j].SetHero(Data.place_hero[i, j], i, j);
                 }
             }
@@ -426,19 +426,19 @@ public class UIEmbattle : UIBase {
                         _ranks = hit.collider.transform;
                         Ranks ranks = _ranks.GetComponent<Ranks>();
                         HeroZhen hz = pitchGo.GetComponent<HeroZhen>();
-                        HeroZhen hz2;
+                        HeroZhen pitchHz;
                         if (_ranks.childCount > 1)
                         {
-                            hz2 = HZ[hz.Hang, hz.Lie];
+                            pitchHz = HZ[hz.Hang, hz.Lie];
 
-                            Ranks ranks2 = pitchGo.transform.parent.GetComponent<Ranks>();
-                            HeroZhen hz_ = _ranks.GetChild(1).GetComponent<HeroZhen>();
-                            hz_.Hang = ranks2.Hang;
-                            hz_.Lie = ranks2.Lie;
+                            Ranks pitchRanks = pitchGo.transform.parent.GetComponent<Ranks>();
+                            HeroZhen targetHz = _ranks.GetChild(1).GetComponent<HeroZhen>();
+                            targetHz.Hang = pitchRanks.Hang;
+                            targetHz.Lie = pitchRanks.Lie;
                             hz.Hang = ranks.Hang;
                             hz.Lie = ranks.Lie;
-                            HZ[ranks2.Hang, ranks2.Lie] = hz_;
-                            HZ[ranks.Hang, ranks.Lie] = hz2;
+                            HZ[pitchRanks.Hang, pitchRanks.Lie] = targetHz;
+                            HZ[ranks.Hang, ranks.Lie] = pitchHz;
                             Transform zhen = _ranks.GetChild(1);
                             zhen.SetParent(pitchGoParent);
                             zhen.localPosition = Vector2.zero;
@@ -449,11 +449,11 @@ public class UIEmbattle : UIBase {
                         }
                         else
                         {
-                            HeroZhen hz_ = HZ[hz.Hang, hz.Lie];
+                            HeroZhen movedHz = HZ[hz.Hang, hz.Lie];
                             HZ[hz.Hang, hz.Lie] = null;
                             hz.Hang = ranks.Hang;
                             hz.Lie = ranks.Lie;
-                            HZ[hz.Hang, hz.Lie] = hz_;
+                            HZ[hz.Hang, hz.Lie] = movedHz;
                             pitchGo.transform.SetParent(_ranks.transform);
                             pitchGo.transform.localPosition = Vector2.zero;
                             UpdateHeroInfo();
@@ -1175,10 +1175,10 @@ public class UIEmbattle : UIBase {
 
     private void Save()
     {
-        int num = 0;
+        int heroCount = 0;
         foreach (HeroZhen z in HZ)
-            if (z != null) num++;
-        if(num == 0)
+            if (z != null) heroCount++;
+        if(heroCount == 0)
         {
             UIManager.Ins.Hint("至少要有一个武将参战");
             return;
