@@ -988,7 +988,7 @@ public class UIEmbattle : UIBase {
     }
     private void SetWSWQ(string ID, NewEquip ne)
     {
-        float add = (float)(1.2000000476837158 * Math.Round(1.99f * Mathf.Exp(0.006f * ne.lv), 2));
+        float add = (float)(1.2f * Math.Round(1.99f * Mathf.Exp(0.006f * ne.lv), 2));
         string info = "[" + ne.Name + "]|ne" + ne.ID + "|" + ne.info + "|" + Tools.DoubleToE(add);
         for (int i = 0; i < 2; i++)
         {
