@@ -344,13 +344,13 @@ public class POPGuidance : MonoBehaviour
 
     #region UI动画引导
     Action action, action1;
-    void UIAnimPlay(Action a, Action b, Transform parent, string str, Sprite sp0_0 = null, Sprite sp0_1 = null, Sprite sp1 = null)
+    void UIAnimPlay(Action onClose, Action afterClose, Transform parent, string str, Sprite sp0_0 = null, Sprite sp0_1 = null, Sprite sp1 = null)
     {
         txt_img.text = txt.text = string.Empty;
         shou.gameObject.SetActive(false);
         isMove_UI = true;
-        action = a;
-        action1 = b;
+        action = onClose;
+        action1 = afterClose;
         UIAnim.gameObject.SetActive(true);
         UIAnim.SetParent(parent);
         closeBtn.enabled = false;
@@ -479,9 +479,9 @@ public class POPGuidance : MonoBehaviour
         SetArr(0);
         StartCoroutine(IFade(hlep, 0.2f, true));
     }
-    IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b)
+        if (fadeIn)
         {
             cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
         }
@@ -492,11 +492,11 @@ public class POPGuidance : MonoBehaviour
         yield return new WaitForSecondsRealtime(time * 0.1f);
         if(cg.alpha != 1 && cg.alpha != 0)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
         else
         {
-            if (b)
+            if (fadeIn)
             {
                 if (cg.alpha == 1)
                 {
@@ -555,19 +555,19 @@ public class POPGuidance : MonoBehaviour
     /// <summary>
     /// 乱世征战场景-挑战魔王引导
     /// </summary>
-    bool b;
+    bool isNextLvHandShown;
     public void G_1_21()
     {
-        if (!b)
+        if (!isNextLvHandShown)
         {
-            b = true;
-            Transform t = UICombat.Ins.nextLvBtnT;
-            _s = GameObject.Instantiate(shou.gameObject, t);
-            _s.transform.localScale = Vector3.one;
-            _s.transform.rotation = Quaternion.Euler(Vector3.right * 180);
-            _s.transform.position = new Vector2(t.position.x, t.position.y - 2);
+            isNextLvHandShown = true;
+            Transform nextLvBtn = UICombat.Ins.nextLvBtnT;
+            nextLvHand = GameObject.Instantiate(shou.gameObject, nextLvBtn);
+            nextLvHand.transform.localScale = Vector3.one;
+            nextLvHand.transform.rotation = Quaternion.Euler(Vector3.right * 180);
+            nextLvHand.transform.position = new Vector2(nextLvBtn.position.x, nextLvBtn.position.y - 2);
             isMove = true;
-            Move_A(new Vector2(t.position.x, t.position.y - 1), new Vector2(t.position.x, t.position.y - 2), _s.transform);
+            Move_A(new Vector2(nextLvBtn.position.x, nextLvBtn.position.y - 1), new Vector2(nextLvBtn.position.x, nextLvBtn.position.y - 2), nextLvHand.transform);
         }
     }
     /// <summary>
@@ -600,11 +600,11 @@ public class POPGuidance : MonoBehaviour
             };
         }
     }
-    GameObject _s;
+    GameObject nextLvHand;
     public void G_1_21_Close()
     {
         isMove_0 = isMove_1 = isMove_2 = isMove = false;
-        GameObject.Destroy(_s);
+        GameObject.Destroy(nextLvHand);
     }
     /// <summary>
     /// 乱世征战场景-提升武将等级引导
