@@ -58,8 +58,8 @@ public class UIGuidance : MonoBehaviour
 
     [NonSerialized]
     public bool IsOverL, IsOverG, IsOverZ, IsOverBoss;
-    private bool isOver,is1, isMove_UI,isMove_0,isScale0, isMove_1, isScale1, isMove_2, isScale2;
-    private int m = -1;
+    private bool isOver,isSpeak1, isMove_UI,isMove_0,isScale0, isMove_1, isScale1, isMove_2, isScale2;
+    private int skillIndex = -1;
     private float time = 0.5f;
 
     private Action action;
@@ -148,29 +148,29 @@ public class UIGuidance : MonoBehaviour
             A[i] = Apos[i].GetChild(0);
             B[i] = Apos[i].GetChild(1);
         }
-        AudioSource a = gameObject.GetComponent<AudioSource>();
-        if (a.clip == null)
+        AudioSource audioSource = gameObject.GetComponent<AudioSource>();
+        if (audioSource.clip == null)
         {
-            a.clip = Singleton<ZXResourceManager>.Instance.LoadAsset<AudioClip>("assetbundles/Music", "CombatBGM");
+            audioSource.clip = Singleton<ZXResourceManager>.Instance.LoadAsset<AudioClip>("assetbundles/Music", "CombatBGM");
         }
     }
     private void OnEndAnim(TrackEntry t)
     {
         if (t.animation.name == "gongji")
         {
-            if (m == 0)
+            if (skillIndex == 0)
             {
                 hero[0].state.SetAnimation(0, "yidong", true);
             }
-            else if (m == 1)
+            else if (skillIndex == 1)
             {
                 hero[1].state.SetAnimation(0, "yidong", true);
             }
-            else if (m == 2)
+            else if (skillIndex == 2)
             {
                 hero[2].state.SetAnimation(0, "yidong", true);
             }
-            else if (m == 3)
+            else if (skillIndex == 3)
             {
                 enemy[enemy.Length - 1].state.SetAnimation(0, "yidong", true);
             }
@@ -206,7 +206,7 @@ public class UIGuidance : MonoBehaviour
         switch (i)
         {
             case 0:
-                m = 0;
+                skillIndex = 0;
                 break;
             case 1:
                 s2.GPlay();
@@ -215,10 +215,10 @@ public class UIGuidance : MonoBehaviour
                     Data.isOne[1] = true;
                     SanGuoStatistics.Ins.OnEventAndSave("01" + "起始刘备技能");
                 }
-                m = 1;
+                skillIndex = 1;
                 break;
             case 2:
-                m = 2;
+                skillIndex = 2;
 
                 break;
             case 3:
@@ -226,8 +226,8 @@ public class UIGuidance : MonoBehaviour
             default:
                 break;
         }
-        hero[m].AnimationState.SetAnimation(0, "gongji", false);
-        SkiilNameAnim(m, 1.5f, 2);
+        hero[skillIndex].AnimationState.SetAnimation(0, "gongji", false);
+        SkiilNameAnim(skillIndex, 1.5f, 2);
     }
     private void Awake()
     {
@@ -287,10 +287,10 @@ public class UIGuidance : MonoBehaviour
 
         if (enemyT.localPosition.x > 0)
             enemyT.Translate(Vector3.left * 3 * Time.deltaTime);
-        else if (is1 == false)
+        else if (isSpeak1 == false)
         {
             Speak1();
-            is1 = true;
+            isSpeak1 = true;
         }
 
         if (IsOverL)
@@ -386,11 +386,11 @@ public class UIGuidance : MonoBehaviour
         image.sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", "-1");
         UIAnimPlay("真是狂妄，随汉室江山成为过去式吧！", () =>
         {
-            m = 3;
+            skillIndex = 3;
             enemy[enemy.Length - 1].state.SetAnimation(0, "gongji", false);
             shou.gameObject.SetActive(false);
             bossS.GPlay();
-            SkiilNameAnim(m, 2.5f, 3);
+            SkiilNameAnim(skillIndex, 2.5f, 3);
         });
     }
     private void Close()
@@ -645,19 +645,19 @@ public class UIGuidance : MonoBehaviour
         tween.SetUpdate(true);
     }
 
-    private void SkiilNameAnim(int i, float now, float p)
+    private void SkiilNameAnim(int i, float startY, float endY)
     {
-        skillName[i].transform.localPosition = Vector2.up * now;
+        skillName[i].transform.localPosition = Vector2.up * startY;
         StartCoroutine(IFade(skillName[i], 0.1f, true));
         skillName[i].alpha = 1;
-        skillName[i].transform.DOLocalMove(Vector2.up * p, 0.3f).onComplete = delegate ()
+        skillName[i].transform.DOLocalMove(Vector2.up * endY, 0.3f).onComplete = delegate ()
         {
             StartCoroutine(ITime(i));
         };
     }
-    private IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    private IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b)
+        if (fadeIn)
         {
             cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
         }
@@ -668,7 +668,7 @@ public class UIGuidance : MonoBehaviour
         yield return new WaitForSecondsRealtime(time * 0.1f);
         if (cg.alpha != 1 && cg.alpha != 0)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
     }
     private IEnumerator ITime(int i)
