@@ -269,7 +269,7 @@ public class UIGuidance : MonoBehaviour
         if (Map.localPosition.z != 0) Map.localPosition = Vector3.zero;
 
         Map0.Translate(Vector3.left * map_0_speed * Time.deltaTime);
-        Map1.Translate(Vector3.left * 0.5f * Time.deltaTime);
+        Map1.Translate(Vector3.left * map_1_speed * Time.deltaTime);
         Map2.Translate(Vector3.left * map_2_speed * Time.deltaTime);
 
         if (Map0.position.x <= -w)
@@ -484,7 +484,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_UI(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_UI)
@@ -509,7 +509,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_0(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_0)
@@ -535,7 +535,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_1(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_1)
@@ -560,7 +560,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_2(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_2)
@@ -584,7 +584,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Scale_B_0()
     {
-        Tween tween = quan.DOScale(Vector3.one * 1.2f, map_2_speed);
+        Tween tween = quan.DOScale(Vector3.one * 1.2f, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isScale0)
@@ -609,7 +609,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Scale_B_1()
     {
-        Tween tween = quan.DOScale(Vector3.one * 1.2f, map_2_speed);
+        Tween tween = quan.DOScale(Vector3.one * 1.2f, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isScale1)
@@ -634,7 +634,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Scale_B_2()
     {
-        Tween tween = quan.DOScale(Vector3.one * 1.2f, map_2_speed);
+        Tween tween = quan.DOScale(Vector3.one * 1.2f, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isScale2)
