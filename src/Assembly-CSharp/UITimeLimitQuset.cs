@@ -103,8 +103,8 @@ public class UITimeLimitQuset : UIBase
             {
                 string _id = _aArr[0];
                 EquipClass equip = DataList.EquipData[_id];
-                float n = equip.QHPro[0] + equip.Pro[int.Parse(_aArr[1])];
-                txt_goodsInfo.text = string.Format("{0}\n{1}", equip.Name, Const.equipInfoArr[int.Parse(_id) / 100 - 1].Replace("XXX", Tools.DoubleToE(n)));
+                float value = equip.QHPro[0] + equip.Pro[int.Parse(_aArr[1])];
+                txt_goodsInfo.text = string.Format("{0}\n{1}", equip.Name, Const.equipInfoArr[int.Parse(_id) / 100 - 1].Replace("XXX", Tools.DoubleToE(value)));
             }
             else
             {
@@ -143,28 +143,28 @@ public class UITimeLimitQuset : UIBase
     private void UpdateQusetItems(int index)
     {
         GameObject noComplet = list_qusetItems[index].transform.GetChild(1).GetChild(0).gameObject;
-        Image Image = list_qusetItems[index].transform.GetChild(1).GetChild(1).GetComponent<Image>();
+        Image stateImage = list_qusetItems[index].transform.GetChild(1).GetChild(1).GetComponent<Image>();
         switch (Data.arrTimeLimitQusetState[index])
         {
             case -1://超时
                 noComplet.SetActive(false);
-                Image.gameObject.SetActive(true);
-                Image.sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Img", "img_common_SB");
+                stateImage.gameObject.SetActive(true);
+                stateImage.sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Img", "img_common_SB");
                 break;
             case 0://未领取
                 noComplet.SetActive(true);
-                Image.gameObject.SetActive(false);
+                stateImage.gameObject.SetActive(false);
                 break;
             case 1://完成
             case 2://已领取
                 noComplet.SetActive(false);
-                Image.gameObject.SetActive(true);
-                Image.sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Img", "img_common_DC");
+                stateImage.gameObject.SetActive(true);
+                stateImage.sprite = ZXResourceManager.Instance.LoadAsset<Sprite>("assetbundles/Textures/Img", "img_common_DC");
                 break;
             default:
                 break;
         }
-        Image.SetNativeSize();
+        stateImage.SetNativeSize();
     }
 
     //更新内容
@@ -203,15 +203,15 @@ public class UITimeLimitQuset : UIBase
                     list.Add(_strArr[j].Replace(':', '|'));
                     string[] _aArr = _strArr[j].Split(':');
                     string _id = _aArr[0];
-                    int g = int.Parse(_aArr[1]);
-                    int n = int.Parse(_aArr[2]);
+                    int grade = int.Parse(_aArr[1]);
+                    int number = int.Parse(_aArr[2]);
                     if (_id.Length == 1)
                     {
-                        Goods.AddSW(n);
+                        Goods.AddSW(number);
                     }
                     else
                     {
-                        Goods.AddEquip(_id, g);
+                        Goods.AddEquip(_id, grade);
                     }
                 }
                 Data.arrTimeLimitQusetState[i] = 2;
