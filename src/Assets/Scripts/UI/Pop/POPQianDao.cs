@@ -119,28 +119,28 @@ public class POPQianDao : PopUpBase
                         double addNum = 0;
                         if (arrs[1] == "1")//领敌方军功
                         {
-                            int isOn = 1;
+                            int times = 1;
                             if (i == 11)//12天
                             {
-                                isOn = 3;
+                                times = 3;
                             }
                             addNum = 10000 * Tools.GetEnemyJG();
-                            addNum = Math.Max(addNum, 10000000 * isOn);
+                            addNum = Math.Max(addNum, 10000000 * times);
                         }
                         else
                         {
-                            int isOn = 1;
+                            int times = 1;
                             if (i == 5)//6天
                             {
-                                isOn = 5;
+                                times = 5;
                             }
                             else if (i == 10)//11天
                             {
-                                isOn = 10;
+                                times = 10;
                             }
                             else if (i == 13)//14天
                             {
-                                isOn = 15;
+                                times = 15;
                             }
 
                             int nJG = 0;
@@ -165,9 +165,9 @@ public class POPQianDao : PopUpBase
 
                             if (DataList.QiHunData.ContainsKey(nJG))
                             {
-                                addNum = isOn * DataList.QiHunData[nJG] * NewEquipManager.GetValue("2");
+                                addNum = times * DataList.QiHunData[nJG] * NewEquipManager.GetValue("2");
                             }
-                            addNum = Math.Max(addNum, 1000 * isOn);
+                            addNum = Math.Max(addNum, 1000 * times);
                         }
                         numberTextArr[i].text = Tools.DoubleToAa(addNum);
                         break;
@@ -224,28 +224,28 @@ public class POPQianDao : PopUpBase
                     {
                         if (arrs[1] == "1")//领敌方军功
                         {
-                            int isOn = 1;
+                            int times = 1;
                             if (Data.signInDayNumber == 12)//12天
                             {
-                                isOn = 3;
+                                times = 3;
                             }
                             addNum = 10000 * Tools.GetEnemyJG();
-                            addNum = Math.Max(addNum, 10000000 * isOn);
+                            addNum = Math.Max(addNum, 10000000 * times);
                         }
                         else
                         {
-                            int isOn = 1;
+                            int times = 1;
                             if (Data.signInDayNumber == 6)//6天
                             {
-                                isOn = 5;
+                                times = 5;
                             }
                             else if (Data.signInDayNumber == 11)//11天
                             {
-                                isOn = 10;
+                                times = 10;
                             }
                             else if (Data.signInDayNumber == 14)//14天
                             {
-                                isOn = 15;
+                                times = 15;
                             }
 
                             int nJG = 0;
@@ -270,9 +270,9 @@ public class POPQianDao : PopUpBase
 
                             if (DataList.QiHunData.ContainsKey(nJG))
                             {
-                                addNum = isOn * DataList.QiHunData[nJG]* NewEquipManager.GetValue("2");
+                                addNum = times * DataList.QiHunData[nJG]* NewEquipManager.GetValue("2");
                             }
-                            addNum = Math.Max(addNum, 1000 * isOn);
+                            addNum = Math.Max(addNum, 1000 * times);
                         }
                     }                    
                     Data.Goods[arrs[1]] += addNum;
