@@ -21,7 +21,7 @@ public class POPRebirth : PopUpBase
     Slider leftSlider, rigthSlider;
     CanvasGroup infoG;
 
-    void UIInfo()
+    void UIInfoInit()
     {
         Buttons = transform.GetChild(1).GetChild(1);
         Info = transform.GetChild(1).GetChild(2);
@@ -59,7 +59,7 @@ public class POPRebirth : PopUpBase
     void Awake()
     {
         UIAnimInit();
-        UIInfo();
+        UIInfoInit();
         BtnInit();
     }
     void OnEnable()
@@ -234,18 +234,18 @@ public class POPRebirth : PopUpBase
         cityName.text = "从第" + GetRebirthCityNumber() + "城开始";
 
 
-        int cityNum = 0;
+        int levelCount = 0;
         if (Data.occupyNumber != 0)
         {
             for (int i = 0; i < Data.occupyNumber; i++)
             {
-                cityNum += DataList.City[i].levelNum;
+                levelCount += DataList.City[i].levelNum;
             }
         }
-        cityNum += Data.nowLevelOnNumber;
-        if (DataList.QiHunData.ContainsKey(cityNum))
+        levelCount += Data.nowLevelOnNumber;
+        if (DataList.QiHunData.ContainsKey(levelCount))
         {
-            qh_num = DataList.QiHunData[cityNum];
+            qh_num = DataList.QiHunData[levelCount];
         }
         else
         {
