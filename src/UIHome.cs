@@ -1173,8 +1173,7 @@ public class UIHome : UIBase
 
     private void OnEndAnim(Spine.TrackEntry t)
     {
-        string s = "G_" + Data.occupyNumber;
-        if (t.animation.name == s)
+        if (t.animation.name == "G_" + Data.occupyNumber)
         {
             if (Data.occupyNumber <= 22)
             {
@@ -1330,8 +1329,7 @@ public class UIHome : UIBase
     IEnumerator IPath(List<Image> image, List<Transform[]> path, int n)
     {
         yield return null;
-        float s = Mathf.Min(1, image[n].fillAmount + Time.unscaledDeltaTime);
-        image[n].fillAmount = s;
+        image[n].fillAmount = Mathf.Min(1, image[n].fillAmount + Time.unscaledDeltaTime);
         if (image[n].fillAmount == 1)
         {
             if (image.Count > 1)

@@ -296,8 +296,7 @@ public class UIInfo : UIBase
                 QusetManager.Ins.UpdateCJInfo();
             }
         }
-        int lateLv = Data.cityLv[i + 1] + 1;
-        Data.cityLv[i + 1] = Mathf.Min(maxLv, lateLv);
+        Data.cityLv[i + 1] = Mathf.Min(maxLv, Data.cityLv[i + 1] + 1);
         cityLv[i].text = "等级" + Data.cityLv[i + 1] + "(" + cityType[int.Parse(DataList.City[i].grade) - 1] + ")";
 
         Log.E("城池升级 资金计算");

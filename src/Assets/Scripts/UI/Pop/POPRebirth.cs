@@ -250,8 +250,7 @@ public class POPRebirth : PopUpBase
         else
         {
             Debug.LogError("越界");
-            int g = 50 + Data.nowLevel * (Data.occupyNumber + 1);
-            qh_num = g;
+            qh_num = 50 + Data.nowLevel * (Data.occupyNumber + 1);
         }
         if (Goods.NewEquipContainsKey("2"))//神器七魂加成
         {
