@@ -385,13 +385,13 @@ public class UIInfo : UIBase
                 }
                 ZXUIManager.Instance.OpenPanel<POPHeroPO>(UIType.WINDOW);
             });
-            bool isLocked = false;
+            bool isUnlocked = false;
             //判断每一个开放官职的状态
             foreach (KeyValuePair<string, string> i in Data.PO)
             {
                 if (i.Key == item.Key)
                 {
-                    isLocked = true;
+                    isUnlocked = true;
                     poOF.SetActive(false);
                     if (i.Value != null)
                     {
@@ -416,7 +416,7 @@ public class UIInfo : UIBase
                 }
 
             }
-            if (!isLocked)
+            if (!isUnlocked)
             {
                 btnName.text = "解锁";
                 poOF.SetActive(true);
