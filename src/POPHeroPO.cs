@@ -10,14 +10,14 @@ public class POPHeroPO : PopUpBase
     Button return_btn;
     Button CF_btn;//出仕
     Transform content;
-    ToggleGroup Item;
+    ToggleGroup toggleGroup;
     string heroID;
     private void Init()
     {
         Ins = this;
         CF_btn = transform.GetChild(1).GetChild(0).GetComponent<Button>();
         return_btn = transform.GetChild(1).GetChild(1).GetComponent<Button>();
-        Item = transform.GetChild(2).GetComponent<ToggleGroup>();
+        toggleGroup = transform.GetChild(2).GetComponent<ToggleGroup>();
         content = transform.GetChild(2).GetChild(0).GetChild(0);
         foreach (var dic in DataList.HeroData)
         {
@@ -26,13 +26,13 @@ public class POPHeroPO : PopUpBase
             Item.name = dic.Key;
             Item.SetActive(false);
 			Toggle toggle = Item.GetComponent<Toggle>();
-			toggle.group = this.Item;
+			toggle.group = toggleGroup;
             toggle.isOn = false;
-            toggle.onValueChanged.AddListener((a) => 
+            toggle.onValueChanged.AddListener((isOn) => 
             {
-                if (a || heroID == Item.name)
+                if (isOn || heroID == Item.name)
                 {
-                    heroID = a ? Item.name : null;
+                    heroID = isOn ? Item.name : null;
                 }
            });
         }
@@ -58,16 +58,16 @@ public class POPHeroPO : PopUpBase
             {
                 if (content.GetChild(j).name == Data.h[i])
                 {
-                    GameObject obj = content.GetChild(j).gameObject;
-                    obj.SetActive(true);
-                    obj.transform.GetChild(0).GetComponent<Image>().sprite = 
-                        Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", obj.name);
-                    obj.transform.GetChild(2).GetComponent<Text>().text = DataList.HeroData[obj.name].Name;
-                    Toggle toggle = obj.GetComponent<Toggle>();
+                    GameObject heroItem = content.GetChild(j).gameObject;
+                    heroItem.SetActive(true);
+                    heroItem.transform.GetChild(0).GetComponent<Image>().sprite = 
+                        Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", heroItem.name);
+                    heroItem.transform.GetChild(2).GetComponent<Text>().text = DataList.HeroData[heroItem.name].Name;
+                    Toggle toggle = heroItem.GetComponent<Toggle>();
                     toggle.group = null;
                     toggle.isOn = false;
-                    toggle.group = Item;
-                    if (Data.PO.ContainsKey(UIInfo.Ins.POID) && Data.PO[UIInfo.Ins.POID] == obj.name)
+                    toggle.group = toggleGroup;
+                    if (Data.PO.ContainsKey(UIInfo.Ins.POID) && Data.PO[UIInfo.Ins.POID] == heroItem.name)
                     {
                         toggle.isOn = true;
                         break;
