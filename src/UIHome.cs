@@ -328,7 +328,7 @@ public class UIHome : UIBase
 
         Data.MapID = Mathf.Min(Data.MapID, Maps.Length);
 
-        Init1();
+        MaxCityImageInit();
         DoTabMap();
     }
 
@@ -1192,22 +1192,22 @@ public class UIHome : UIBase
             }
             if (Data.occupyNumber < 22)
             {
-                List<Image> it = new List<Image>();
+                List<Image> pathImages = new List<Image>();
                 if (mapPath_1.GetChild(Data.occupyNumber - 1).childCount > 1)
                 {
                     for (int i = 0; i < mapPath_1.GetChild(Data.occupyNumber - 1).childCount; i++)
                     {
-                        it.Add(mapPath_1.GetChild(Data.occupyNumber - 1).GetChild(i).GetComponent<Image>());
-                        it[i].fillAmount = 0;
+                        pathImages.Add(mapPath_1.GetChild(Data.occupyNumber - 1).GetChild(i).GetComponent<Image>());
+                        pathImages[i].fillAmount = 0;
                     }
                 }
                 else
                 {
-                    it.Add(mapPath_1.GetChild(Data.occupyNumber - 1).GetComponent<Image>());
-                    it[0].fillAmount = 0;
+                    pathImages.Add(mapPath_1.GetChild(Data.occupyNumber - 1).GetComponent<Image>());
+                    pathImages[0].fillAmount = 0;
                 }
                 mapPath_1.GetChild(Data.occupyNumber - 1).gameObject.SetActive(true);
-                StartCoroutine(IPath(it, chenTuPath_1, 0));
+                StartCoroutine(IPath(pathImages, chenTuPath_1, 0));
             }
             else if (Data.occupyNumber == 22)
             {
@@ -1226,23 +1226,23 @@ public class UIHome : UIBase
             }
             else if (Data.occupyNumber > 22 && Data.occupyNumber < 41)
             {
-                List<Image> it = new List<Image>();
+                List<Image> pathImages = new List<Image>();
                 if (mapPath_2.GetChild(Data.occupyNumber - 23).childCount > 1)
                 {
                     for (int i = 0; i < mapPath_2.GetChild(Data.occupyNumber - 23).childCount; i++)
                     {
-                        it.Add(mapPath_2.GetChild(Data.occupyNumber - 23).GetChild(i).GetComponent<Image>());
-                        it[i].fillAmount = 0;
+                        pathImages.Add(mapPath_2.GetChild(Data.occupyNumber - 23).GetChild(i).GetComponent<Image>());
+                        pathImages[i].fillAmount = 0;
                     }
                 }
                 else
                 {
-                    it.Add(mapPath_2.GetChild(Data.occupyNumber - 23).GetComponent<Image>());
-                    it[0].fillAmount = 0;
+                    pathImages.Add(mapPath_2.GetChild(Data.occupyNumber - 23).GetComponent<Image>());
+                    pathImages[0].fillAmount = 0;
                 }
 
                 mapPath_2.GetChild(Data.occupyNumber - 23).gameObject.SetActive(true);
-                StartCoroutine(IPath(it, chenTuPath_2, 0));
+                StartCoroutine(IPath(pathImages, chenTuPath_2, 0));
 
             }
             else if (Data.occupyNumber == 41)
@@ -1253,22 +1253,22 @@ public class UIHome : UIBase
             }
             else if (Data.occupyNumber > 41 && Data.occupyNumber < 60)
             {
-                List<Image> it = new List<Image>();
+                List<Image> pathImages = new List<Image>();
                 if (mapPath_3.GetChild(Data.occupyNumber - 42).childCount > 1)
                 {
                     for (int i = 0; i < mapPath_3.GetChild(Data.occupyNumber - 42).childCount; i++)
                     {
-                        it.Add(mapPath_3.GetChild(Data.occupyNumber - 42).GetChild(i).GetComponent<Image>());
-                        it[i].fillAmount = 0;
+                        pathImages.Add(mapPath_3.GetChild(Data.occupyNumber - 42).GetChild(i).GetComponent<Image>());
+                        pathImages[i].fillAmount = 0;
                     }
                 }
                 else
                 {
-                    it.Add(mapPath_3.GetChild(Data.occupyNumber - 42).GetComponent<Image>());
-                    it[0].fillAmount = 0;
+                    pathImages.Add(mapPath_3.GetChild(Data.occupyNumber - 42).GetComponent<Image>());
+                    pathImages[0].fillAmount = 0;
                 }
                 mapPath_3.GetChild(Data.occupyNumber - 42).gameObject.SetActive(true);
-                StartCoroutine(IPath(it, chenTuPath_3, 0));
+                StartCoroutine(IPath(pathImages, chenTuPath_3, 0));
             }
             else if (Data.occupyNumber == 60)
             {
@@ -1387,12 +1387,12 @@ public class UIHome : UIBase
         if (n < tArr.Length - 1)
         {
             Vector2 dir = (tArr[n + 1].position - chenTu.transform.position).normalized;
-            int i = 2;
+            int speed = 2;
             if (Data.occupyNumber == 1)
             {
-                i = 4;
+                speed = 4;
             }
-            chenTu.transform.Translate(dir * Time.deltaTime * i);
+            chenTu.transform.Translate(dir * Time.deltaTime * speed);
 
             if (Vector3.Magnitude(chenTu.transform.position - tArr[n + 1].position) <= 0.05f)
             {
@@ -1481,14 +1481,14 @@ public class UIHome : UIBase
                     {
                         if (!caiDai_1[i].gameObject.activeSelf && !caiDai_2[i].gameObject.activeSelf)
                         {
-                            number++;
-                            if (number != 3)
+                            caiDaiRound++;
+                            if (caiDaiRound != 3)
                             {
                                 Play();
                             }
                             else
                             {
-                                number = 0;
+                                caiDaiRound = 0;
                             }
                         }
                     }
@@ -1506,7 +1506,7 @@ public class UIHome : UIBase
         rigi.velocity = Vector2.zero;
         rigi.AddForce(new Vector2(UnityEngine.Random.Range(dir * (-30), dir * 80), UnityEngine.Random.Range(100, 150)));
     }
-    private int number = 0;
+    private int caiDaiRound = 0;
     /// <summary>
     /// 出现
     /// </summary>
@@ -1554,7 +1554,7 @@ public class UIHome : UIBase
     private static Action amz = null;
     Transform MaxCityImage;
 
-    private void Init1()
+    private void MaxCityImageInit()
     {
         MaxCityImage = MapT.GetChild(4);
     }
