@@ -47,7 +47,7 @@ public class UIYun : MonoBehaviour
         Close();
     }
 
-    private void Open(bool b)
+    private void Open(bool runAfterOpen)
     {
 
         if (!isOpen)
@@ -65,7 +65,7 @@ public class UIYun : MonoBehaviour
             {
                 Log.E("这个回调存在问题");
                 isOpen = false;
-                if (aciton2 != null && !isOpen && b)
+                if (aciton2 != null && !isOpen && runAfterOpen)
                 {
                     aciton2();
                     aciton2 = null;
