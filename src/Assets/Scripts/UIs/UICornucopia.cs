@@ -391,8 +391,8 @@ public class UICornucopia : UIBase
         {
             swArr.Clear();
             //生声望，声望飘向声望处
-            int ran = UnityEngine.Random.Range(5, 10);
-            for (int i = 0; i < ran; i++)
+            int swCount = UnityEngine.Random.Range(5, 10);
+            for (int i = 0; i < swCount; i++)
             {//声望动画
                 GameObject temp = Instantiate(SW_Obj, sw.transform);
                 temp.name = i.ToString();
