@@ -12,7 +12,7 @@ public class UIGuidance : MonoBehaviour
 {
     public static UIGuidance Ins;
 
-    private Skill_15 s2;
+    private Skill_15 liuBeiSkill;
     private Skill_14 bossS;
 
     private Transform enemyT;
@@ -120,8 +120,8 @@ public class UIGuidance : MonoBehaviour
         skillName[3].alpha = 0f;
         enemy[enemy.Length - 1].state.End += OnEndAnim;
 
-        s2 = transform.GetChild(1).GetChild(3).GetChild(0).GetComponent<Skill_15>();
-        s2.GetComponent<MeshRenderer>().sortingOrder = Tools.LayerNum(s2.transform.position.y);
+        liuBeiSkill = transform.GetChild(1).GetChild(3).GetChild(0).GetComponent<Skill_15>();
+        liuBeiSkill.GetComponent<MeshRenderer>().sortingOrder = Tools.LayerNum(liuBeiSkill.transform.position.y);
         bossS = transform.GetChild(1).GetChild(3).GetChild(1).GetComponent<Skill_14>();
 
         quan = transform.GetChild(3).GetChild(1).GetChild(3);
@@ -209,7 +209,7 @@ public class UIGuidance : MonoBehaviour
                 skillIndex = 0;
                 break;
             case 1:
-                s2.GPlay();
+                liuBeiSkill.GPlay();
                 if (SanGuoStatistics.Ins != null&& !Data.isOne[1])
                 {
                     Data.isOne[1] = true;
