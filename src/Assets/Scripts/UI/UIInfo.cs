@@ -492,12 +492,12 @@ public class UIInfo : UIBase
     {
         if (Goods.NewEquipContainsKey("17"))
         {
-            double count = 1 + 0.01 * Goods.GetNewEquip("17").lv;
+            double factor = 1 + 0.01 * Goods.GetNewEquip("17").lv;
 
             for (int i = 0; i < PoAtt.Count; i++)
             {
-                double cP = Math.Pow((float.Parse(DataList.POData[PoHP[i].name].addPro[0][1]) * 0.01f + 1), count);
-                double cA = (float.Parse(DataList.POData[PoAtt[i].name].addPro[1][1]) * 0.01f + 1) * count;
+                double cP = Math.Pow((float.Parse(DataList.POData[PoHP[i].name].addPro[0][1]) * 0.01f + 1), factor);
+                double cA = (float.Parse(DataList.POData[PoAtt[i].name].addPro[1][1]) * 0.01f + 1) * factor;
 
                 string clA = string.Empty;
                 if (cA < 10)
