@@ -12,7 +12,7 @@ public class UIGuidance : MonoBehaviour
 {
     public static UIGuidance Ins;
 
-    private Skill_15 s2;
+    private Skill_15 liuBeiSkill;
     private Skill_14 bossS;
 
     private Transform enemyT;
@@ -58,8 +58,8 @@ public class UIGuidance : MonoBehaviour
 
     [NonSerialized]
     public bool IsOverL, IsOverG, IsOverZ, IsOverBoss;
-    private bool isOver,is1, isMove_UI,isMove_0,isScale0, isMove_1, isScale1, isMove_2, isScale2;
-    private int m = -1;
+    private bool isOver,isSpeak1, isMove_UI,isMove_0,isScale0, isMove_1, isScale1, isMove_2, isScale2;
+    private int skillIndex = -1;
     private float time = 0.5f;
 
     private Action action;
@@ -120,8 +120,8 @@ public class UIGuidance : MonoBehaviour
         skillName[3].alpha = 0f;
         enemy[enemy.Length - 1].state.End += OnEndAnim;
 
-        s2 = transform.GetChild(1).GetChild(3).GetChild(0).GetComponent<Skill_15>();
-        s2.GetComponent<MeshRenderer>().sortingOrder = Tools.LayerNum(s2.transform.position.y);
+        liuBeiSkill = transform.GetChild(1).GetChild(3).GetChild(0).GetComponent<Skill_15>();
+        liuBeiSkill.GetComponent<MeshRenderer>().sortingOrder = Tools.LayerNum(liuBeiSkill.transform.position.y);
         bossS = transform.GetChild(1).GetChild(3).GetChild(1).GetComponent<Skill_14>();
 
         quan = transform.GetChild(3).GetChild(1).GetChild(3);
@@ -148,29 +148,29 @@ public class UIGuidance : MonoBehaviour
             A[i] = Apos[i].GetChild(0);
             B[i] = Apos[i].GetChild(1);
         }
-        AudioSource a = gameObject.GetComponent<AudioSource>();
-        if (a.clip == null)
+        AudioSource audioSource = gameObject.GetComponent<AudioSource>();
+        if (audioSource.clip == null)
         {
-            a.clip = Singleton<ZXResourceManager>.Instance.LoadAsset<AudioClip>("assetbundles/Music", "CombatBGM");
+            audioSource.clip = Singleton<ZXResourceManager>.Instance.LoadAsset<AudioClip>("assetbundles/Music", "CombatBGM");
         }
     }
     private void OnEndAnim(TrackEntry t)
     {
         if (t.animation.name == "gongji")
         {
-            if (m == 0)
+            if (skillIndex == 0)
             {
                 hero[0].state.SetAnimation(0, "yidong", true);
             }
-            else if (m == 1)
+            else if (skillIndex == 1)
             {
                 hero[1].state.SetAnimation(0, "yidong", true);
             }
-            else if (m == 2)
+            else if (skillIndex == 2)
             {
                 hero[2].state.SetAnimation(0, "yidong", true);
             }
-            else if (m == 3)
+            else if (skillIndex == 3)
             {
                 enemy[enemy.Length - 1].state.SetAnimation(0, "yidong", true);
             }
@@ -206,19 +206,19 @@ public class UIGuidance : MonoBehaviour
         switch (i)
         {
             case 0:
-                m = 0;
+                skillIndex = 0;
                 break;
             case 1:
-                s2.GPlay();
+                liuBeiSkill.GPlay();
                 if (SanGuoStatistics.Ins != null&& !Data.isOne[1])
                 {
                     Data.isOne[1] = true;
                     SanGuoStatistics.Ins.OnEventAndSave("01" + "起始刘备技能");
                 }
-                m = 1;
+                skillIndex = 1;
                 break;
             case 2:
-                m = 2;
+                skillIndex = 2;
 
                 break;
             case 3:
@@ -226,8 +226,8 @@ public class UIGuidance : MonoBehaviour
             default:
                 break;
         }
-        hero[m].AnimationState.SetAnimation(0, "gongji", false);
-        SkiilNameAnim(m, 1.5f, 2);
+        hero[skillIndex].AnimationState.SetAnimation(0, "gongji", false);
+        SkiilNameAnim(skillIndex, 1.5f, 2);
     }
     private void Awake()
     {
@@ -269,7 +269,7 @@ public class UIGuidance : MonoBehaviour
         if (Map.localPosition.z != 0) Map.localPosition = Vector3.zero;
 
         Map0.Translate(Vector3.left * map_0_speed * Time.deltaTime);
-        Map1.Translate(Vector3.left * 0.5f * Time.deltaTime);
+        Map1.Translate(Vector3.left * map_1_speed * Time.deltaTime);
         Map2.Translate(Vector3.left * map_2_speed * Time.deltaTime);
 
         if (Map0.position.x <= -w)
@@ -287,10 +287,10 @@ public class UIGuidance : MonoBehaviour
 
         if (enemyT.localPosition.x > 0)
             enemyT.Translate(Vector3.left * 3 * Time.deltaTime);
-        else if (is1 == false)
+        else if (isSpeak1 == false)
         {
             Speak1();
-            is1 = true;
+            isSpeak1 = true;
         }
 
         if (IsOverL)
@@ -386,11 +386,11 @@ public class UIGuidance : MonoBehaviour
         image.sprite = Singleton<ZXResourceManager>.Instance.LoadAsset<Sprite>("assetbundles/Textures/Hero", "-1");
         UIAnimPlay("真是狂妄，随汉室江山成为过去式吧！", () =>
         {
-            m = 3;
+            skillIndex = 3;
             enemy[enemy.Length - 1].state.SetAnimation(0, "gongji", false);
             shou.gameObject.SetActive(false);
             bossS.GPlay();
-            SkiilNameAnim(m, 2.5f, 3);
+            SkiilNameAnim(skillIndex, 2.5f, 3);
         });
     }
     private void Close()
@@ -484,7 +484,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_UI(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_UI)
@@ -509,7 +509,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_0(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_0)
@@ -535,7 +535,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_1(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_1)
@@ -560,7 +560,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Move_B_2(Vector2 A, Vector2 B)
     {
-        Tween tween = shou.DOMove(B, map_2_speed);
+        Tween tween = shou.DOMove(B, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isMove_2)
@@ -584,7 +584,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Scale_B_0()
     {
-        Tween tween = quan.DOScale(Vector3.one * 1.2f, map_2_speed);
+        Tween tween = quan.DOScale(Vector3.one * 1.2f, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isScale0)
@@ -609,7 +609,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Scale_B_1()
     {
-        Tween tween = quan.DOScale(Vector3.one * 1.2f, map_2_speed);
+        Tween tween = quan.DOScale(Vector3.one * 1.2f, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isScale1)
@@ -634,7 +634,7 @@ public class UIGuidance : MonoBehaviour
     }
     private void Scale_B_2()
     {
-        Tween tween = quan.DOScale(Vector3.one * 1.2f, map_2_speed);
+        Tween tween = quan.DOScale(Vector3.one * 1.2f, 0.7f);
         tween.onComplete = delegate ()
         {
             if (isScale2)
@@ -645,19 +645,19 @@ public class UIGuidance : MonoBehaviour
         tween.SetUpdate(true);
     }
 
-    private void SkiilNameAnim(int i, float now, float p)
+    private void SkiilNameAnim(int i, float startY, float endY)
     {
-        skillName[i].transform.localPosition = Vector2.up * now;
+        skillName[i].transform.localPosition = Vector2.up * startY;
         StartCoroutine(IFade(skillName[i], 0.1f, true));
         skillName[i].alpha = 1;
-        skillName[i].transform.DOLocalMove(Vector2.up * p, 0.3f).onComplete = delegate ()
+        skillName[i].transform.DOLocalMove(Vector2.up * endY, 0.3f).onComplete = delegate ()
         {
             StartCoroutine(ITime(i));
         };
     }
-    private IEnumerator IFade(CanvasGroup cg, float time, bool b)
+    private IEnumerator IFade(CanvasGroup cg, float time, bool fadeIn)
     {
-        if (b)
+        if (fadeIn)
         {
             cg.alpha = Mathf.Min(cg.alpha += 0.1f, 1);
         }
@@ -668,7 +668,7 @@ public class UIGuidance : MonoBehaviour
         yield return new WaitForSecondsRealtime(time * 0.1f);
         if (cg.alpha != 1 && cg.alpha != 0)
         {
-            StartCoroutine(IFade(cg, time, b));
+            StartCoroutine(IFade(cg, time, fadeIn));
         }
     }
     private IEnumerator ITime(int i)

@@ -296,8 +296,7 @@ public class UIInfo : UIBase
                 QusetManager.Ins.UpdateCJInfo();
             }
         }
-        int lateLv = Data.cityLv[i + 1] + 1;
-        Data.cityLv[i + 1] = Mathf.Min(maxLv, lateLv);
+        Data.cityLv[i + 1] = Mathf.Min(maxLv, Data.cityLv[i + 1] + 1);
         cityLv[i].text = "等级" + Data.cityLv[i + 1] + "(" + cityType[int.Parse(DataList.City[i].grade) - 1] + ")";
 
         Log.E("城池升级 资金计算");
@@ -386,13 +385,13 @@ public class UIInfo : UIBase
                 }
                 ZXUIManager.Instance.OpenPanel<POPHeroPO>(UIType.WINDOW);
             });
-            bool isLocked = false;
+            bool isUnlocked = false;
             //判断每一个开放官职的状态
             foreach (KeyValuePair<string, string> i in Data.PO)
             {
                 if (i.Key == item.Key)
                 {
-                    isLocked = true;
+                    isUnlocked = true;
                     poOF.SetActive(false);
                     if (i.Value != null)
                     {
@@ -417,7 +416,7 @@ public class UIInfo : UIBase
                 }
 
             }
-            if (!isLocked)
+            if (!isUnlocked)
             {
                 btnName.text = "解锁";
                 poOF.SetActive(true);
@@ -493,12 +492,12 @@ public class UIInfo : UIBase
     {
         if (Goods.NewEquipContainsKey("17"))
         {
-            double count = 1 + 0.01 * Goods.GetNewEquip("17").lv;
+            double factor = 1 + 0.01 * Goods.GetNewEquip("17").lv;
 
             for (int i = 0; i < PoAtt.Count; i++)
             {
-                double cP = Math.Pow((float.Parse(DataList.POData[PoHP[i].name].addPro[0][1]) * 0.01f + 1), count);
-                double cA = (float.Parse(DataList.POData[PoAtt[i].name].addPro[1][1]) * 0.01f + 1) * count;
+                double cP = Math.Pow((float.Parse(DataList.POData[PoHP[i].name].addPro[0][1]) * 0.01f + 1), factor);
+                double cA = (float.Parse(DataList.POData[PoAtt[i].name].addPro[1][1]) * 0.01f + 1) * factor;
 
                 string clA = string.Empty;
                 if (cA < 10)
