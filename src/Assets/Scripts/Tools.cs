@@ -416,12 +416,9 @@ public static class Tools
 
     public static double GetEnemyJG()
     {
-        int tempOccupyNumber = Data.occupyNumber;
         int count = 0;
         if (Data.rebirthMaxOccupyNumber > 0 && Data.rebirthMaxOccupyNumber > Data.occupyNumber)
         {
-            tempOccupyNumber = Data.rebirthMaxOccupyNumber;
-
             if (Data.rebirthMaxOccupyNumber != 0)
             {
                 count = 0;
@@ -458,7 +455,6 @@ public static class Tools
     public static double GetNowEnemyJG()
     {
         double ret = 0;
-        int tempOccupyNumber = Data.occupyNumber;
         int count = 0;
         for (int i = 0; i < Data.occupyNumber; i++)
         {
