@@ -451,8 +451,7 @@ public class UIShop : UIBase
         }
 
         jbNumber = 1000 * Tools.Fn(Data.OpenBox);
-        string jbStr = Tools.DoubleToAa(jbNumber);
-        UpdateJBImage(jbStr);
+        UpdateJBImage(Tools.DoubleToAa(jbNumber));
 
         jbBox.onClick.AddListener(() => //点击金币宝箱运行的方法
         {
@@ -470,8 +469,7 @@ public class UIShop : UIBase
                 Data.OpenBox++;
                 Singleton<ZXSaveManager>.Instance.SaveAll();
                 jbNumber = 1000 * Tools.Fn(Data.OpenBox);
-                string newJbStr = Tools.DoubleToAa(jbNumber);
-                UpdateJBImage(newJbStr);
+                UpdateJBImage(Tools.DoubleToAa(jbNumber));
 
                 jbBox.enabled = false;
                 StartCoroutine("Itime");
@@ -539,8 +537,7 @@ public class UIShop : UIBase
             {
                 string str = jbStr[i].ToString();
                 Regex reg = new Regex("^[0-9]+$");
-                var m = reg.Match(str);
-                if (m.Success)
+                if (reg.Match(str).Success)
                 {
                     JBtext[i].sprite = Variable.NumImage_JBBox[int.Parse(jbStr[i].ToString())];
                 }
